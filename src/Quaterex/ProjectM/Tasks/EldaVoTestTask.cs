@@ -1,0 +1,66 @@
+using Quaterex.Consts;
+using Quaterex.ProjectM.Core;
+using Quaterex.ProjectM.Modules;
+using Quaterex.ProjectM.Protocol;
+using Quaterex.ProjectM.LogicData;
+using Quaterex.ProjectM.Authority;
+using Quaterex.ProjectM.Event;
+using Quaterex.ProjectM.Config;
+using Quaterex.ProjectM.CommonUtility;
+using Quaterex.ProjectM;
+using Quaterex.WebService;
+
+
+namespace Quaterex.ProjectM.Tasks
+{
+    /// <summary>
+    /// Test task: fake login, then request player info once the login ack arrives, then start a PVE
+    /// battle when player init ends.
+    /// </summary>
+    class EldaVoTestTask:Task
+    {
+
+        public EldaVoTestTask() : base("EldaVoTestTask")
+        {
+        }
+
+        protected override bool OnStart()
+        {
+            Debug.Log("StartGameAuthLogin in EldaVoTestTask.");
+            // Handlers are attached after the login call; this relies on the acks arriving
+            // asynchronously, later than this method returns.
+            GameClient.instance.playerContext.StartFakeGameAuthLogin("192.168.10.1", 1234, "haha");
+
+            GameClient.instance.playerContext.EventOnPlayerInitEndNtf += OnPlayerInitEnd;
+            GameClient.instance.playerContext.EventOnLoginByAuthTokenAck += OnLoginByAuthToenAck;
+            return true;
+        }
+
+        private void OnPlayerInitEnd()
+        {
+            Debug.Log("OnPlayerInitEnd");
+            PveBattleTask pveBattleTask = new PveBattleTask();
+            pveBattleTask.Start();
+        }
+
+
+        private void OnLoginByAuthToenAck(int result)
+        {
+            PlayerInfoReq req = new PlayerInfoReq();
+            // The login result code is not checked; the request is sent for any ack.
+            if (!GameClient.instance.serverConnection.SendMessage(req))
+            {
+                Debug.LogError("EldaVoTestTask SendMessage PlayerInfoReq fail");
+            }
+        }
+
+        protected override void OnStop()
+        {
+            // Unsubscribe both handlers so a stopped task does not start battles or send requests.
+            GameClient.instance.playerContext.EventOnPlayerInitEndNtf -= OnPlayerInitEnd;
+            GameClient.instance.playerContext.EventOnLoginByAuthTokenAck -= OnLoginByAuthToenAck;
+        }
+
+    }
+
+}

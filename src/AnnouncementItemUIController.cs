@@ -1,6 +1,6 @@
 using System;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.Protocol.LoginAnnouncementAck;
+using static Quaterex.ProjectM.Protocol.LoginAnnouncementAck;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Lava;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 

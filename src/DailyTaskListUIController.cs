@@ -6,7 +6,6 @@ using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.ClientLogicData;
-using Quaterex.ProjectM.VfsAccess;
 using Quaterex.ProjectM.CommonUtility;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using ClientDataModel;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Core;
 using System;

@@ -1,4 +1,3 @@
-using ClientDataModel;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.CommonUtility;
 using System;

@@ -6,7 +6,6 @@ using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
-using Proto;
 using UnityEngine;
 
 

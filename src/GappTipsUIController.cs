@@ -1,15 +1,11 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
-using Lava;
-using LavaFramework;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM;
 using Quaterex.ProjectM.LogicData;
 using UnityEngine;
-using Quaterex.ProjectM.Agent;
 using System.Collections.Generic;
-using Lava.Common;
 
 /// <summary>
 /// Destroys its own GameObject four seconds after Start, so each instance is a self-removing tip.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lava;
 using Quaterex.ProjectM;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Protocol;

@@ -1,5 +1,4 @@
 using System;
-using Lava;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;

@@ -1,5 +1,4 @@
 using System;
-using Lava;
 using Quaterex.ProjectM.Protocol;
 using UnityEngine;
 

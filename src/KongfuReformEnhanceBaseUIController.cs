@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.Utils;
 using Quaterex.ProjectM;
 using System.Collections;
 

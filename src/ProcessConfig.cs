@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Lava;
 using Quaterex.ProjectM.BattleSimulater.Process;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Config;

@@ -1,6 +1,5 @@
 using System;
 
-using Lava;
 
 using UnityEngine;
 

@@ -1,7 +1,5 @@
-using Lava.Core;
 using Quaterex.ProjectM.Core;
 using UnityEngine;
-using Lava;
 
 /// <summary>
 /// The controller of a bonus item in pve instance levels.

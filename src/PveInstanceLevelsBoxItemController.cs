@@ -1,6 +1,4 @@
 using System;
-using Lava;
-using Lava.Core;
 using Quaterex.ProjectM.Core;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lava;
-using Lava.Core;
 using Quaterex.ProjectM.Core;
 using UnityEngine;
 

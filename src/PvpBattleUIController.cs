@@ -1,13 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Quaterex.ProjectM.BattleSimulater.FightActorNs;
-using Quaterex.ProjectM.LogicData.ConfigData;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
 using Quaterex.ProjectM.Core;
 using ConfigableConstId = Quaterex.ProjectM.Config.ConfigableConstId;
 using ConfBufInfo = Quaterex.ProjectM.Config.ConfBufInfo;
+using EDamageType = Quaterex.ProjectM.Config.EDamageType;
 
 /// <summary>
 /// Battle HUD: timer, per-side names, head counts and two-layer HP bars, plus floating damage,

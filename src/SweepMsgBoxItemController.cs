@@ -5,8 +5,6 @@ using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.AssetLoader;
-using Lava.General.TimeManagement;
 
 /// <summary>
 /// One results row for a single run: its experience, points, money and up to four dropped items

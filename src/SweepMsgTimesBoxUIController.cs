@@ -2,13 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.AssetLoader;
 using UnityEngine;
-using Lava;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
-using Lava.General.TimeManagement;
 
 /// <summary>
 /// Results box for repeated runs: one row per run, revealed in turn with scrolling, then a finish

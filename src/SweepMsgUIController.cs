@@ -1,7 +1,6 @@
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.CommonUtility;
 using UnityEngine;
-using Lava;
 using Quaterex.ProjectM;
 
 /// <summary>

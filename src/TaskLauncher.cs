@@ -33,9 +33,9 @@ public class TaskLauncher : MonoBehaviour
             {
                 continue;
             }
-            // Entries must be bare class names inside Lava.ProjectM.Tasks. Empty entries, names
+            // Entries must be bare class names inside Quaterex.ProjectM.Tasks. Empty entries, names
             // that cannot be created and non-Task types are skipped with a warning.
-            string className = "Lava.ProjectM.Tasks." + taskName;
+            string className = "Quaterex.ProjectM.Tasks." + taskName;
             // The null assembly name means the type is looked up in the calling assembly.
             System.Runtime.Remoting.ObjectHandle ctrl = Activator.CreateInstance(null, className);
             if (ctrl == null)

@@ -1,8 +1,6 @@
 using System;
 using Quaterex.ProjectM.Core;
 using UnityEngine;
-using Lava;
-using Lava.General.TimeManagement;
 
 /// <summary>
 /// Tip bubble that sizes its two halves to fit the text, then scales and fades; the end of the fade

@@ -1,7 +1,6 @@
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using UnityEngine;
-using Lava;
 
 public class TipsWindowEnergySupplementItemController : UIControllerBase
 {

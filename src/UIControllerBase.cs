@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -95,5 +96,100 @@ public class UIControllerBase : MonoBehaviour
         {
             go.allOperationDisabled = false;
         }
+    }
+
+    /// <summary>
+    /// Binds the [AutoBind] fields; the engine calls it when the prefab is imported.
+    /// </summary>
+    protected virtual void OnValidate()
+    {
+        BindFields(this);
+    }
+
+    /// <summary>
+    /// Binds target's [AutoBind] fields (see AutoBindAttribute), then follows each bound component
+    /// that is not a controller (controllers bind in their own OnValidate) and whose field is not
+    /// [UnbindDependence]. An object that is missing or lacks the field's component leaves the
+    /// field null, logged unless not required.
+    /// </summary>
+    static void BindFields(MonoBehaviour target)
+    {
+        for (Type type = target.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                AutoBindAttribute attr = (AutoBindAttribute)Attribute.GetCustomAttribute(field, typeof(AutoBindAttribute));
+                if (attr == null)
+                {
+                    continue;
+                }
+                string path = attr.path ?? field.Name;
+                if (path.StartsWith("./"))
+                {
+                    path = path.Substring(2);
+                }
+                GameObject go = null;
+                if (attr.bindRange == BindRange.InProject)
+                {
+                    go = Quaterex.ProjectM.Core.ResourceManager.instance.LoadAsset(path) as GameObject;
+                }
+                else
+                {
+                    Transform found = target.transform.Find(path);
+                    if (found == null && attr.bindRange == BindRange.InSamePrefab)
+                    {
+                        found = FindInPrefab(target.transform, path);
+                    }
+                    if (found != null)
+                    {
+                        go = found.gameObject;
+                    }
+                }
+                object value = null;
+                if (go != null)
+                {
+                    value = field.FieldType == typeof(GameObject) ? go : (object)go.GetComponent(field.FieldType);
+                }
+                if (value == null)
+                {
+                    if (attr.required)
+                    {
+                        Debug.LogError(string.Format("{0}.{1}: nothing to bind at {2}", type.Name, field.Name, path));
+                    }
+                    field.SetValue(target, null);
+                    continue;
+                }
+                field.SetValue(target, value);
+                if (attr.bindRange != BindRange.InProject && attr.initState != AutoBindAttribute.InitState.NotInit)
+                {
+                    go.SetActive(attr.initState == AutoBindAttribute.InitState.Active);
+                }
+                if (value is MonoBehaviour && !(value is UIControllerBase) && !field.IsDefined(typeof(UnbindDependenceAttribute), false))
+                {
+                    BindFields((MonoBehaviour)value);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The first object at path below any object of the prefab that holds from.
+    /// </summary>
+    static Transform FindInPrefab(Transform from, string path)
+    {
+        Transform root = from;
+        while (root.parent != null)
+        {
+            root = root.parent;
+        }
+        foreach (Transform node in root.GetComponentsInChildren<Transform>(true))
+        {
+            Transform found = node.Find(path);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
     }
 }

@@ -12,6 +12,7 @@ namespace Quaterex.ProjectM.Config
 		GoldMoney = 2,
 		CardSoul = 3,
 		Card = 4,
+		CARD = Card,
 		CardFragment = 5,
 		Equip = 6,
 		EquipFragment = 7,

@@ -8,6 +8,7 @@ namespace Quaterex.ProjectM.Config
 	public enum MailType 
 	{
 		Invalid = 0,
+		None = Invalid,
 		Reward = 1,
 		ActiveTips = 2,
 		SystemNotice = 3,

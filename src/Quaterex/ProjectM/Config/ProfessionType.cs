@@ -8,6 +8,7 @@ namespace Quaterex.ProjectM.Config
 	public enum ProfessionType 
 	{
 		Invalid = 0,
+		eProfessionUnknown = Invalid,
 		Attacker = 1,
 		Defender = 2,
 		Shooter = 3,

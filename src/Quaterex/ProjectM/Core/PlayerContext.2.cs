@@ -2,7 +2,6 @@ namespace Quaterex.ProjectM.Core
 {
     using System;
     using System.Collections.Generic;
-    using Quaterex.ProjectM.Enum;
     using Quaterex.ProjectM.Protocol;
     using Quaterex.ProjectM.LibClient;
     using Quaterex.ProjectM.SDK;

@@ -6,8 +6,6 @@ using Quaterex.ProjectM.LibClient;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
-using Quaterex.ProjectM.Tasks.Narrative;
-using Quaterex.ProjectM.Utils;
 using UnityEngine;
 
 namespace Quaterex.ProjectM.Core

@@ -1,6 +1,5 @@
 using Quaterex.ProjectM;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.CoreDefine;
 using Quaterex.ProjectM.LibClient;
 using System;
 using System.Collections.Generic;

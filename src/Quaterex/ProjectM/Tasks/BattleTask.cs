@@ -62,7 +62,7 @@ namespace Quaterex.ProjectM.Tasks {
         }
 
         public BattleTask(string taskName) :
-            base(taskName, TaskOptions.RunInGameLoop | TaskOptions.RunBehind) {
+            base(taskName, (int)TaskPriority.Scene) {
         }
 
         protected override bool OnStart() {

@@ -75,7 +75,7 @@ namespace Quaterex.ProjectM.Tasks
 
         private void SetupForStart(int propertyValue1, int propertyValue2)
         {
-            _battleTeamUICtrl.PropertyEffect(propertyValue1, propertyValue2);
+            _battleTeamUICtrl.PropertyEffect(propertyValue1, propertyValue2, false);
         }
 
         /// <summary>
@@ -783,6 +783,22 @@ namespace Quaterex.ProjectM.Tasks
             }
 
             UpdateSelectedCardInfo(index);
+        }
+
+        /// <summary>
+        /// Shows the formation layer over the team; closing it sends the formation.
+        /// </summary>
+        private void OnFormationButtonClick()
+        {
+            if (_blockUIInput || (state != TaskState.Running)) return;
+            PMCommonUtility.PlaySoundWithID("CommonButton");
+            OnUserGuideEnd();
+            if (_formationUICtrl == null)
+            {
+                _formationUICtrl = _formationUILayer.GetComponentsInChildren<BattleTeamFormationUIController>(true)[0];
+                _formationUICtrl.EventOnCloseButtonClick += OnFormationUICloseButtonClick;
+            }
+            SceneManager.instance.PushStack(_formationUILayer);
         }
 
         private void OnFormationUICloseButtonClick()

@@ -6,13 +6,9 @@ using UnityEngine.Events;
 
 using Object = UnityEngine.Object;
 
-using Lemon;
-using Lemon.Log;
-using LOGWARNING = Lemon.Log.Log;
 
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.LogicData;
-using Quaterex.ProjectM.Pay;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Tasks;

@@ -4,12 +4,9 @@ using System.Collections.Generic;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.ClientLogicData;
-using Quaterex.ProjectM.Extension;
-using Quaterex.ProjectM.Extension.DataStructure;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.CommonUtility;
-using Lava;
 using Quaterex.ProjectM;
 
 namespace Quaterex.ProjectM.Tasks

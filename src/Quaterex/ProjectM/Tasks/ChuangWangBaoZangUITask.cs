@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lava.EntitySystem;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Core;

@@ -1,6 +1,5 @@
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Config;
-using Quaterex.ProjectM.Const;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;

@@ -10,12 +10,8 @@ using BufType = Quaterex.ProjectM.BattleSimulater.Buf.BufDefine.BufType;
 using Quaterex.ProjectM.BattleSimulater.Skill;
 using Quaterex.ProjectM.BattleSimulater.Process;
 using Quaterex.ProjectM.Config;
-using BaseNumberType = Quaterex.ProjectM.LogicData.BaseElementDefine.BaseNumberType;
-using AttributeType = Quaterex.ProjectM.LogicData.BaseElementDefine.AttributeType;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.Core.Networking;
-using Quaterex.ProjectM.Network;
 using Quaterex.ProjectM.Protocol;
 using LogicTypes = Quaterex.ProjectM.BattleSimulater.LogicTypes;
 using AudioConfig = Quaterex.ProjectM.Config.AudioConfig;
@@ -529,7 +525,7 @@ namespace Quaterex.ProjectM.Tasks
 			}
 			else
 			{
-				_demoBattleUICtrl.ShowDamage(charCtrl, isCritical ? EDamageType.eCritical : EDamageType.eOrdinary, damage);
+				_demoBattleUICtrl.ShowDamage(charCtrl, isCritical ? EDamageType.eCriticalStrike : EDamageType.eOrdinary, damage);
 			}
 		}
 		

@@ -1,14 +1,9 @@
-using Quaterex.Consts;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.Modules;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.LogicData;
-using Quaterex.ProjectM.Authority;
-using Quaterex.ProjectM.Event;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM;
-using Quaterex.WebService;
 
 
 namespace Quaterex.ProjectM.Tasks

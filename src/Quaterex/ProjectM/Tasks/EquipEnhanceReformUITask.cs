@@ -9,6 +9,7 @@ namespace Quaterex.ProjectM.Tasks
     using Quaterex.ProjectM.LogicData;
     using Quaterex.ProjectM.CommonUtility;
     using Quaterex.ProjectM.ClientLogicData;
+    using Debug = Quaterex.ProjectM.Debug;
 
     internal class EquipEnhanceReformUITask : UITaskBase
     {

@@ -1,17 +1,12 @@
 using System;
-using Lava;
 using System.Collections.Generic;
 using UnityEngine;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.Logic;
 using Quaterex.ProjectM.LogicData;
-using Quaterex.ProjectM.DynamicData;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Config;
 using UnityEngine.UI;
-using Quaterex.ProjectM.Extend;
-using Quaterex.ProjectM.CombatData;
 using Quaterex.ProjectM.CommonUtility;
 
 namespace Quaterex.ProjectM.Tasks
@@ -82,7 +77,7 @@ namespace Quaterex.ProjectM.Tasks
         /// Kongfu counterpart of the equip instance overload. It also records the calling task so
         /// that the kongfu enhance button can pause it.
         /// </summary>
-        public void SetupForStart(ClientKongfuInfo kongfu, ClientCardInfo srcCardInfo, string buttonNames, Dictionary<string, Action> returnActionDict = null, UITaskBase srcUITask = null)
+        public void SetupForStart(ClientKongfuInfo kongfu, ClientCardInfo srcCardInfo, string buttonNames = "", Dictionary<string, Action> returnActionDict = null, UITaskBase srcUITask = null)
         {
             ClearSetupForStart();
 
@@ -102,7 +97,7 @@ namespace Quaterex.ProjectM.Tasks
         /// passed in should leave out actions that need _kongfu or _srcCardInfo, since those would
         /// hit nulls.
         /// </summary>
-        public void SetupForStart(ConfKongfu confKongfu, string buttonNames)
+        public void SetupForStart(ConfKongfu confKongfu, string buttonNames = "")
         {
             ClearSetupForStart();
 
@@ -116,7 +111,7 @@ namespace Quaterex.ProjectM.Tasks
         /// Shows equipment from config only. As with the kongfu config overload, actions that need
         /// an instance or a card are not usable.
         /// </summary>
-        public void SetupForStart(ConfEquip confEquip, string buttonNames)
+        public void SetupForStart(ConfEquip confEquip, string buttonNames = "")
         {
             ClearSetupForStart();
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaterex;
 using Quaterex.ProjectM;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.Core.BehavorTreeTask;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.ClientLogicData;

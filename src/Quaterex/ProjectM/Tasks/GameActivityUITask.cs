@@ -7,7 +7,6 @@ using Quaterex.ProjectM.Config;
 using System.Linq;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.LogicData;
-using Quaterex.ProjectM.UITasksCachedDataDefs;
 using Quaterex.ProjectM.CommonUtility;
 
 namespace Quaterex.ProjectM.Tasks

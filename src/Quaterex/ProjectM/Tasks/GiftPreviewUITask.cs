@@ -4,7 +4,6 @@ using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.CommonUtility;
-using Quaterex.ProjectM.Properties;
 
 namespace Quaterex.ProjectM.Tasks
 {

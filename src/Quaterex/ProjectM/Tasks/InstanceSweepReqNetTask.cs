@@ -1,10 +1,6 @@
-using Lava;
-using Lava.CommonUtility;
-using Lava.Core;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using UnityEngine;
-using Quaterex.ProjectM.Packet;
 using Quaterex.ProjectM.Protocol;
 
 namespace Quaterex.ProjectM.Tasks

@@ -1,10 +1,5 @@
 using UnityEngine;
-using Lava;
-using Lava.UnityAdapter;
-using Lava.Serialization;
-using Lava.GameLogic;
 using Quaterex.ProjectM.Config;
-using Quaterex.ProjectM.UI;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Protocol;

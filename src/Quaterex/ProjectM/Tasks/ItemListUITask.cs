@@ -7,7 +7,6 @@ using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.ClientLogicData;
 
 using SyStringTableInfo = Quaterex.ProjectM.Config.ConfStringTable;
-using Quaterex.Extern.Kernel;
 
 namespace Quaterex.ProjectM.Tasks
 {

@@ -5,10 +5,7 @@ using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.LogicData;
-using Quaterex.ProjectM.UI;
 using Quaterex.ProjectM.CommonUtility;
-using Lava.MVC;
-using Lava.Serialization;
 using Quaterex.ProjectM.Protocol;
 
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lava;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using Quaterex.ProjectM.ClientLogicData;
+using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Protocol;
@@ -477,7 +478,7 @@ namespace Quaterex.ProjectM.Tasks
 				{
 					string costKind = null;
                     // Pays with the configured item if the player owns any, otherwise with gold.
-                    if (GameClient.instance.playerContext.GetItemCountById((uint)LogicData.LogicDataHelper.ConfigDataLoader.GetConfigableConst(ConfigableConstId.KongfuRobAvoidFightItemCost).Value) != 0)
+                    if (GameClient.instance.playerContext.GetItemCountById((int)LogicData.LogicDataHelper.ConfigDataLoader.GetConfigableConst(ConfigableConstId.KongfuRobAvoidFightItemCost).Value) != 0)
 					{
 						costKind = "CostByItem";
 					}
@@ -540,7 +541,7 @@ namespace Quaterex.ProjectM.Tasks
 						ProDropItemInfo dropItem = new ProDropItemInfo();
 						dropItem.Id = fragmentInfo.KongfuId;
 						dropItem.Num = 1;
-						dropItem.Type = (uint)EvaluateNodeKind.Kongfu;
+						dropItem.Type = (int)ItemType.Kongfu;
 						itemList.Add(dropItem);
 					
 						// When the fragment entry stays after combining, only its part counts

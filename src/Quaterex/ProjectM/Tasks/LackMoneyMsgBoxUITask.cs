@@ -3,14 +3,10 @@ using System.Collections.Generic;
 
 
 using Quaterex;
-using Quaterex.WebService;
-using Quaterex.Consts;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.Event;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.LogicData;
-using Quaterex.ProjectM.Authority;
 using Quaterex.ProjectM.CommonUtility;
 
 

@@ -5,7 +5,6 @@ namespace Quaterex.ProjectM.Tasks
     using Quaterex.ProjectM.Core;
     using Quaterex.ProjectM.LogicData;
     using Quaterex.ProjectM.Protocol;
-    using Quaterex.ProjectM.Proxy;
     using Quaterex.ProjectM.SDK;
     using UnityEngine;
 

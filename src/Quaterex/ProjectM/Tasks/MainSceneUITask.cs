@@ -1332,7 +1332,7 @@ namespace Quaterex.ProjectM.Tasks
 			OnUserGuideEnd();
 			
 			_blockUIInput = true;
-			var taskReq = new DailyTaskSingleRewardReqNetTask(ctrl.TaskType);
+			var taskReq = new DailyTaskSingleRewardReqNetTask((int)ctrl.TaskType);
 			taskReq.onStop += (task) => { 
 				_blockUIInput = false;
 				DailyTaskSingleRewardReqNetTask returnTask = task as DailyTaskSingleRewardReqNetTask;

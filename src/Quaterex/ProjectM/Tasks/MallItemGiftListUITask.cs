@@ -7,9 +7,7 @@ using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
-using Quaterex.ProjectM.Networking;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.UIFramework;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

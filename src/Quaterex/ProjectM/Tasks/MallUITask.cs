@@ -2,16 +2,11 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Quaterex.ProjectM.Config;
-using Quaterex.ProjectM.View;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.Protocol.Misc;
-using Quaterex.ProjectM.Protocol.Misc.Shop;
-using Quaterex.ProjectM.Protocol.Util;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.CommonUtility;
-using Quaterex.ProjectM.Services;
 namespace Quaterex.ProjectM.Tasks
 {
     public class MallUITask : UITaskBaseWithLoading

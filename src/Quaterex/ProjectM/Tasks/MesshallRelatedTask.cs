@@ -1,9 +1,7 @@
-using Quaterex.PMaudio;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.Well512;
 
 namespace Quaterex.ProjectM.Tasks
 {

@@ -3,7 +3,6 @@ using Quaterex.ProjectM.Protocol;
 using UnityEngine;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.CommonUtility;
-using Slate;
 
 namespace Quaterex.ProjectM.Tasks
 {

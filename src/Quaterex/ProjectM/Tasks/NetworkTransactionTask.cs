@@ -17,12 +17,17 @@ namespace Quaterex.ProjectM.Tasks
 
 		public bool isRelogin = false;
 
+		/// <summary>
+		/// Result code of a successful ack.
+		/// </summary>
+		protected const int OK = (int)Quaterex.ProjectM.Protocol.AckErrorCode.OK;
+
         #endregion
 	
 		#region Constructors
 
 
-		public NetworkTransactionTask(string name, int priority, float timeout = 10.0f, bool autoResend = false, UITaskBase blockTask = null)
+		public NetworkTransactionTask(string name, int priority = 0, float timeout = 10.0f, bool autoResend = false, UITaskBase blockTask = null)
 			: base(name, priority)
 		{
 			_timeout = timeout;

@@ -1,7 +1,5 @@
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.Network;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.WebClient;
 using System.Collections.Generic;
 
 namespace Quaterex.ProjectM.Tasks

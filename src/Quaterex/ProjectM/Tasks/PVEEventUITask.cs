@@ -4,8 +4,6 @@ using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
-using Quaterex.ProjectM.LogicData.LogicDataHelper;
-using Quaterex.ProjectM.Network;
 using Quaterex.ProjectM.Protocol;
 using System;
 
@@ -13,6 +11,7 @@ using Task = Quaterex.ProjectM.Core.Task;
 
 namespace Quaterex.ProjectM.Tasks
 {
+    using static Quaterex.ProjectM.LogicData.LogicDataHelper;
     class PVEEventUITask : UITaskBase
     {
         private PVEEventUIController _baseController
@@ -209,8 +208,8 @@ namespace Quaterex.ProjectM.Tasks
             {
                 // Guide params other than the three listed select nothing. Scrolling is still
                 // disabled and the guide still launches.
-                string param = confuserGuideData.Param;
-                switch (param)
+                string guideParam = confuserGuideData.Param;
+                switch (guideParam)
                 {
                     case "SelectJuXianZhuang":
                         _baseController.SetCurrentSelectedItem(_baseController.normalJuXianZhuangController);
@@ -489,7 +488,7 @@ namespace Quaterex.ProjectM.Tasks
         public ActiveInstanceInfoAck Msg { get; set; }
 
         public ActiveInstanceReqNetTask()
-            : base(typeof(ActiveInstanceReqNetTask).Name, 0, time_span: 10f)
+            : base(typeof(ActiveInstanceReqNetTask).Name, 0, timeout: 10f)
         {
         }
 

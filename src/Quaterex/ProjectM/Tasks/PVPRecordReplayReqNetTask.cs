@@ -1,10 +1,5 @@
-using Lava;
-using Lava.CommonUtility;
-using Lava.Core;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.Packet;
 using Quaterex.ProjectM.Protocol;
-using Pathfinding.Serialization.JsonFx;
 
 namespace Quaterex.ProjectM.Tasks
 {

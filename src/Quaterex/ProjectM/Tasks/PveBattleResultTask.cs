@@ -2,12 +2,10 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Lava;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.UIWidgets;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.LogicData;
 
@@ -151,14 +149,14 @@ namespace Quaterex.ProjectM.Tasks
 
             //销毁战斗结果UI
             if (_fightersModelLayer != null)
-                Lava.ProjectM.Core.SceneManager.instance.DestroyLayer(_fightersModelLayer);
+                Quaterex.ProjectM.Core.SceneManager.instance.DestroyLayer(_fightersModelLayer);
             if (_battleResultExpPBLayer != null)
-                Lava.ProjectM.Core.SceneManager.instance.DestroyLayer(_battleResultExpPBLayer);
+                Quaterex.ProjectM.Core.SceneManager.instance.DestroyLayer(_battleResultExpPBLayer);
             if (_expressLevelUpLayer != null)
-                Lava.ProjectM.Core.SceneManager.instance.DestroyLayer(_expressLevelUpLayer);
+                Quaterex.ProjectM.Core.SceneManager.instance.DestroyLayer(_expressLevelUpLayer);
 
             //最后销毁战斗结果提示，因为点开"确定"后，会继续打开别的界面
-            Lava.ProjectM.Core.SceneManager.instance.DestroyLayer(_mainBattleResultUILayer);
+            Quaterex.ProjectM.Core.SceneManager.instance.DestroyLayer(_mainBattleResultUILayer);
 
         }
 
@@ -178,7 +176,7 @@ namespace Quaterex.ProjectM.Tasks
         // 开始加载资源
         private void StartLoadRes()
         {
-            var sceneManager = Lava.ProjectM.Core.SceneManager.instance;
+            var sceneManager = Quaterex.ProjectM.Core.SceneManager.instance;
 
             // load 场景 and 打开战斗结果界面
             _fightersModelLayer = null;
@@ -433,7 +431,7 @@ namespace Quaterex.ProjectM.Tasks
                 _mainBattleResultUICtrl.OnLabelShiftingFinishedEvent += OnUILabelShiftingFinished;
             }
             // push to stack
-            Lava.ProjectM.Core.SceneManager.instance.PushStack(_mainBattleResultUILayer);
+            Quaterex.ProjectM.Core.SceneManager.instance.PushStack(_mainBattleResultUILayer);
 
             // Init battle Result UI
             if (_mode == "NormalPveBattle")
@@ -472,8 +470,8 @@ namespace Quaterex.ProjectM.Tasks
                 }
 
                 // push to stack
-                Lava.ProjectM.Core.SceneManager.instance.PushStack(_fightersModelLayer);
-                Lava.ProjectM.Core.SceneManager.instance.PushStack(_battleResultExpPBLayer);
+                Quaterex.ProjectM.Core.SceneManager.instance.PushStack(_fightersModelLayer);
+                Quaterex.ProjectM.Core.SceneManager.instance.PushStack(_battleResultExpPBLayer);
                 // The level-up layer is pushed only when the player leveled up, since it is
                 // created only in that case.
                 if (_dropInfo.IsPlayerLevelUp && _expressLevelUpUICtrl == null)
@@ -485,7 +483,7 @@ namespace Quaterex.ProjectM.Tasks
                     _expressLevelUpUICtrl = scripts[0];
                     _expressLevelUpUICtrl.EventOnMainSceneButtonClick += OnMainSceneButtonClick;
 
-                    Lava.ProjectM.Core.SceneManager.instance.PushStack(_expressLevelUpLayer);
+                    Quaterex.ProjectM.Core.SceneManager.instance.PushStack(_expressLevelUpLayer);
                 }
 
                 // init ui and scene

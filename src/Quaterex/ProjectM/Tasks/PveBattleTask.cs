@@ -1256,7 +1256,7 @@ namespace Quaterex.ProjectM.Tasks
 			}
 			else
 			{
-				mBattleUICtrl.ShowDamage(charCtrl, isCritical ? EDamageType.eCiritical : EDamageType.eOrdinary, damage);
+				mBattleUICtrl.ShowDamage(charCtrl, isCritical ? EDamageType.eCriticalStrike : EDamageType.eOrdinary, damage);
 			}
 		}
 

@@ -4,7 +4,6 @@ using Quaterex.ProjectM.Core;
 using UnityEngine;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Config;
-using Lava;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.CommonUtility;
@@ -152,7 +151,7 @@ namespace Quaterex.ProjectM.Tasks
 
             // A hint triggered by loading the UI starts here; hints triggered by clicks start in
             // OnUserGuideEnd.
-            var userGuideConfData = UserGuideUITask.QueryUserGuide((int)UserGuideUITask.GetLocationByUITaskName(typeof(PveInstanceLevelsBoxRewardUITask).Name));
+            var userGuideConfData = UserGuideUITask.QueryUserGuide(UserGuideUITask.GetLocationByUITaskName(typeof(PveInstanceLevelsBoxRewardUITask).Name));
             if (null != userGuideConfData && userGuideConfData.IsActivateByUILoading)
             {
                 UserGuideUITask.LaunchUserGuide(userGuideConfData, null,
@@ -298,7 +297,7 @@ namespace Quaterex.ProjectM.Tasks
                 eventOnUserGuideEnd();
                 eventOnUserGuideEnd = null;
             }
-            var userGuideConfData = UserGuideUITask.QueryUserGuide((int)UserGuideUITask.GetLocationByUITaskName(typeof(PveInstanceLevelsBoxRewardUITask).Name));
+            var userGuideConfData = UserGuideUITask.QueryUserGuide(UserGuideUITask.GetLocationByUITaskName(typeof(PveInstanceLevelsBoxRewardUITask).Name));
             if (null != userGuideConfData && userGuideConfData.IsActivateByUIClicked)
             {
                 UserGuideUITask.LaunchUserGuide(userGuideConfData, null,

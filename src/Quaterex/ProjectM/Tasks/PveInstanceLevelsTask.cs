@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Lava;
 using Quaterex.ProjectM;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.ClientLogicData;
-using Quaterex.ProjectM.NetMessage;
+using Quaterex.ProjectM.ConfigDataLoader;
 
 namespace Quaterex.ProjectM.Tasks
 {  

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Lava;
-using Lava.CommonUtility;
-using Lava.Core;
 using Quaterex.ProjectM;
-using Quaterex.ProjectM.Common;
 using Quaterex.ProjectM.Config;
+using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.UI.Control;
-using Quaterex.ProjectM.UI.Models;
 using UnityEngine;
 using Quaterex.ProjectM.CommonUtility;
+using Quaterex.ProjectM.ClientLogicData;
 
 namespace Quaterex.ProjectM.Tasks
 {

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Lava;
-using Lava.WidgetComponent;
 using Quaterex.ProjectM;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.CommonUtility;
-using Quaterex.ProjectM.ViewModel.LocalObject;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.ProtocolDataHelper;
 
 namespace Quaterex.ProjectM.Tasks
 {

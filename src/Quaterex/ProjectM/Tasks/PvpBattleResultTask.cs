@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.SmoothMove;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Config;
@@ -13,7 +12,7 @@ namespace Quaterex.ProjectM.Tasks {
     /// </summary>
     public class PvpBattleResultTask : Task {
         public PvpBattleResultTask() : 
-            base(typeof(PvpBattleResultTask).Name, (int)(TaskLayerEnum.UITask)) {
+            base(typeof(PvpBattleResultTask).Name, (int)(TaskPriority.UI)) {
         }
 
         private event Action eventOnUserGuideEnd;

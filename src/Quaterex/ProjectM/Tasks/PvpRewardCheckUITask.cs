@@ -5,9 +5,7 @@ namespace Quaterex.ProjectM.Tasks
     using Quaterex.ProjectM.Config;
     using Quaterex.ProjectM.Core;
     using Quaterex.ProjectM.LogicData;
-    using Quaterex.ProjectM.Misc;
     using Quaterex.ProjectM.Protocol;
-    using Quaterex.ProjectM.Service;
     using System;
     using System.Collections.Generic;
 

@@ -289,7 +289,7 @@ namespace Quaterex.ProjectM.Tasks
 
         public void SetupForStart(ProPVPFightInfo fightInfo, ProPVPFightDropInfo dropInfo,ProDropItemInfo dropFragmentInfo, string name0, string name1, int selfTeamIndex, uint opponentIndex, bool isReplay = false)
         {
-            SetupForStart(fightInfo, dropInfo, name0, name1, selfTeamIndex);
+            SetupForStart(fightInfo, dropInfo, name0, name1, selfTeamIndex, GetType());
             _dropFragmentInfo = dropFragmentInfo;
             _opponentIndex = opponentIndex;
             _isReplay = isReplay;

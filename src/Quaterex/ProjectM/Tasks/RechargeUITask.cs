@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System;
 using Quaterex.ProjectM.Core;
-using Quaterex.ProjectM.Presentation;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Config;
 using UnityEngine;
 using Quaterex.ProjectM.CommonUtility;
-using Quaterex.ProjectM.Generic;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.SDK;
 

@@ -6,18 +6,9 @@ using Quaterex.ProjectM;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.LogicData;
-using Quaterex.ProjectM.Config.ConfProto;
-using Quaterex.ProjectM.Delegate;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.CacheData;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.CommonUtility;
-using Quaterex.ProjectM.Data;
-using Quaterex.ProjectM.Task;
-using Quaterex.ProjectM.Client;
-using Quaterex.ProjectM.UserData;
-using Quaterex.ProjectM.UI;
-using Quaterex.ProjectM.Coro;
 
 namespace Quaterex.ProjectM.Tasks
 {

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Lava;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
-using Quaterex.ProjectM.Resource;
 using SceneManager = Quaterex.ProjectM.Core.SceneManager;
 
 namespace Quaterex.ProjectM.Tasks

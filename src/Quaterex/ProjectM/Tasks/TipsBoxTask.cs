@@ -4,6 +4,15 @@ using Quaterex.ProjectM.Core;
 namespace Quaterex.ProjectM.Tasks
 {
     /// <summary>
+    /// Display options that callers give TipsBoxTask.Show under these names; the box looks the
+    /// same for all of them here.
+    /// </summary>
+    public enum TipsBoxType { Single, Corner }
+    public enum TipsType { Information }
+    public enum TipsStyle { Error }
+    public enum DialogBoxUIStyle { OnlyOk }
+
+    /// <summary>
     /// 弹框提示
     /// 将在一个固定的时间内提示
     /// </summary>
@@ -35,6 +44,30 @@ namespace Quaterex.ProjectM.Tasks
             _instance.tipsInfo = info;
             _instance.ShowUI(time);
         }
+        /// <summary>
+        /// More display options (see TipsBoxType).
+        /// </summary>
+        public enum TipsLevel { Fatal }
+        public enum BoxType { Ok, OnlyConfirmButton }
+        public enum TipsType { Reminder }
+        public enum EndTimeSelection { Medium }
+        public enum TipsLayerRoleType { NetworkTaskFail }
+        public enum AutomatismType { Force_Close }
+
+        /// <summary>
+        /// Shows with the default delay whatever display option (TipsBoxType, BoxType, ...) is given.
+        /// </summary>
+        public static void Show(string info, System.Enum option)
+        {
+            Show(info);
+        }
+
+        public static void Show(string info, float duration_s)
+        {
+            _instance.tipsInfo = info;
+            _instance.ShowUI(duration_s);
+        }
+
         public static void Hide()
         {
             _instance.HideUI();
@@ -84,7 +117,7 @@ namespace Quaterex.ProjectM.Tasks
         /// Does nothing until the prefab has loaded, so early tips are dropped. An empty text hides
         /// the box and then shows it again anyway.
         /// </summary>
-        private void ShowUI(int time = 0)
+        private void ShowUI(float time = 0)
         {
             if (_controller == null)
                 return;

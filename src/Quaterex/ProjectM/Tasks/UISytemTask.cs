@@ -6,7 +6,6 @@ using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.CommonUtility;
-using Quaterex.ProjectM.ClientDataCache;
 
 
 /// <summary>

@@ -339,6 +339,11 @@ namespace Quaterex.ProjectM.Tasks
 			_blockUIInput = false;
 		}
 
+		/// <summary>
+		/// Finds or creates the task's layer (_uiLayer) and subscribes the handler to its events.
+		/// </summary>
+		protected abstract void StartLoadLayerRes(ScreenLayerDelegate OnLayerLoadFinished);
+
 		protected abstract bool IsNeedReloadDynamicRes();
 
 		protected abstract bool IsNeedUpdateDynamicDataCache();

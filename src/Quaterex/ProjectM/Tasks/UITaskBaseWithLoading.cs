@@ -8,6 +8,12 @@ namespace Quaterex.ProjectM.Tasks
 		public UITaskBaseWithLoading(string name) : base(name)
 		{ }
 
+		/// <summary>
+		/// Named after the class.
+		/// </summary>
+		public UITaskBaseWithLoading() : base(null)
+		{ }
+
 		protected override bool OnStart()
 		{
 			UITaskManager.Instance.ShowLoading(true);

@@ -141,6 +141,28 @@ namespace Quaterex.ProjectM.Tasks
 			return newTask;
 		}
 
+		/// <summary>
+		/// StartUITask for a task class of this namespace given only by name.
+		/// </summary>
+		public Task StartUITask(string taskName, Action<Task> setupForLaunch)
+		{
+			CloseAllConfilctTask(taskName);
+
+			Task task;
+			if(_UITaskDict.TryGetValue(taskName, out task) && LaunchTask(task, setupForLaunch))
+			{
+				return task;
+			}
+
+			task = (Task)Activator.CreateInstance(GetType().Assembly.GetType(GetType().Namespace + "." + taskName, true));
+			if(!LaunchTask(task, setupForLaunch))
+			{
+				throw new System.Exception("fail to start task "+taskName);
+			}
+			_UITaskDict[taskName] = task;
+			return task;
+		}
+
 		public void PauseUITask(string taskName)
 		{
 			if(_UITaskDict.ContainsKey(taskName))
@@ -257,7 +279,7 @@ namespace Quaterex.ProjectM.Tasks
 		{
 			// onStop is subscribed only on the first start, so a resumed task is not subscribed
 			// twice.
-			if(task.state == TaskState.Uninitialized)
+			if(task.state == TaskState.Init)
 			{
 				Debug.Log("UITaskManager::LaunchTask start "+task.name);
 				if(setupForLaunch != null)

@@ -4,12 +4,10 @@ using Quaterex.ProjectM.BattleSimulater;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using System.Collections.Generic;
-using Quaterex.ProjectM.Net;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.BattleSimulater.FightActorNs;
 using Quaterex.ProjectM.BattleSimulater.Process;
-using Quaterex.ProjectM.UI;
 
 namespace Quaterex.ProjectM.Tasks
 {
@@ -553,7 +551,7 @@ namespace Quaterex.ProjectM.Tasks
         {
             // Only this guide type resumes the battle when its dialogue closes. For other types
             // the pause lasts until the player makes the prompted touch input.
-            if (this._guideUICtrl.currentGuideType == UserGuideBattleUIController.GuideType.KouDa)
+            if (this._guideUICtrl.currentGuideType == UserGuideBattleUIController.GuideType.Xiaoman)
             {
                 Time.timeScale = 1.5f;
                 this._isInUserGuideMode = false;

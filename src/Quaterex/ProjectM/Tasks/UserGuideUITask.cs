@@ -383,6 +383,14 @@ namespace Quaterex.ProjectM.Tasks
     /// </summary>
     class UserGuideReqNetTask : NetworkTransactionTask
     {
+        /// <summary>
+        /// Guide steps that the tasks report by themselves.
+        /// </summary>
+        public enum Step
+        {
+            ChangeName = 1,
+        }
+
         int _userGuideId;
 
         public UserGuideReqNetTask(int userGuideId)

@@ -1,0 +1,11 @@
+namespace Quaterex.ProjectM.Config
+{
+	/// <summary>
+	/// Cards an evolution step needs.
+	/// </summary>
+	public class CardEvolutionCostCard
+	{
+		public int CardId;
+		public uint Num;
+	}
+}

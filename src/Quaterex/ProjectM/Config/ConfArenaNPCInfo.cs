@@ -1,0 +1,10 @@
+namespace Quaterex.ProjectM.Config
+{
+	/// <summary>
+	/// Arena opponent standing at a rank.
+	/// </summary>
+	public class ConfArenaNPCInfo
+	{
+		public int Rank;
+	}
+}

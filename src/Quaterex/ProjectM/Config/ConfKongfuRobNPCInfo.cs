@@ -1,0 +1,10 @@
+namespace Quaterex.ProjectM.Config
+{
+	/// <summary>
+	/// Kongfu rob opponent.
+	/// </summary>
+	public class ConfKongfuRobNPCInfo
+	{
+		public int ID;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Quaterex.ProjectM.Config
+{
+	/// <summary>
+	/// Kongfu of an NPC.
+	/// </summary>
+	public class ConfNPCKongfuTemplate
+	{
+		public int ID;
+	}
+}

@@ -1,0 +1,11 @@
+namespace Quaterex.ProjectM.Config
+{
+	/// <summary>
+	/// A reward of a recharge event.
+	/// </summary>
+	public class ConfRechargeActiveRewardInfo
+	{
+		public int ID;
+		public int ActiveId;
+	}
+}

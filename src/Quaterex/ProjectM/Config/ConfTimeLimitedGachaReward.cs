@@ -1,0 +1,10 @@
+namespace Quaterex.ProjectM.Config
+{
+	/// <summary>
+	/// Reward of a rank in the time-limited gacha.
+	/// </summary>
+	public class ConfTimeLimitedGachaReward
+	{
+		public int Rank;
+	}
+}

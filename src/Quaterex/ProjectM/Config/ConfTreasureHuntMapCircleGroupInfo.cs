@@ -1,0 +1,10 @@
+namespace Quaterex.ProjectM.Config
+{
+	/// <summary>
+	/// A group of treasure hunt circles.
+	/// </summary>
+	public class ConfTreasureHuntMapCircleGroupInfo
+	{
+		public int ID;
+	}
+}

@@ -1,0 +1,11 @@
+namespace Quaterex.ProjectM.Config
+{
+	/// <summary>
+	/// Ids of special ConfMallRecharge rows.
+	/// </summary>
+	[System.Serializable]
+	public enum MallRechargeTypeId
+	{
+		MonthVIP = 1,
+	}
+}

@@ -1,0 +1,236 @@
+namespace Quaterex.ProjectM.Protocol
+{
+    /// <summary>
+    /// The message ids of the frames (Ice.LibClient.ProtoHelper), one per message class of the same name;
+    /// MonthVIPBonusAck carries MonthVIPBounusAck and TimeRewardNumberAck carries TimeRewardNumberNtf.
+    /// PersonRankAck and TestPVPFightEndAck have no message class: the client drops them.
+    /// </summary>
+    public static class MsgId
+    {
+        // Login
+        public const int LoginByAuthTokenReq = 1001;
+        public const int LoginByAuthTokenAck = 1002;
+        public const int LoginBySessionTokenReq = 1003;
+        public const int LoginBySessionTokenAck = 1004;
+        public const int ConfigDataMD5Ntf = 1005;
+        public const int ServerDataInconsistentNtf = 1006;
+        public const int LoginAnnouncementAck = 1007;
+        public const int PlayerAnnouncementNtf = 1008;
+        // Player
+        public const int PlayerInfoReq = 1101;
+        public const int PlayerInfoAck = 1102;
+        public const int PlayerInitEndNtf = 1103;
+        public const int PlayerExpNtf = 1104;
+        public const int PlayerStrengthEnergyNtf = 1105;
+        public const int PlayerMoneyInfoNtf = 1106;
+        public const int PlayerLegacyPointNtf = 1107;
+        public const int PlayerCurrencyInfoNtf = 1108;
+        public const int PlayerNameChangeReq = 1109;
+        public const int PlayerNameChangeAck = 1110;
+        public const int StrengthEnergySupplementReq = 1111;
+        public const int StrengthEnergySupplementAck = 1112;
+        public const int UserGuideReq = 1113;
+        public const int UserGuideAck = 1114;
+        public const int CouponExchangeReq = 1115;
+        public const int CouponExchangeAck = 1116;
+        public const int GalleryInfoReq = 1117;
+        public const int GalleryInfoAck = 1118;
+        // Card
+        public const int CardsListAck = 1201;
+        public const int CardFragmentsInfoAck = 1202;
+        public const int CardRemoveNtf = 1203;
+        public const int CardGetNtf = 1204;
+        public const int CardExpNtf = 1205;
+        public const int CardSellReq = 1206;
+        public const int CardSellAck = 1207;
+        public const int CardSetLockReq = 1208;
+        public const int CardSetLockAck = 1209;
+        public const int CardFragmentUpdateNtf = 1210;
+        public const int CardFragmentCombineReq = 1211;
+        public const int CardFragmentCombineAck = 1212;
+        public const int CardEnhanceReq = 1213;
+        public const int CardEnhanceAck = 1214;
+        public const int CardEvolutionReq = 1215;
+        public const int CardEvolutionAck = 1216;
+        public const int CardSacrificeReq = 1217;
+        public const int CardSacrificeAck = 1218;
+        public const int CardRebornReq = 1219;
+        public const int CardRebornAck = 1220;
+        public const int CardOverFlyReq = 1221;
+        public const int CardOverFlyAck = 1222;
+        public const int CardBattleTeamInfoAck = 1223;
+        public const int BattleTeamChangeCardReq = 1224;
+        public const int BattleTeamChangeAck = 1225;
+        public const int CardEmbattleReq = 1226;
+        public const int CardEmbattleAck = 1227;
+        // Equip
+        public const int EquipListAck = 1301;
+        public const int EquipFragmentListAck = 1302;
+        public const int EquipFragmentUpdateNtf = 1303;
+        public const int EquipFragmentCombineReq = 1304;
+        public const int EquipFragmentCombineAck = 1305;
+        public const int EquipDecomposeReq = 1306;
+        public const int EquipDecomposeAck = 1307;
+        public const int EquipSetReq = 1308;
+        public const int EquipSetAck = 1309;
+        public const int EquipSellReq = 1310;
+        public const int EquipSellAck = 1311;
+        public const int EquipUnSetReq = 1312;
+        public const int EquipUnSetAck = 1313;
+        public const int EquipRemoveNtf = 1314;
+        public const int EquipGetNtf = 1315;
+        public const int EquipEnhanceReq = 1316;
+        public const int EquipEnhanceAck = 1317;
+        public const int EquipReformReq = 1318;
+        public const int EquipReformAck = 1319;
+        public const int EquipReformSaveResultReq = 1320;
+        public const int EquipReformSaveResultAck = 1321;
+        public const int AutoEquipReq = 1322;
+        public const int AutoEquipAck = 1323;
+        // Kongfu
+        public const int KongfuListAck = 1401;
+        public const int KongfuFragmentListReq = 1402;
+        public const int KongfuFragmentListAck = 1403;
+        public const int KongfuFragmentUpdateNtf = 1404;
+        public const int KongfuFragmentCombineReq = 1405;
+        public const int KongfuFragmentCombineAck = 1406;
+        public const int KongfuSetReq = 1407;
+        public const int KongfuSetAck = 1408;
+        public const int KongfuUnSetReq = 1409;
+        public const int KongfuUnSetAck = 1410;
+        public const int KongfuRemoveNtf = 1411;
+        public const int KongfuGetNtf = 1412;
+        public const int KongfuEnhanceReq = 1413;
+        public const int KongfuEnhanceAck = 1414;
+        public const int KongfuReformReq = 1415;
+        public const int KongfuReformAck = 1416;
+        public const int KongfuDecomposeReq = 1417;
+        public const int KongfuDecomposeAck = 1418;
+        // Item
+        public const int ItemUpdateNtf = 1501;
+        public const int ItemUseReq = 1502;
+        public const int ItemUseAck = 1503;
+        // Instance
+        public const int InstanceInfoAck = 1601;
+        public const int InstanceChestRewardReq = 1602;
+        public const int InstanceChestRewardAck = 1603;
+        public const int InstanceChallengeRefreshReq = 1604;
+        public const int InstanceChallengeRefreshAck = 1605;
+        public const int InstanceSweepReq = 1606;
+        public const int InstanceSeepAck = 1607;
+        public const int PVECommonFightStartReq = 1608;
+        public const int PVECommonFightResultVerifyReq = 1609;
+        public const int PVECommonFightResultVerifyAck = 1610;
+        public const int PVEActiveFightResultVerifyReq = 1611;
+        public const int PVEActiveFightResultVerifyAck = 1612;
+        public const int JuxianzhuangActiveInfoReq = 1613;
+        public const int JuxianzhuangActiveInfoAck = 1614;
+        public const int JuxianzhuangFightResultVerifyReq = 1615;
+        public const int JuxianzhuangFightResultVerifyAck = 1616;
+        public const int JuxianzhuangChallengeNumRefreshReq = 1617;
+        public const int JuxianzhuangChallengeNumRefreshAck = 1618;
+        public const int JuxianzhuangSweepReq = 1619;
+        public const int JuxianzhuangSweepAck = 1620;
+        public const int ActiveInstanceInfoReq = 1621;
+        public const int ActiveInstanceInfoAck = 1622;
+        // Pvp
+        public const int PVPDemoFightStartReq = 1701;
+        public const int PVPFightResultNtf = 1702;
+        public const int PVPFightChooseDropItemReq = 1703;
+        public const int PVPFightNewRecordNtf = 1704;
+        public const int PVPRecordListReq = 1705;
+        public const int PVPRecordListAck = 1706;
+        public const int PVPRecordReplayReq = 1707;
+        public const int PVPRecordReplayAck = 1708;
+        public const int ArenaInfoReq = 1709;
+        public const int ArenaInfoAck = 1710;
+        public const int ArenaPVPFightReq = 1711;
+        public const int ArenaPVPFightAck = 1712;
+        public const int ArenaChallengeNumRefreshReq = 1713;
+        public const int ArenaChallengeNumRefreshAck = 1714;
+        public const int ArenaTopRankReq = 1715;
+        public const int ArenaTopRankAck = 1716;
+        public const int KongfuRobPlayerListReq = 1717;
+        public const int KongfuRobPlayerListAck = 1718;
+        public const int KongfuRobRefreshReq = 1719;
+        public const int KongfuRobAvoidingFightReq = 1720;
+        public const int KongfuRobAvoidingFightAck = 1721;
+        public const int KongfuRobWinningStreakBonusReq = 1722;
+        public const int KongfuRobWinningStreakBonusAck = 1723;
+        public const int KognfuRobPVPFightReq = 1724;
+        public const int KognfuRobPVPFightAck = 1725;
+        public const int TestPVPFightEndAck = 1726;
+        // Mail
+        public const int MailBriefListReq = 1801;
+        public const int MailBriefListAck = 1802;
+        public const int MailDetailInfoReq = 1803;
+        public const int MailDetailInfoAck = 1804;
+        public const int MailAttachmentReq = 1805;
+        public const int MailAttachmentAck = 1806;
+        public const int NewMailReceiveNtf = 1807;
+        // DailyTask
+        public const int DailyTaskInfoReq = 1901;
+        public const int DailyTaskInfoAck = 1902;
+        public const int DailyTaskSingleRewardReq = 1903;
+        public const int DailyTaskSingleRewardAck = 1904;
+        public const int DailyTaskBonusBoxReq = 1905;
+        public const int DailyTaskBonusBoxAck = 1906;
+        public const int PlayerSignInfoReq = 1907;
+        public const int PlayerSignInfoAck = 1908;
+        public const int PlayerSignInRewardReq = 1909;
+        public const int PlayerSignInRewardAck = 1910;
+        public const int TimeRewardNumberAck = 1911;
+        public const int TimeRewardReq = 1912;
+        public const int TimeRewardAck = 1913;
+        // Activity
+        public const int MesshallInfoReq = 2001;
+        public const int MesshallInfoAck = 2002;
+        public const int MesshallMealReq = 2003;
+        public const int MesshallMealAck = 2004;
+        public const int MonthVIPInfoReq = 2005;
+        public const int MonthVIPInfoAck = 2006;
+        public const int MonthVIPBounusReq = 2007;
+        public const int MonthVIPBonusAck = 2008;
+        public const int PlayerLevelProfitInfoReq = 2009;
+        public const int PlayerLevelProfitInfoAck = 2010;
+        public const int PlayerLevelProfitGetReq = 2011;
+        public const int PlayerLevelProfitGetAck = 2012;
+        public const int TreasureHuntBriefInfoReq = 2013;
+        public const int TreasureHuntBriefInfoAck = 2014;
+        public const int TreasureHuntDetailInfoReq = 2015;
+        public const int TreasureHuntDetailInfoAck = 2016;
+        public const int TreasureHuntStepMoveReq = 2017;
+        public const int TreasureHuntStepMoveAck = 2018;
+        public const int TreasureHuntItemListReq = 2019;
+        public const int TreasureHuntItemListAck = 2020;
+        public const int RechargeActiveInfoReq = 2021;
+        public const int RechargeActiveInfoAck = 2022;
+        public const int RechargeActiveGiftBoxOpenReq = 2023;
+        public const int RechargeActiveGiftBoxOpenAck = 2024;
+        public const int TimeLimitedGachaInfoReq = 2025;
+        public const int TimeLimitedGachaInfoAck = 2026;
+        public const int TimeLimitedGachaReq = 2027;
+        public const int TimeLimitedGachaAck = 2028;
+        public const int TimeLimitedScoreRewardReq = 2029;
+        public const int TimeLimitedScoreRewardAck = 2030;
+        public const int PersonRankAck = 2031;
+        // Store
+        public const int ShopListReq = 2101;
+        public const int MallGachaAck = 2102;
+        public const int MallRechargeReq = 2103;
+        public const int MallRechargeAck = 2104;
+        public const int MallRechargeOrderSerialReq = 2105;
+        public const int MallRechargeOrderSerialAck = 2106;
+        public const int ShopListAck = 2107;
+        public const int ShopExchangeReq = 2108;
+        public const int ShopExchangeAck = 2109;
+        public const int ShopMysteryRefreshReq = 2110;
+        public const int MallItemListReq = 2111;
+        public const int MallItemListAck = 2112;
+        public const int MallItemPurchaseReq = 2113;
+        public const int MallItemPurchaseAck = 2114;
+        public const int MallInfoReq = 2115;
+        public const int MallInfoAck = 2116;
+        public const int MallGachaReq = 2117;
+    }
+}

@@ -10,7 +10,7 @@ namespace ProjectM.Server
     /// <summary>
     /// The player's state, held as the protocol messages carry it. Instance ids are unique across kinds.
     /// </summary>
-    public class Account
+    public partial class Account
     {
         public string Name;
         public int Level;

@@ -2,6 +2,7 @@ using UnityEngine;
 using Quaterex.ProjectM.ConfigDataLoader;
 using Quaterex.ProjectM.LibClient;
 using Quaterex.ProjectM.Protocol;
+using Quaterex.ProjectM.SDK;
 
 namespace Quaterex.ProjectM.Core
 {
@@ -32,6 +33,10 @@ namespace Quaterex.ProjectM.Core
 			GameObject go = new GameObject("GameClient");
 			Object.DontDestroyOnLoad(go);
 			go.AddComponent<GameClientBehaviour>();
+			if (preferences.WorkWithPlatformSDK)
+			{
+				SDKManager.instance.StartInit(SDKManager.instance.FindSDKProvider());
+			}
 		}
 
 		/// <summary>

@@ -33,7 +33,7 @@ namespace Quaterex.ProjectM.Core
 			GameObject go = new GameObject("GameClient");
 			Object.DontDestroyOnLoad(go);
 			go.AddComponent<GameClientBehaviour>();
-			if (preferences.WorkWithPlatformSDK)
+			if (preferences != null && preferences.WorkWithPlatformSDK)
 			{
 				SDKManager.instance.StartInit(SDKManager.instance.FindSDKProvider());
 			}

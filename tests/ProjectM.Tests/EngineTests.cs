@@ -2,15 +2,33 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 namespace ProjectM.Tests
 {
-    /// <summary>The engine stand-in keeps one scene and one clock, so its tests run alone.</summary>
+    /// <summary>
+    /// The engine stand-in keeps one scene and one clock, and GameClient and the task manager are process-wide, so the tests that use them run
+    /// one at a time, with the engine pointed at the game's assets (src/Assets) as the start does.
+    /// </summary>
     [CollectionDefinition("Engine", DisableParallelization = true)]
-    public class EngineCollection { }
+    public class EngineCollection : ICollectionFixture<GameAssets> { }
+
+    public class GameAssets
+    {
+        /// <summary>
+        /// The server stand-in's build records where src/Assets is.
+        /// </summary>
+        public static readonly string Path = typeof(ProjectM.Server.GameServer).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
+            .Cast<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "AssetsPath").Value;
+
+        public GameAssets()
+        {
+            EngineHost.Initialize(Path);
+        }
+    }
 
     [Collection("Engine")]
     public class EngineTests

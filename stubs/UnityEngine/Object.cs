@@ -193,6 +193,9 @@ namespace UnityEngine
         /// <summary>Adds the component; it wakes up (Awake, OnEnable) at once if the object is active in the scene.</summary>
         public Component AddComponent(Type type)
         {
+            // Components that the type requires come first, as the engine adds them.
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             c.Sync();

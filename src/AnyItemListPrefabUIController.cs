@@ -101,6 +101,8 @@ public class AnyItemListPrefabUIController : UIControllerBase
         {
             var item = CreateItem(DataItemList[i]);
             item.Index = i;
+            // Rows are named by position, so each can be told apart (and the grid keeps their order).
+            item.gameObject.name = string.Format("Item{0:D3}", i);
             _itemList.Add(item);
             if ((i + 1) % ItemsPerFrame == 0)
             {

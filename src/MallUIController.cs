@@ -101,6 +101,7 @@ public class MallUIController : UIControllerBase
     [AutoBind("SuperRareGachaRoot")]
     public MallGachaRootUIController SuperRareGachaRootCtrl;
 
+    [AutoBind("Assets/ArtistAssets/Prefabs/UI/GachaCutSceneUI.prefab", BindRange.InProject)]
     [UnbindDependence]
     public GameObject GachaCutSceneUIPrefab;
     public MallUICutSceneController CutSceneCtrl;

@@ -65,6 +65,10 @@ public class PveInstanceLevelsUIController : UIControllerBase
     private void Awake()
     {
         LevelItemSource.gameObject.SetActive(false);
+        // The item template shows no stars: SetStarCount lights one to three of them.
+        LevelItemSource.Star0.SetActive(false);
+        LevelItemSource.Star1.SetActive(false);
+        LevelItemSource.Star2.SetActive(false);
         NewSign.gameObject.SetActive(false);
         UIEventListener.Get(ReturnButton.gameObject).onClick += go => Raise(EventOnReturnButtonClick);
         UIEventListener.Get(MainSceneButton.gameObject).onClick += go => Raise(EventOnMainSceneButtonClick);

@@ -35,6 +35,11 @@ public class PveInstanceUIController : UIControllerBase
 
     private void Awake()
     {
+        // The item's clickable chapter widgets, which the art lists on the item template.
+        if (ItemSource.ChapterButtons == null)
+        {
+            ItemSource.ChapterButtons = new UIWidget[] { ItemSource.ChapterSprite, ItemSource.ChapterSpriteLock };
+        }
         ItemSource.gameObject.SetActive(false);
         DropItemSource.gameObject.SetActive(false);
         Arrow.gameObject.SetActive(false);

@@ -108,7 +108,7 @@ public class UIControllerBase : MonoBehaviour
 
     /// <summary>
     /// Binds target's [AutoBind] fields (see AutoBindAttribute), then follows each bound component
-    /// that is not a controller (controllers bind in their own OnValidate) and whose field is not
+    /// (or component of a bound object) that is not a controller (controllers bind in their own OnValidate) and whose field is not
     /// [UnbindDependence]. An object that is missing or lacks the field's component leaves the
     /// field null, logged unless not required.
     /// </summary>
@@ -164,9 +164,17 @@ public class UIControllerBase : MonoBehaviour
                 {
                     go.SetActive(attr.initState == AutoBindAttribute.InitState.Active);
                 }
-                if (value is MonoBehaviour && !(value is UIControllerBase) && !field.IsDefined(typeof(UnbindDependenceAttribute), false))
+                if (field.IsDefined(typeof(UnbindDependenceAttribute), false))
                 {
-                    BindFields((MonoBehaviour)value);
+                    continue;
+                }
+                // A bound object (e.g. a row template) has its components followed the same way.
+                foreach (MonoBehaviour m in value is GameObject ? go.GetComponents<MonoBehaviour>() : new[] { value as MonoBehaviour })
+                {
+                    if (m != null && !(m is UIControllerBase))
+                    {
+                        BindFields(m);
+                    }
                 }
             }
         }

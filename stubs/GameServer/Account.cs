@@ -40,6 +40,10 @@ namespace ProjectM.Server
         public readonly SortedDictionary<int, int> Items = new SortedDictionary<int, int>();
         public readonly SortedDictionary<int, uint> CardFragments = new SortedDictionary<int, uint>();
         public readonly SortedDictionary<int, uint> EquipFragments = new SortedDictionary<int, uint>();
+        /// <summary>
+        /// CurrencyType (card soul, arena credit) to amount.
+        /// </summary>
+        public readonly SortedDictionary<int, int> Currency = new SortedDictionary<int, int>();
         public readonly List<TeamSlot> Team = new List<TeamSlot>();
         /// <summary>
         /// Instance progress; empty for a new player.
@@ -54,9 +58,10 @@ namespace ProjectM.Server
         }
 
         /// <summary>
-        /// A new level-1 player with full strength and energy, one of every card, equipment and
-        /// kongfu in the tables, a few items and fragments, and the opened team slots filled with
-        /// the first cards, the first of them wearing the first equipment and kongfu.
+        /// A new level-1 player with full strength and energy, one of every card below five stars
+        /// (those come from rewards only), equipment and kongfu in the tables, a few items and
+        /// fragments, and the opened team slots filled with the first cards, the first of them
+        /// wearing the first equipment and kongfu.
         /// </summary>
         public static Account Create(ServerConfigDataLoader conf)
         {
@@ -66,14 +71,18 @@ namespace ProjectM.Server
             a.Level = 1;
             a.GameMoney = 10000;
             a.GoldMoney = 500;
+            a.Currency[(int)CurrencyType.CardSoul] = 1000;
+            a.Currency[(int)CurrencyType.ArenaCredit] = 1000;
             a.Strength = conf.Const(ConfigableConstId.PlayerStrengthMax);
             a.Energy = conf.Const(ConfigableConstId.PlayerEnergyMax);
             a.StrengthIncTime = a.EnergyIncTime = DateTime.Now;
-            foreach (ConfCardInfo c in conf.All<ConfCardInfo>())
+            a.SeedMails(conf, DateTime.Now);
+            foreach (ConfCardInfo c in conf.All<ConfCardInfo>().FindAll(x => x.Star < 5))
             {
                 a.Cards.Add(new ProCardInfo { InstanceId = a.NewInstanceId(), CardId = c.CardId, Level = 1 });
                 a.CardFragments[c.CardId] = 5;
             }
+            a.SeedSpareCards();
             foreach (ConfEquip e in conf.All<ConfEquip>())
             {
                 a.Equips.Add(new ProEquipInfo { InstanceId = a.NewInstanceId(), EquipId = e.ID, ReformInfo = new ProEquipReformPropertyInfo() });
@@ -82,6 +91,7 @@ namespace ProjectM.Server
             foreach (ConfKongfu k in conf.All<ConfKongfu>())
             {
                 a.Kongfus.Add(new ProKongfuInfo { InstanceId = a.NewInstanceId(), KongfuId = k.ID, EnhanceLevel = 1 });
+                Array.Fill(a.KongfuFragments[k.ID] = new int[k.FragmentCount], 1);
             }
             foreach (ConfItem i in conf.All<ConfItem>())
             {

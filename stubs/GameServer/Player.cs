@@ -35,6 +35,9 @@ namespace ProjectM.Server
                 ServerDNName = "127.0.0.1:" + Port,
             });
             s.Send(StrengthEnergyNtf(now));
+            var currency = new PlayerCurrencyInfoNtf();
+            currency.Currency.AddRange(a.Currency.Select(kv => new ProCurrencyInfo { Type = kv.Key, Value = kv.Value }));
+            s.Send(currency);
             var items = new ItemUpdateNtf { Type = 1 };
             items.ItemList.AddRange(a.Items.Select(kv => new ProItemInfo { ItemId = kv.Key, ItemNum = (uint)kv.Value }));
             s.Send(items);
@@ -47,6 +50,7 @@ namespace ProjectM.Server
             var kongfus = new KongfuListAck();
             kongfus.Kongfu.AddRange(a.Kongfus);
             s.Send(kongfus);
+            s.Send(KongfuFragmentList());
             var cards = new CardsListAck();
             cards.Cards.AddRange(a.Cards);
             s.Send(cards);
@@ -57,6 +61,11 @@ namespace ProjectM.Server
             var instances = new InstanceInfoAck();
             instances.Chapters.AddRange(a.Chapters);
             s.Send(instances);
+            s.Send(LoginAnnouncements());
+            s.Send(OnlineAnnouncement());
+            SendMailNotice(s);
+            SendDailyInfo(s);
+            s.Send(MallInfo());
             s.Send(new PlayerInitEndNtf());
         }
 

@@ -65,6 +65,7 @@ namespace ProjectM.Server
             {
                 ArraySegment<byte> frame = ProtoHelper.EncodeMessage(msg, ProtoProvider.Instance);
                 _socket.Send(frame.Array, frame.Offset, frame.Count, SocketFlags.None);
+                _server.Sent(this, msg);
             }
             catch (Exception e)
             {

@@ -6,5 +6,9 @@ namespace Quaterex.ProjectM.Config
 	public class ConfArenaHighestRankReward
 	{
 		public int Rank;
+		/// <summary>
+		/// Gold for each best rank newly reached in this band (the ranks after the previous row's, up to Rank).
+		/// </summary>
+		public int GoldMoney;
 	}
 }

@@ -6,5 +6,6 @@ namespace Quaterex.ProjectM.Config
 	public class ConfArenaNPCInfo
 	{
 		public int Rank;
+		public int NPCTemplateId;
 	}
 }

@@ -6,5 +6,10 @@ namespace Quaterex.ProjectM.Config
 	public class ConfKongfuRobNPCInfo
 	{
 		public int ID;
+		public int NPCTemplateId;
+		/// <summary>
+		/// Percent chance that a won fight takes the fragment.
+		/// </summary>
+		public int RobProbability;
 	}
 }

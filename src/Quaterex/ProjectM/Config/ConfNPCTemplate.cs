@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Quaterex.ProjectM.Config
 {
 	/// <summary>
@@ -6,5 +8,14 @@ namespace Quaterex.ProjectM.Config
 	public class ConfNPCTemplate
 	{
 		public int ID;
+		public string Name;
+		/// <summary>
+		/// The NPC's level, also the level of its cards.
+		/// </summary>
+		public int Level;
+		/// <summary>
+		/// The cards in team slot order.
+		/// </summary>
+		public List<int> CardIdList = new List<int>();
 	}
 }

@@ -8,5 +8,8 @@ namespace Quaterex.ProjectM.Config
 		public int ID;
 		public int Level;
 		public int Weight;
+		public ItemType Type;
+		public int ItemId;
+		public uint Num;
 	}
 }

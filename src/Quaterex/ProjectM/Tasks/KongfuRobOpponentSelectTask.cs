@@ -15,6 +15,19 @@ namespace Quaterex.ProjectM.Tasks
     /// </summary>
     public class KongfuRobOpponentSelectTask : UITaskBaseWithLoading
     {
+        /// <summary>
+        /// The three winning-streak boxes: ConfStaticBox id and the wins each needs.
+        /// </summary>
+        public KongfuRobOpponentSelectTask() : base(typeof(KongfuRobOpponentSelectTask).Name)
+        {
+            _boxState = new List<byte> { 0, 0, 0 };
+            _boxIdAndWinCountList = new List<KeyValuePair<int, int>>
+            {
+                new KeyValuePair<int, int>(801, 1), new KeyValuePair<int, int>(802, 2), new KeyValuePair<int, int>(803, 3)
+            };
+            _playerCardSpriteDic = new Dictionary<uint, List<string>>();
+        }
+
         private event Action eventOnUserGuideEnd;
 
         private KongfuOpponentSelectUIController _baseController

@@ -803,7 +803,7 @@ namespace Quaterex.ProjectM.Tasks
                     string name0 = (_team == 0 || _team == 2) ? _selfName : _enemyName;                   
                     string name1 = (_team == 0 || _team == 2) ? _enemyName : _selfName;
                     DeInt selfTeam = (_team == 0 || _team == 2) ? 0 : 1;
-                    UITaskManager.Instance.StartUITask<PvpBattleKongfuRobTask>(typeof(PvpBattleTask).Name, (battleTask) =>
+                    UITaskManager.Instance.StartUITask<PvpBattleKongfuRobTask>(typeof(PvpBattleKongfuRobTask).Name, (battleTask) =>
                     {
                         // Replays carry no drop or fragment data and opponent index 0, and are
                         // flagged as replays.

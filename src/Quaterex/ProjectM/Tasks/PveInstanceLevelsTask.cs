@@ -390,6 +390,11 @@ namespace Quaterex.ProjectM.Tasks
             }
         }
 
+        protected override bool CheckLoadResComplete()
+        {
+            return base.CheckLoadResComplete() && _pveInstanceUnlockTipsLayer.isLoaded;
+        }
+
         /// <summary>
         /// Always reloading dynamic resources means a resume picks up any change to drop icons or
         /// level pictures.

@@ -6,8 +6,9 @@ using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 
 /// <summary>
-/// Battle team formation panel: the fighting cards and the grid each stands on, read from the
-/// player's battle team each time the panel shows.
+/// Battle team formation panel: the 3x3 formation cells (CellXY, X 0 = front column) with the
+/// fighting card standing on each. A click on a card's cell picks the card up, a click on another
+/// cell puts it there, swapping with the card standing there.
 /// </summary>
 public class BattleTeamFormationUIController : UIControllerBase
 {
@@ -15,6 +16,21 @@ public class BattleTeamFormationUIController : UIControllerBase
 
     [AutoBind("./CloseButton")]
     public UIButton CloseButton;
+    [AutoBind] public BattleTeamFormationCellUIController Cell00;
+    [AutoBind] public BattleTeamFormationCellUIController Cell01;
+    [AutoBind] public BattleTeamFormationCellUIController Cell02;
+    [AutoBind] public BattleTeamFormationCellUIController Cell10;
+    [AutoBind] public BattleTeamFormationCellUIController Cell11;
+    [AutoBind] public BattleTeamFormationCellUIController Cell12;
+    [AutoBind] public BattleTeamFormationCellUIController Cell20;
+    [AutoBind] public BattleTeamFormationCellUIController Cell21;
+    [AutoBind] public BattleTeamFormationCellUIController Cell22;
+
+    private BattleTeamFormationCellUIController[] _cells;
+    private List<ClientCardInfo> _cards = new List<ClientCardInfo>();
+    private List<Vector2D> _grids = new List<Vector2D>();
+    private Dictionary<string, SpriteInfo> _spriteDict;
+    private int _picked = -1;
 
     private void Awake()
     {
@@ -25,28 +41,66 @@ public class BattleTeamFormationUIController : UIControllerBase
                 EventOnCloseButtonClick();
             }
         };
+        _cells = new[] { Cell00, Cell01, Cell02, Cell10, Cell11, Cell12, Cell20, Cell21, Cell22 };
+        for (int i = 0; i < _cells.Length; i++)
+        {
+            _cells[i].SetGrid(new Vector2D(i / 3, i % 3));
+            _cells[i].EventOnClick += OnCellClick;
+        }
     }
 
-    private List<ClientCardInfo> _cards = new List<ClientCardInfo>();
-    private List<Vector2D> _grids = new List<Vector2D>();
-
-    private void OnEnable()
+    /// <summary>
+    /// Shows the team's fighting cards (slot below BattleTeamFightingCount) on their grids, in
+    /// fighting order as PlayerContext keeps them; <paramref name="spriteDict"/> holds their icons.
+    /// </summary>
+    public void SetFormation(List<ClientCardInfo> team, List<Vector2D> grids, Dictionary<string, SpriteInfo> spriteDict)
     {
-        var playerContext = GameClient.instance.playerContext;
         _cards.Clear();
         _grids.Clear();
-        if (playerContext == null)
-        {
-            return;
-        }
-        foreach (var card in playerContext.battleTeamCardList)
+        foreach (var card in team)
         {
             if (card.BattleTeamSlotIndex < ConstDefine.BattleTeamFightingCount)
             {
+                _grids.Add(grids[_cards.Count]);
                 _cards.Add(card);
             }
         }
-        _grids.AddRange(playerContext.battleTeamGridList);
+        _spriteDict = spriteDict;
+        _picked = -1;
+        Refresh();
+    }
+
+    private void OnCellClick(BattleTeamFormationCellUIController cell)
+    {
+        int i = _grids.IndexOf(cell.Grid);
+        if (_picked < 0)
+        {
+            _picked = i;
+        }
+        else
+        {
+            if (i >= 0)
+            {
+                _grids[i] = _grids[_picked];
+            }
+            _grids[_picked] = cell.Grid;
+            _picked = -1;
+        }
+        Refresh();
+    }
+
+    private void Refresh()
+    {
+        foreach (var cell in _cells)
+        {
+            int i = _grids.IndexOf(cell.Grid);
+            SpriteInfo sprite = null;
+            if (i >= 0 && _spriteDict != null)
+            {
+                _spriteDict.TryGetValue(_cards[i].confCardPictureInfo.IconRes, out sprite);
+            }
+            cell.SetCard(i < 0 ? null : _cards[i], sprite, i >= 0 && i == _picked);
+        }
     }
 
     /// <summary>

@@ -51,6 +51,8 @@ public class DemoPvpBattleUIController : PveBattleUIController {
             TweenAlpha tween = demoEndHintObj.transform.GetChild(i).gameObject.GetComponent<TweenAlpha>();
             tween.enabled = true;
             tween.ResetToBeginning();
+            if (i == demoEndHintObj.transform.childCount - 1)
+                EventDelegate.Set(tween.onFinished, OnLastHintWordTweenFinished);
         }
     }
 
@@ -58,11 +60,24 @@ public class DemoPvpBattleUIController : PveBattleUIController {
     public void ShowWhiteMask()
     {
 		NGUITools.SetActive(whiteMaskObject, true);
+		PlayMaskFade(whiteMaskObject, OnWhiteMaskFadeInFinished);
     }
 
 	public void ShowBlackMask()
 	{
 		NGUITools.SetActive(blackMask, true);
+		PlayMaskFade(blackMask, OnWhiteMaskFadeOutFinished);
+	}
+
+	/// <summary>
+	/// Plays the mask's fade and hands its end on to the next step of the ending.
+	/// </summary>
+	void PlayMaskFade(GameObject mask, EventDelegate.Callback onFinished)
+	{
+		TweenAlpha fade = mask.GetComponent<TweenAlpha>();
+		fade.enabled = true;
+		fade.ResetToBeginning();
+		EventDelegate.Set(fade.onFinished, onFinished);
 	}
 	
 	public void OnWhiteMaskFadeInFinished()

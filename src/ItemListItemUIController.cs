@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Quaterex.ProjectM.ClientLogicData;
+using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 
 /// <summary>
@@ -23,6 +24,7 @@ public class ItemListItemUIController : AnyItemListItemUIControllerBase
     public event Action<ItemListItemUIController> EventOnUseButtonClick;
 
     private Dictionary<string, SpriteInfo> _spriteDict;
+    private bool _useButtonShown;
 
     private void Awake()
     {
@@ -38,7 +40,7 @@ public class ItemListItemUIController : AnyItemListItemUIControllerBase
     public void Init(Dictionary<string, SpriteInfo> spriteDict, string buttonName)
     {
         _spriteDict = spriteDict;
-        ItemUseButton.gameObject.SetActive(ItemUseButton.name == buttonName);
+        _useButtonShown = ItemUseButton.name == buttonName;
     }
 
     public void UpdateWithItem(ClientItemInfo item)
@@ -52,6 +54,8 @@ public class ItemListItemUIController : AnyItemListItemUIControllerBase
         }
         NameLabel.text = item.confItem.Name;
         CountLabel.text = item.Count.ToString();
+        // Items without a use function (materials) get no use button.
+        ItemUseButton.gameObject.SetActive(_useButtonShown && item.confItem.UseFunId != ItemUseFunctionType.None);
     }
 
     public override void ClearContext()

@@ -140,6 +140,7 @@ public class KongfuEnhanceUIController : UIControllerBase
         for (int i = 0; i < kongfuList.Count; i++)
         {
             var go = NGUITools.AddChild(SelectionGrid.gameObject, SelectionItemSource.gameObject);
+            go.name = string.Format("Item{0:D3}", i);
             go.SetActive(true);
             var item = go.GetComponent<KongfuEnhanceSelectionListItemController>();
             item.SetKongfu(kongfuList[i], i < sprites.Count ? sprites[i] : null);

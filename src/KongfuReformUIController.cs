@@ -61,6 +61,7 @@ public class KongfuReformUIController : UIControllerBase
         for (int i = 0; i < typeAndIds.Count; i++)
         {
             var go = NGUITools.AddChild(NeedItemGrid.gameObject, NeedItemSource.gameObject);
+            go.name = string.Format("Item{0:D3}", i);
             go.SetActive(true);
             var item = go.GetComponent<KongfuReformNeedItemController>();
             item.SetNeedItem(sprites[i], needAndOwnCounts[i].Key, needAndOwnCounts[i].Value, typeAndIds[i].Key, typeAndIds[i].Value);

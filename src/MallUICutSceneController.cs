@@ -116,7 +116,7 @@ public class MallUICutSceneController : UIControllerBase
     }
 
     /// <summary>
-    /// Shows the ten cards drawn; each picture is looked up by its card's long picture path.
+    /// Shows the ten cards drawn, each with its normal picture from the atlas loaded for that path.
     /// </summary>
     public void InitGachaCutScene(List<ClientCardInfo> cardInfoList, Dictionary<string, SpriteInfo> spriteInfoDic)
     {
@@ -133,9 +133,11 @@ public class MallUICutSceneController : UIControllerBase
         {
             var go = NGUITools.AddChild(TenGetGrid.gameObject, TenGetCardSource.gameObject);
             go.SetActive(true);
-            SpriteInfo sprite;
-            spriteInfoDic.TryGetValue(card.confCardPictureInfo.LongPicRes, out sprite);
-            SetSprite(go.GetComponent<UISprite>(), sprite);
+            var picture = new SpriteInfo(card.confCardPictureInfo.NormalPicRes);
+            SpriteInfo loaded;
+            spriteInfoDic.TryGetValue(picture.atlasPath, out loaded);
+            picture.atlas = loaded != null ? loaded.atlas : null;
+            SetSprite(go.GetComponent<UISprite>(), picture);
             _tenGetCards.Add(go);
         }
         TenGetGrid.repositionNow = true;

@@ -108,9 +108,9 @@ public class UIControllerBase : MonoBehaviour
 
     /// <summary>
     /// Binds target's [AutoBind] fields (see AutoBindAttribute), then follows each bound component
-    /// (or component of a bound object) that is not a controller (controllers bind in their own OnValidate) and whose field is not
-    /// [UnbindDependence]. An object that is missing or lacks the field's component leaves the
-    /// field null, logged unless not required.
+    /// (or component of a bound object) that is not a controller (controllers bind in their own
+    /// OnValidate) and whose field is not [UnbindDependence]. An object that is missing or lacks
+    /// the field's component leaves the field null, logged unless not required.
     /// </summary>
     static void BindFields(MonoBehaviour target)
     {

@@ -58,7 +58,8 @@ namespace ProjectM.Server
         }
 
         /// <summary>
-        /// A new level-1 player with full strength and energy, one of every card below five stars
+        /// A new level-1 player with full strength and energy, legacy points to enhance cards, one of
+        /// every card below five stars
         /// (those come from rewards only), equipment and kongfu in the tables, a few items and
         /// fragments, and the opened team slots filled with the first cards, the first of them
         /// wearing the first equipment and kongfu.
@@ -71,6 +72,7 @@ namespace ProjectM.Server
             a.Level = 1;
             a.GameMoney = 10000;
             a.GoldMoney = 500;
+            a.LegacyPoint = 2000;
             a.Currency[(int)CurrencyType.CardSoul] = 1000;
             a.Currency[(int)CurrencyType.ArenaCredit] = 1000;
             a.Strength = conf.Const(ConfigableConstId.PlayerStrengthMax);

@@ -158,7 +158,7 @@ namespace ProjectM.Server
         /// </summary>
         static int ReformCap(ConfEquipReformTemplate t, uint level, EquipReformPropertyId id)
         {
-            int n = (int)level / Math.Max(1, t.GrowupInterval);
+            int n = (int)level / t.GrowupInterval;
             switch (id)
             {
                 case EquipReformPropertyId.HP: return t.HPMaxInit + t.HPMaxGrows * n;
@@ -179,7 +179,7 @@ namespace ProjectM.Server
         {
             ProEquipInfo equip = Account.Equips.FirstOrDefault(e => e.InstanceId == req.EquipInsId);
             ConfEquipReformTemplate template = equip == null ? null : Config.GetEquipReformTemplate(Config.GetEquipInfo(equip.EquipId).ReformTemplateId);
-            int count = (int)Math.Max(1, req.ReformCount);
+            int count = (int)req.ReformCount;
             bool advance = req.ReformType == EquipLockType.ELT_Advance;
             int itemId = Config.Const(ConfigableConstId.EquipReformNeedItemId);
             int items = count * Config.Const(advance ? ConfigableConstId.AdvancedEquipReformNeedItemNum : ConfigableConstId.NormalEquipReformNeedItemNum);

@@ -108,17 +108,17 @@ namespace ProjectM.Server
         }
 
         /// <summary>
-        /// The notices of the announcement screen: a welcome, the levels that open the main
-        /// scene's functions and the prices of strength and energy, from the config tables.
+        /// The notices of the announcement screen: a welcome, the functions the player's level has
+        /// yet to open and the prices of strength and energy, from the config tables.
         /// </summary>
         LoginAnnouncementAck LoginAnnouncements()
         {
             var ack = new LoginAnnouncementAck();
             ack.InfoList.Add(new LoginAnnouncementAck.ProLoginAnnouncementInfo { ID = 1, Tag = "New", Title = "Welcome",
                 Content = "Welcome, " + Account.Name + "! You are at level " + Account.Level + "." });
-            ack.InfoList.Add(new LoginAnnouncementAck.ProLoginAnnouncementInfo { ID = 2, Tag = "", Title = "New functions",
-                Content = string.Join("\n", Config.All<ConfMainSceneUIFunctionLevelRequirement>().Where(f => f.NeedLevel > 1)
-                    .Select(f => f.FunctionName + ": level " + f.NeedLevel)) });
+            ack.InfoList.Add(new LoginAnnouncementAck.ProLoginAnnouncementInfo { ID = 2, Tag = "", Title = "Coming up",
+                Content = string.Join("\n", Config.All<ConfMainSceneUIFunctionLevelRequirement>().Where(f => f.NeedLevel > Account.Level)
+                    .Select(f => f.LowerLevelInfo)) });
             ack.InfoList.Add(new LoginAnnouncementAck.ProLoginAnnouncementInfo { ID = 3, Tag = "", Title = "Strength and energy",
                 Content = string.Join("\n", Config.All<ConfStrengthEnergySupplement>().Select(p => "Purchase " + p.BuyCount
                     + ": strength " + p.StrengthSupplementCost + " gold, energy " + p.EnergySupplementCost + " gold")) });

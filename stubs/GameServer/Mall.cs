@@ -47,16 +47,6 @@ namespace ProjectM.Server
                 Recover(ref GachaFreeLeft[t], ref GachaFreeNext[t], g.FreeDrawMax, g.FreeDrawInterval * 3600, now);
             }
         }
-
-        public BuyCount Bought(Dictionary<int, BuyCount> counts, int id, DateTime now)
-        {
-            BuyCount c;
-            if (!counts.TryGetValue(id, out c))
-            {
-                counts[id] = c = new BuyCount();
-            }
-            return c.On(now);
-        }
     }
 
     /// <summary>
@@ -67,6 +57,19 @@ namespace ProjectM.Server
         public DateTime Day;
         public int Today;
         public int Total;
+
+        /// <summary>
+        /// The count kept for id, made on first use.
+        /// </summary>
+        public static BuyCount Of(Dictionary<int, BuyCount> counts, int id, DateTime now)
+        {
+            BuyCount c;
+            if (!counts.TryGetValue(id, out c))
+            {
+                counts[id] = c = new BuyCount();
+            }
+            return c.On(now);
+        }
 
         /// <summary>
         /// Starts today's count afresh on a new day.
@@ -177,7 +180,7 @@ namespace ProjectM.Server
             {
                 if ((int)g.Type != req.MallItemType && !(g.Type == MallItemType.VIPSpecialGift && req.MallItemType == (int)MallItemType.GIFT))
                     continue;
-                BuyCount c = Account.Bought(Account.MallBought, g.Id, now);
+                BuyCount c = BuyCount.Of(Account.MallBought, g.Id, now);
                 ack.ItemList.Add(new MallItemListAck.ProMallItem
                 {
                     MallItemId = g.Id, MallItemName = Config.GetItemInfo(g.ItemId).Name, MallItemTag = g.Tag,
@@ -197,7 +200,7 @@ namespace ProjectM.Server
         {
             Account a = Account;
             MallGoods g = MallCatalog().FirstOrDefault(x => x.Id == req.MallItemId);
-            BuyCount c = g == null ? null : a.Bought(a.MallBought, g.Id, DateTime.Now);
+            BuyCount c = g == null ? null : BuyCount.Of(a.MallBought, g.Id, DateTime.Now);
             int n = req.PurchaseCount;
             int result = g == null || n <= 0 ? MallRefused
                 : a.VIPLevel < g.VIPLevel ? MallLowVIPLevel

@@ -58,6 +58,7 @@ namespace ProjectM.Server
             cardFragments.Fragment.AddRange(a.CardFragments.Select(kv => new ProCardFragmentInfo { CardId = kv.Key, CollectCount = kv.Value }));
             s.Send(cardFragments);
             s.Send(BattleTeamInfo());
+            a.InstanceDailyReset(now);
             var instances = new InstanceInfoAck();
             instances.Chapters.AddRange(a.Chapters);
             s.Send(instances);

@@ -72,7 +72,7 @@ namespace ProjectM.Server
             var ack = new ShopListAck { ShopType = (int)ShopType.PvpCreditShop, NeedCurrency = CurrencyInfo(CurrencyType.ArenaCredit) };
             foreach (ConfArenaShop row in Config.All<ConfArenaShop>())
             {
-                BuyCount c = Account.Bought(Account.ArenaShopBought, row.ID, now);
+                BuyCount c = BuyCount.Of(Account.ArenaShopBought, row.ID, now);
                 ack.Item.Add(new ShopListAck.ShopItem { ShopItemId = row.ID, TodayExchangeNum = c.Today, TotalExchangeNum = c.Total, IsSellout = row.TotalExchangeMax != 0 && c.Total >= row.TotalExchangeMax });
             }
             return ack;
@@ -178,7 +178,7 @@ namespace ProjectM.Server
                 ConfArenaShop row = Config.GetArenaShopMap()[req.ShopItemId];
                 itemType = row.ItemType; itemId = row.ItemId; currency = row.CurrencyType; price = row.CurrencyPrice; gold = row.GoldMoneyPrice;
                 level = row.NeedLevel; todayMax = row.TodayExchangeMax; totalMax = row.TotalExchangeMax;
-                count = a.Bought(a.ArenaShopBought, row.ID, now);
+                count = BuyCount.Of(a.ArenaShopBought, row.ID, now);
             }
             else if (req.ShopType == (int)ShopType.CardSoulShop
                 && (slot = a.MysteryShop.FirstOrDefault(x => x.Index == req.ShopItemIndex && x.ShopItemId == req.ShopItemId)) != null)

@@ -37,7 +37,8 @@ public class UISprite : UIWidget
 /// <summary>A sprite sheet asset (component of a loaded asset object).</summary>
 public class UIAtlas : MonoBehaviour
 {
-    public Material spriteMaterial { get; set; }
+    Material mat;
+    public Material spriteMaterial { get { return mat ?? (mat = new Material()); } set { mat = value; } }
 }
 
 /// <summary>A bitmap font asset (component of a loaded asset object).</summary>

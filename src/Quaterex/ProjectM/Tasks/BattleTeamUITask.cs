@@ -786,7 +786,8 @@ namespace Quaterex.ProjectM.Tasks
         }
 
         /// <summary>
-        /// Shows the formation layer over the team; closing it sends the formation.
+        /// Shows the formation layer over the team with the team's current formation; closing it
+        /// sends the formation.
         /// </summary>
         private void OnFormationButtonClick()
         {
@@ -798,6 +799,8 @@ namespace Quaterex.ProjectM.Tasks
                 _formationUICtrl = _formationUILayer.GetComponentsInChildren<BattleTeamFormationUIController>(true)[0];
                 _formationUICtrl.EventOnCloseButtonClick += OnFormationUICloseButtonClick;
             }
+            PlayerContext pc = GameClient.instance.playerContext;
+            _formationUICtrl.SetFormation(pc.battleTeamCardList, pc.battleTeamGridList, _spriteDict);
             SceneManager.instance.PushStack(_formationUILayer);
         }
 

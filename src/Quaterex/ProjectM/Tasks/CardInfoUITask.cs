@@ -669,6 +669,7 @@ namespace Quaterex.ProjectM.Tasks
             // required part arrives.
             if (CheckLoadResComplete())
             {
+                PreOnLoadResComplete();
                 OnLoadResComplete();
             }
         }

@@ -611,7 +611,7 @@ namespace Quaterex.ProjectM.Tasks
             else
             {
                 Pause();
-                UITaskManager.Instance.StartUITask<BattleTeamUITask>(typeof(BattleTeamUITask).Name);
+                UITaskManager.Instance.StartUITask<BattleTeamUITask>(typeof(BattleTeamUITask).Name, btTask => btTask.SetupForStartBySelfTeam());
             }
         }
 

@@ -617,10 +617,8 @@ namespace Quaterex.ProjectM.Tasks
                     //Quiting...
                     SceneManager.instance.RemoveFromStack(this._reNameTaskUILayer);
                     TipsBoxTask.Show(LogicDataHelper.ConfigDataLoader.GetStringTableInfo("ReNameSucceed", "ReNameSucceed").Value, 2);
-
+                    return;
                 }
-                // Runs after the success branch too, so a result code that falls to default could
-                // show a failure tip after a successful rename.
                 if(returnTask.isRelogin)
                 {
                     TipsBoxTask.Show(LogicDataHelper.ConfigDataLoader.GetStringTableInfo("NetTaskFailRelogin", string.Empty).Value, 2);

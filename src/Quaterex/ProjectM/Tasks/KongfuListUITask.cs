@@ -291,7 +291,7 @@ namespace Quaterex.ProjectM.Tasks {
                 _returnAction();
             } else {
                 Pause();
-                UITaskManager.Instance.StartUITask<BattleTeamUITask>(typeof(BattleTeamUITask).Name);
+                UITaskManager.Instance.StartUITask<BattleTeamUITask>(typeof(BattleTeamUITask).Name, btTask => btTask.SetupForStartBySelfTeam());
             }
         }
 

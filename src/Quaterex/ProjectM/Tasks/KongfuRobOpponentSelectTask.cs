@@ -321,6 +321,11 @@ namespace Quaterex.ProjectM.Tasks
             return true;
         }
 
+        protected override bool CheckLoadResComplete()
+        {
+            return base.CheckLoadResComplete() && this._helpInfoLayer.isLoaded;
+        }
+
         /// <summary>
         /// Every click handler checks both the task state and the input block. Clicks that arrive
         /// during a pause, before load or during a request are ignored.

@@ -146,6 +146,11 @@ namespace Quaterex.ProjectM.Tasks
             base.OnLayerLoadFinished(layerName, eventName, param);
         }
 
+        protected override bool CheckLoadResComplete()
+        {
+            return _selectMultiItemUILayer.isLoaded && base.CheckLoadResComplete();
+        }
+
         protected override bool IsNeedReloadDynamicRes()
         {
             return true;

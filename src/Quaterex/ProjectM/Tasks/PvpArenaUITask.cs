@@ -399,6 +399,11 @@ namespace Quaterex.ProjectM.Tasks
             return true;
         }
 
+        protected override bool CheckLoadResComplete()
+        {
+            return base.CheckLoadResComplete() && _historyHighestRewardUILayer.isLoaded;
+        }
+
         #region callback
         /// <summary>
         /// Every button handler returns early while the task is not running or input is blocked.

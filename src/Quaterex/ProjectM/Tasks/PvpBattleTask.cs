@@ -68,7 +68,7 @@ namespace Quaterex.ProjectM.Tasks
 
 		void IPvpBattleListener.OnPvpFightStart()
 		{	
-			mBattleUICtrl.StartPvpBattle(_team1Name, _team0Name, _currBattle.GetTeamActorList(TeamId.ARMY), _currBattle.GetTeamReinforcement(TeamId.ARMY), _currBattle.GetTeamActorList(TeamId.BANDIT), _currBattle.GetTeamReinforcement(TeamId.BANDIT));
+			mBattleUICtrl.StartPvpBattle(_team1Name, _team0Name, _currBattle.GetTeamActorList(TeamId.BANDIT), _currBattle.GetTeamReinforcement(TeamId.BANDIT), _currBattle.GetTeamActorList(TeamId.ARMY), _currBattle.GetTeamReinforcement(TeamId.ARMY));
 			
 			mBattleSceneCtrl.OnStartBattleEffectEndEvent += OnBattleSceneStartEffectEnd;
 			

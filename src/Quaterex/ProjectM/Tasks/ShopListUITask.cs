@@ -226,6 +226,11 @@ namespace Quaterex.ProjectM.Tasks
             base.OnLayerLoadFinished(layerName, eventName, param);
         }
 
+        protected override bool CheckLoadResComplete()
+        {
+            return _selectUseItemUILayer.isLoaded && base.CheckLoadResComplete();
+        }
+
         /////////////////////////////////////////////////////////////////////
         // 载入动态资源并且确保显示结果正确(减少向界面绑定数据的开销)
         // 通过退出这两个回调实现判断是否需要重新加载图片

@@ -1,0 +1,202 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using ProjectM.Server;
+using Quaterex.ProjectM.Config;
+using Quaterex.ProjectM.Core;
+using Quaterex.ProjectM.Protocol;
+using UnityEngine;
+using Xunit;
+
+namespace ProjectM.Tests
+{
+    /// <summary>
+    /// Item use: the game's PlayerContext against the server stand-in's item rules.
+    /// </summary>
+    [Collection("Engine")]
+    public class ItemTests
+    {
+        /// <summary>
+        /// A server stand-in and the game's PlayerContext signed in to it, with the initial data in.
+        /// </summary>
+        internal sealed class Client : IDisposable
+        {
+            public readonly GameServer Server = new GameServer();
+            public readonly PlayerContext Pc;
+
+            /// <summary>
+            /// seed changes the account before the login sends it.
+            /// </summary>
+            public Client(Action<Account> seed = null)
+            {
+                if (seed != null)
+                {
+                    seed(Server.Account);
+                }
+                int port = Server.Start(0, 0);
+                IEnumerator preProcess = ResourceManager.instance.DealWithStreamingAssetPreProcess();
+                while (preProcess.MoveNext())
+                {
+                }
+                GameClient.instance.ClearForReturnToLogin();
+                Assert.True(GameClient.instance.InitlizeForGameStart());
+                Pc = GameClient.instance.playerContext;
+                bool initEnd = false;
+                Pc.EventOnLoginByAuthTokenAck += result => GameClient.instance.serverConnection.SendMessage(new PlayerInfoReq());
+                Pc.EventOnPlayerInitEndNtf += () => initEnd = true;
+                Pc.StartGameAuthLogin("127.0.0.1", port, "tester");
+                RunUntil(() => initEnd);
+                Assert.True(initEnd);
+            }
+
+            /// <summary>
+            /// Sends a request and runs frames until the ack that subscribe hooks arrives.
+            /// </summary>
+            public T Ask<T>(Action<Action<T>> subscribe, Action send) where T : class
+            {
+                T got = null;
+                subscribe(ack => got = ack);
+                send();
+                RunUntil(() => got != null);
+                Assert.NotNull(got);
+                return got;
+            }
+
+            static void RunUntil(Func<bool> done)
+            {
+                for (int i = 0; i < 500 && !done(); i++)
+                {
+                    EngineHost.RunFrame(0.02f);
+                    Thread.Sleep(5);
+                }
+            }
+
+            public void Dispose()
+            {
+                GameClient.instance.ClearForReturnToLogin();
+                Server.Stop();
+            }
+        }
+
+        static ItemUseAck Use(Client c, int itemId, int num)
+        {
+            return c.Ask<ItemUseAck>(h => c.Pc.EventOnItemUseAck += h, () => c.Pc.OnItemUseReq(itemId, num));
+        }
+
+        [Fact]
+        public void UsingTwoStaticBoxesGivesTheirContentsTwiceAndTakesThem()
+        {
+            using (var c = new Client())
+            {
+                ConfItem box = c.Server.Config.GetItemInfo(4004);
+                Assert.Equal(ItemUseFunctionType.StaticBox, box.UseFunId);
+                List<StaticBoxContent> content = c.Server.Config.GetStaticBoxInfo(box.UseParam).Content;
+                uint boxes = c.Pc.GetItemCountById(4004), stones = c.Pc.GetItemCountById(4001);
+                int money = c.Pc.gameMoney;
+
+                ItemUseAck ack = Use(c, 4004, 2);
+
+                Assert.Equal(0, ack.Result);
+                Assert.Equal(content.Count, ack.ItemList.Count);
+                foreach (StaticBoxContent s in content)
+                {
+                    Assert.Contains(ack.ItemList, d => d.Type == (int)s.Type && d.Id == s.Id && d.Num == 2 * s.Num);
+                }
+                Assert.Equal(boxes - 2, c.Pc.GetItemCountById(4004));
+                Assert.Equal(stones + 2 * content.First(s => s.Type == ItemType.Item && s.Id == 4001).Num, c.Pc.GetItemCountById(4001));
+                Assert.Equal(money + 2 * (int)content.First(s => s.Type == ItemType.GameMoney).Num, c.Pc.gameMoney);
+            }
+        }
+
+        [Fact]
+        public void AUseIsRefusedAboveTheCountHeldOrTheMaximumOrForAnItemWithoutUse()
+        {
+            using (var c = new Client(a => a.Items[4003] = 15))
+            {
+                uint held = c.Pc.GetItemCountById(4004);
+                Assert.NotEqual(0, Use(c, 4004, (int)held + 1).Result);
+                Assert.NotEqual(0, Use(c, 4004, 0).Result);
+                // No use function: an evolution stone only feeds evolutions.
+                Assert.NotEqual(0, Use(c, 4001, 1).Result);
+                int max = c.Server.Config.Const(ConfigableConstId.ItemUseMaxCount);
+                Assert.True(c.Pc.GetItemCountById(4003) > max);
+                Assert.NotEqual(0, Use(c, 4003, max + 1).Result);
+                Assert.Equal(held, c.Pc.GetItemCountById(4004));
+                Assert.Equal(held, (uint)c.Server.Account.Items[4004]);
+            }
+        }
+
+        [Fact]
+        public void KeysAndLockedBoxesGoTogetherAndEachOpeningIsOneDrawOfTheRandomBox()
+        {
+            using (var c = new Client(a => { a.Items[401] = 3; a.Items[402] = 2; }))
+            {
+                ConfItem key = c.Server.Config.GetItemInfo(402), chest = c.Server.Config.GetItemInfo(key.NeedItemId);
+                Assert.Equal(ItemUseFunctionType.Key, key.UseFunId);
+                Assert.Equal(ItemUseFunctionType.RandomBox, chest.UseFunId);
+                List<RandomBoxContent> content = c.Server.Config.GetRandomBoxInfo(chest.UseParam).Content;
+
+                // More chests than keys: the chest use is refused, as the client caps it at the keys held.
+                Assert.NotEqual(0, Use(c, chest.ID, 3).Result);
+                ItemUseAck ack = Use(c, key.ID, 2);
+
+                Assert.Equal(0, ack.Result);
+                int draws = 0;
+                foreach (ProDropItemInfo d in ack.ItemList)
+                {
+                    RandomBoxContent won = content.Single(x => (int)x.Type == d.Type && x.Id == d.Id);
+                    Assert.Equal(0u, d.Num % won.Num);
+                    draws += (int)(d.Num / won.Num);
+                }
+                Assert.Equal(2, draws);
+                Assert.Equal(1, c.Server.Account.Items[chest.ID]);
+                Assert.False(c.Server.Account.Items.ContainsKey(key.ID));
+                Assert.Equal(1u, c.Pc.GetItemCountById(chest.ID));
+                Assert.Equal(0u, c.Pc.GetItemCountById(key.ID));
+            }
+        }
+
+        [Fact]
+        public void RandomBoxDrawsFollowTheWeights()
+        {
+            const int rounds = 60;
+            using (var c = new Client(a => a.Items[401] = a.Items[402] = 10 * rounds))
+            {
+                ConfItem chest = c.Server.Config.GetItemInfo(401);
+                List<RandomBoxContent> content = c.Server.Config.GetRandomBoxInfo(chest.UseParam).Content;
+                int max = c.Server.Config.Const(ConfigableConstId.ItemUseMaxCount);
+                Assert.Equal(10, max);
+                var won = content.ToDictionary(x => x, x => 0);
+                for (int i = 0; i < rounds; i++)
+                {
+                    foreach (ProDropItemInfo d in Use(c, chest.ID, max).ItemList)
+                    {
+                        RandomBoxContent x = content.Single(r => (int)r.Type == d.Type && r.Id == d.Id);
+                        won[x] += (int)(d.Num / x.Num);
+                    }
+                }
+                int total = content.Sum(x => x.Weight);
+                foreach (RandomBoxContent x in content)
+                {
+                    double expected = max * rounds * x.Weight / (double)total;
+                    Assert.InRange(won[x], expected * 0.7, expected * 1.3);
+                }
+            }
+        }
+
+        [Fact]
+        public void StrengthAndEnergyItemsAddTheirParameterPerUse()
+        {
+            using (var c = new Client())
+            {
+                int strength = c.Pc.strength, energy = c.Pc.energy;
+                Assert.Equal(0, Use(c, 4003, 2).Result);
+                Assert.Equal(0, Use(c, 403, 3).Result);
+                Assert.Equal(strength + 2 * c.Server.Config.GetItemInfo(4003).UseParam, c.Pc.strength);
+                Assert.Equal(energy + 3 * c.Server.Config.GetItemInfo(403).UseParam, c.Pc.energy);
+            }
+        }
+    }
+}

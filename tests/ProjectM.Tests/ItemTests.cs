@@ -7,6 +7,7 @@ using ProjectM.Server;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Protocol;
+using Quaterex.ProjectM.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -196,6 +197,51 @@ namespace ProjectM.Tests
                 Assert.Equal(0, Use(c, 403, 3).Result);
                 Assert.Equal(strength + 2 * c.Server.Config.GetItemInfo(4003).UseParam, c.Pc.strength);
                 Assert.Equal(energy + 3 * c.Server.Config.GetItemInfo(403).UseParam, c.Pc.energy);
+            }
+        }
+
+        static void RunFrames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                EngineHost.RunFrame(0.02f);
+                Thread.Sleep(2);
+            }
+        }
+
+        [Fact]
+        public void TheItemListCapsTheUseAtTheCountHeldAndShowsWhatTheBoxesGave()
+        {
+            using (var c = new Client())
+            {
+                Task task = UITaskManager.Instance.StartUITask("ItemListUITask", t => { });
+                try
+                {
+                    RunFrames(60);
+                    ItemListItemUIController[] rows = UnityEngine.Object.FindObjectOfType<ItemListUIController>().GetComponentsInChildren<ItemListItemUIController>(false);
+                    ItemListItemUIController row = rows.Single(x => x.ItemId == 4004);
+                    // A material has no use.
+                    Assert.False(rows.Single(x => x.ItemId == 4001).ItemUseButton.gameObject.activeSelf);
+                    Assert.True(UICamera.Click(row.ItemUseButton.gameObject));
+                    SelectMultiItemUIController select = UnityEngine.Object.FindObjectOfType<SelectMultiItemFactoryController>().UseItemUI;
+                    Assert.True(UICamera.Click(select.Plus10Button.gameObject));
+                    Assert.True(UICamera.Click(select.Plus10Button.gameObject));
+                    Assert.Equal("5", select.NumberValueLabel.text);
+                    Assert.Equal("5/5", select.ReleaseTimesValueLabel.text);
+                    Assert.True(UICamera.Click(select.ConfirmButton.gameObject));
+                    RunFrames(60);
+
+                    Assert.False(c.Server.Account.Items.ContainsKey(4004));
+                    GetItemUIController got = UnityEngine.Object.FindObjectOfType<GetItemUIController>();
+                    Assert.True(got.G4ItemRoot.gameObject.activeSelf);
+                    Assert.Equal(new[] { "Evolution Stone", "Coins" }, got.G4ItemRoot.ItemCtrlList.Where(x => x.gameObject.activeSelf).Select(x => x.NameLabel.text));
+                    Assert.Equal(new[] { "5", "2500" }, got.G4ItemRoot.ItemCtrlList.Where(x => x.gameObject.activeSelf).Select(x => x.NumberValueLabel.text));
+                }
+                finally
+                {
+                    task.Stop();
+                    UITaskManager.Instance.StartUITask("GetItemUITask", t => { }).Stop();
+                }
             }
         }
     }

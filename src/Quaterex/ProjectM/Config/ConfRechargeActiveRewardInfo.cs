@@ -7,5 +7,10 @@ namespace Quaterex.ProjectM.Config
 	{
 		public int ID;
 		public int ActiveId;
+		/// <summary>
+		/// The recharge that opens the ConfStaticBox BoxId.
+		/// </summary>
+		public int AchieveNum;
+		public int BoxId;
 	}
 }

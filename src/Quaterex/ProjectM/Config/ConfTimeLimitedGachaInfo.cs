@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Quaterex.ProjectM.Config
 {
@@ -10,5 +11,17 @@ namespace Quaterex.ProjectM.Config
 		public int ID;
 		public DateTime StartTime;
 		public DateTime EndTime;
+		/// <summary>
+		/// The cards drawn and shown; every SRGachaOutBurstThreshold-th draw gives one of the top star.
+		/// </summary>
+		public List<int> CardList = new List<int>();
+		/// <summary>
+		/// Score for each card drawn.
+		/// </summary>
+		public int DrawScore;
+		/// <summary>
+		/// The score boxes, three.
+		/// </summary>
+		public List<TimeLimitedGachaScoreReward> ScoreReward = new List<TimeLimitedGachaScoreReward>();
 	}
 }

@@ -6,5 +6,9 @@ namespace Quaterex.ProjectM.Config
 	public class ConfTimeLimitedGachaReward
 	{
 		public int Rank;
+		/// <summary>
+		/// A line of the rank reward text.
+		/// </summary>
+		public string Desc;
 	}
 }

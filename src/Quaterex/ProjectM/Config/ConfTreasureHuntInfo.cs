@@ -10,5 +10,11 @@ namespace Quaterex.ProjectM.Config
 		public int ID;
 		public DateTime StartTime;
 		public DateTime EndTime;
+		/// <summary>
+		/// The treasure (fragments) of the final prize steps.
+		/// </summary>
+		public ItemType RewardItemType;
+		public int RewardItemId;
+		public int CircleGroupId;
 	}
 }

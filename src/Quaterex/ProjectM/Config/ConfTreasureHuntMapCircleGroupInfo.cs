@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Quaterex.ProjectM.Config
 {
 	/// <summary>
@@ -6,5 +8,9 @@ namespace Quaterex.ProjectM.Config
 	public class ConfTreasureHuntMapCircleGroupInfo
 	{
 		public int ID;
+		/// <summary>
+		/// Each round of the board is one of these circles, at random.
+		/// </summary>
+		public List<int> CircleList = new List<int>();
 	}
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Quaterex.ProjectM.Config
 {
 	/// <summary>
@@ -6,5 +8,9 @@ namespace Quaterex.ProjectM.Config
 	public class ConfTreasureHuntMapCircleInfo
 	{
 		public int ID;
+		/// <summary>
+		/// ConfTreasureHuntCheckerboardInfo ids of steps 1 to 19.
+		/// </summary>
+		public List<int> CheckerboardList = new List<int>();
 	}
 }

@@ -98,6 +98,7 @@ public class ChuangWangBaoZangBaseUIController : UIControllerBase
             if (i == _levelItems.Count)
             {
                 var item = NGUITools.AddChild(LevelGrid.gameObject, LevelItemSource.gameObject).GetComponent<ChuangWangBaoZangLevelItemController>();
+                item.gameObject.name = string.Format("Item{0:D3}", i);
                 item.eventOnItemClick += _onLevelItemClick;
                 _levelItems.Add(item);
             }
@@ -134,6 +135,7 @@ public class ChuangWangBaoZangBaseUIController : UIControllerBase
             if (i == _dropItems.Count)
             {
                 _dropItems.Add(NGUITools.AddChild(DropGrid.gameObject, DropItemSource.gameObject).GetComponent<PveInstanceLevelsBonusItemController>());
+                _dropItems[i].gameObject.name = string.Format("Item{0:D3}", i);
             }
             _dropItems[i].SetValid(i < nameList.Count);
             if (i < nameList.Count)

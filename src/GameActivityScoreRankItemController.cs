@@ -1,6 +1,9 @@
+using UnityEngine;
+
 /// <summary>
 /// A row of the time-limited recruit score ranking.
 /// </summary>
+[RequireComponent(typeof(UIWidget))]
 public class GameActivityScoreRankItemController : UIControllerBase
 {
     [AutoBind("RankLabel")]

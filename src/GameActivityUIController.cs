@@ -443,6 +443,7 @@ public class GameActivityUIController : UIControllerBase
     [HideInInspector]
     public Action<GameActivityBiaoJuProfitItemController> OnBiaoJuProfitGetItemAction;
 
+    [AutoBind("Assets/ArtistAssets/Prefabs/UI/GachaCutSceneUI.prefab", AutoBindAttribute.BindRange.InProject)]
     [UnbindDependence]
     public GameObject GachaCutSceneUIPrefab;
 

@@ -96,6 +96,7 @@ public class JuXianZhuangWeiRenUIController : UIControllerBase
             if (i == _items.Count)
             {
                 InstanceItem created = NGUITools.AddChild(InstanceGrid.gameObject, InstanceItemSource.gameObject).GetComponent<InstanceItem>();
+                created.gameObject.name = string.Format("Item{0:D3}", i);
                 UIEventListener.Get(created.IconSprite.gameObject).onClick += go => { if (_onItemSpriteClick != null) _onItemSpriteClick(created.Info.ItemType, created.Info.ItemId); };
                 UIEventListener.Get(created.ChallengeButton.gameObject).onClick += go => { if (_onChallengeButtonClick != null) _onChallengeButtonClick(created.Info.InstanceId); };
                 _items.Add(created);

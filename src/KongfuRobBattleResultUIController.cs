@@ -45,14 +45,14 @@ public class KongfuRobBattleResultUIController : FlippingCardResultUIControllerB
     }
 
     /// <summary>
-    /// <paramref name="fragmentInfo"/> is the fragment robbed, null when none.
+    /// <paramref name="fragmentInfo"/> is the fragment robbed; none when null or its Num is 0.
     /// </summary>
     public void InitBattleResultUI(bool isWin, ProPVPFightDropInfo dropInfo, ProDropItemInfo fragmentInfo, Dictionary<string, SpriteInfo> icons, bool isReplay)
     {
         InitResult(isWin, dropInfo, icons, isReplay);
         string iconPath = null, name = null;
         bool isFragment = false;
-        bool hasFragment = fragmentInfo != null && PlayerContext.GetDetailFromDropItemInfo(fragmentInfo, out iconPath, out name, ref isFragment);
+        bool hasFragment = fragmentInfo != null && fragmentInfo.Num > 0 && PlayerContext.GetDetailFromDropItemInfo(fragmentInfo, out iconPath, out name, ref isFragment);
         FragmentRoot.SetActive(hasFragment);
         if (hasFragment)
         {

@@ -27,6 +27,7 @@ public class MainSceneUIController : UIControllerBase
     [AutoBind] public UIButton FormationButton;
     [AutoBind] public UIButton SignInyButton;
     [AutoBind] public UIButton FirstRechargeButton;
+    [AutoBind] public UIButton TreasureHuntButton;
     [AutoBind] public UIWidget CharacterShowCollider;
     #endregion
 
@@ -112,6 +113,7 @@ public class MainSceneUIController : UIControllerBase
     public event Action EventOnFormationButtonClick;
     public event Action EventOnSignInyButtonClick;
     public event Action EventOnFirstRechargeButtonClick;
+    public event Action EventOnTreasureHuntButtonClick;
 
     /// <summary>
     /// The battle team's card icons, by team index.
@@ -148,6 +150,7 @@ public class MainSceneUIController : UIControllerBase
         Bind(FormationButton, () => EventOnFormationButtonClick);
         Bind(SignInyButton, () => EventOnSignInyButtonClick);
         Bind(FirstRechargeButton, () => EventOnFirstRechargeButtonClick);
+        Bind(TreasureHuntButton, () => EventOnTreasureHuntButtonClick);
 
         var collider = UIEventListener.Get(CharacterShowCollider.gameObject);
         collider.onDrag += (go, delta) => { if (EventOnCharacterShowDrag != null) EventOnCharacterShowDrag(delta); };
@@ -212,6 +215,7 @@ public class MainSceneUIController : UIControllerBase
         EventOnFormationButtonClick = null;
         EventOnSignInyButtonClick = null;
         EventOnFirstRechargeButtonClick = null;
+        EventOnTreasureHuntButtonClick = null;
     }
 
     public void SetVIPLevel(int level)

@@ -13,9 +13,13 @@ public class PVEEventItemController : UIControllerBase
 
     [AutoBind]
     public GameObject ArrowPosition;
+    [AutoBind]
     public GameObject unlockObj;
+    [AutoBind]
     public GameObject lockObj;
+    [AutoBind]
     public UISprite selectedSprite;
+    [AutoBind]
     public UISprite mainSprite;
 
     [HideInInspector]

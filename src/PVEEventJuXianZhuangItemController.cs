@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 public class PVEEventJuXianZhuangItemController : PVEEventItemController
 {
+    [AutoBind]
     public UILabel remainTimeLabel;
 
     [HideInInspector]

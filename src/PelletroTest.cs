@@ -10,7 +10,7 @@ public class PelletroTest : MonoBehaviour
 
     void Awake()
     {
-        LavaDownloadManager.Instance.Initlize("file://C:/WorkSpace/ProjectM/trunk/Client/UnityProject/PatchRoot/");
+        LavaDownloadManager.Instance.Initlize(GameClient.instance.preferences.DownloadRootURL);
     }
 
     // Use this for initialization

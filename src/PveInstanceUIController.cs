@@ -36,7 +36,7 @@ public class PveInstanceUIController : UIControllerBase
     private void Awake()
     {
         // The item's clickable chapter widgets, which the art lists on the item template.
-        if (ItemSource.ChapterButtons == null)
+        if (ItemSource.ChapterButtons.Length == 0)
         {
             ItemSource.ChapterButtons = new UIWidget[] { ItemSource.ChapterSprite, ItemSource.ChapterSpriteLock };
         }

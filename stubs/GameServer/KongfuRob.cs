@@ -45,7 +45,7 @@ namespace ProjectM.Server
         {
             Account a = Account;
             a.RobOpponents.Clear();
-            foreach (ConfKongfuRobNPCInfo row in Config.All<ConfKongfuRobNPCInfo>().OrderBy(r => _pvpRandom.Next()).Take(RobOpponentCount))
+            foreach (ConfKongfuRobNPCInfo row in Config.GetKongfuRobNpcInfoMap().Values.OrderBy(r => _pvpRandom.Next()).Take(RobOpponentCount))
             {
                 ConfNPCTemplate npc = Config.GetNpcTemplate(row.NPCTemplateId);
                 var info = new ProKongfuRobPlayerInfo { Index = (uint)a.RobOpponents.Count, IsRobotNpc = true, PlayerName = npc.Name, PlayerLevel = (uint)npc.Level };

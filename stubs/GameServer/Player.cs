@@ -67,6 +67,7 @@ namespace ProjectM.Server
             SendMailNotice(s);
             SendDailyInfo(s);
             s.Send(MallInfo());
+            s.Send(MesshallInfo(now));
             s.Send(new PlayerInitEndNtf());
         }
 

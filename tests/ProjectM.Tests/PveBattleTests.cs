@@ -7,7 +7,7 @@ using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
 using Xunit;
-using Xunit.Abstractions;
+using Client = ProjectM.Tests.PveInstanceTests.Client;
 
 namespace ProjectM.Tests
 {
@@ -18,48 +18,98 @@ namespace ProjectM.Tests
     [Collection("Engine")]
     public class PveBattleTests
     {
-        readonly ITestOutputHelper _out;
-
-        public PveBattleTests(ITestOutputHelper output)
+        /// <summary>
+        /// Fights the level on the client's team as PveBattleTask does, skipping each wave's ball
+        /// draw, to its end.
+        /// </summary>
+        static PveBattle Fight(Client c, ClientPveLevelInfo level, int seed)
         {
-            _out = output;
+            var battle = new PveBattle(1, ConstDefine.BattleTickFrameTime, seed, level.ConfPveLevelInfo.MonsterLevel, new PveBattleSimCtx(), null, level.LevelId, c.Pc.GetPlayerBattleTeamInfo(), false);
+            int wave = -1;
+            while (!battle.IsBattleEnd && battle.CurrTime < GameServer.PveReplayMaxTime)
+            {
+                if (battle.CurrWaveIndex != wave)
+                {
+                    wave = battle.CurrWaveIndex;
+                    battle.PushPlayerInputCmd(new PlayerInputCmd { CmdType = PlayerInputCmdType.WaveStartDelayStop });
+                }
+                battle.TickFrame();
+            }
+            return battle;
         }
 
         /// <summary>
-        /// Fights the level on the client's team as PveBattleTask does, without input, to its end.
+        /// Starts the level's fight on the server and commits the fight's record as the battle task does.
         /// </summary>
-        static PveBattleSimCtx Fight(PveInstanceTests.Client c, ClientPveLevelInfo level, int seed)
+        static PVECommonFightResultVerifyAck Commit(Client c, ClientPveInstanceDifficultInfo difficulty, ClientPveLevelInfo level, PveBattleSimCtx simCtx, bool start = true)
         {
-            var simCtx = new PveBattleSimCtx();
-            var battle = new PveBattle(1, ConstDefine.BattleTickFrameTime, seed, level.ConfPveLevelInfo.MonsterLevel, simCtx, null, level.LevelId, c.Pc.GetPlayerBattleTeamInfo(), false);
-            while (!battle.IsBattleEnd && battle.CurrTime < GameServer.PveReplayMaxTime)
+            if (start)
             {
-                battle.TickFrame();
+                c.Pc.OnPveInstanceLevelStart(1, difficulty.diffcultType, level);
             }
-            return simCtx;
+            return c.Ask<PVECommonFightResultVerifyAck>(h => c.Pc.EventOnPVECommonFightResultVerifyAck += h, () => c.Pc.OnPveInstanceLevelComplete(1, difficulty.diffcultType, level, simCtx));
         }
 
         [Fact]
-        public void Scratch()
+        public void AWonFightIsReplayedAndPaysTheLevelWithItsStars()
         {
-            using (var c = new PveInstanceTests.Client(a => a.Level = 5))
+            int levelUpExp = PveInstanceTests.Conf.GetPlayerLevelInfo(5).LevelUpExp;
+            using (var c = new Client(a => { a.Level = 5; a.Exp = levelUpExp - 1; }))
             {
-                ClientPveInstanceInfo instance = c.Pc.GetInstanceInfoById(1);
-                ClientPveLevelInfo level = instance.DifficultEasyInfo.LevelList[0];
-                for (int seed = 1; seed < 2; seed++)
-                {
-                    var simCtx = new PveBattleSimCtx();
-                    var battle = new PveBattle(1, ConstDefine.BattleTickFrameTime, seed, level.ConfPveLevelInfo.MonsterLevel, simCtx, null, level.LevelId, c.Pc.GetPlayerBattleTeamInfo(), false);
-                    var seen = new System.Collections.Generic.HashSet<int>(); int wave = -1;
-                    while (!battle.IsBattleEnd && battle.CurrTime < GameServer.PveReplayMaxTime)
-                    {
-                        battle.TickFrame();
-                        if (battle.CurrWaveIndex != wave) { wave = battle.CurrWaveIndex; _out.WriteLine("wave " + wave + " at " + battle.CurrTime); }
-                        foreach (var t in new[]{0,1}) foreach (var x in battle.GetTeamActorList(t)) { if (x.IsDead && seen.Add(x.ActorId)) _out.WriteLine("dead " + t + "/" + x.ActorId + " at " + battle.CurrTime);
-                          if (battle.CurrTime % 10000 == 0) _out.WriteLine("  " + battle.CurrTime + " actor " + t + "/" + x.ActorId + " hp " + x.CurrHP + " loc " + x.CurrLocation + " state " + x.CurrState); }
-                    }
-                    _out.WriteLine("seed " + seed + " win " + simCtx.WinTeam + " time " + battle.CurrTime + " dead " + battle.GetTeamActorList(0).Count(x => x.IsDead));
-                }
+                ClientPveInstanceDifficultInfo easy = c.Pc.GetInstanceInfoById(1).DifficultEasyInfo;
+                ClientPveLevelInfo level = easy.LevelList[0];
+                ConfPveLevelInfo conf = level.ConfPveLevelInfo;
+                PveBattle battle = Fight(c, level, 4242);
+                Assert.Equal(TeamId.ARMY, battle.SimCtx.WinTeam);
+                uint stars = (uint)Math.Max(1, 3 - battle.GetTeamActorList(TeamId.ARMY).Count(x => x.IsDead));
+                int strength = c.Pc.strength;
+                uint stones = c.Pc.GetItemCountById(4001);
+                ClientCardInfo card = c.Pc.battleTeamCardList[0];
+
+                PVECommonFightResultVerifyAck ack = Commit(c, easy, level, battle.SimCtx);
+
+                Assert.Equal(0, ack.Result);
+                Assert.Equal(stars, ack.StarNum);
+                Assert.Equal(conf.StrengthCost, ack.DropInfo.PlayerExp);
+                Assert.True(ack.DropInfo.IsPlayerLevelUp);
+                Assert.Equal(5, ack.DropInfo.OrgPlayerLevel);
+                Assert.Equal(6, ack.DropInfo.NewPlayerLevel);
+                Assert.Equal(6, c.Pc.bjLevel);
+                Assert.Equal(conf.StrengthCost - 1, c.Pc.bjExp);
+                Assert.Equal(strength - conf.StrengthCost, c.Pc.strength);
+                Assert.Equal(stones + 1, c.Pc.GetItemCountById(4001));
+                Assert.Equal(c.Pc.battleTeamCardList.Count, ack.DropInfo.CardExp.Count);
+                Assert.Equal(GameServer.CardExpPerMonsterLevel * conf.MonsterLevel, card.Exp);
+                Assert.True(level.IsCompleted);
+                Assert.Equal(stars, level.StarNum);
+                Assert.False(easy.LevelList[1].IsLock);
+                Assert.Equal(stars >= easy.ConfPveLevelListInfo.Reward[0].StarNum ? 1 : 0, easy.boxState[0]);
+                Assert.Equal(easy.boxState[0], c.Server.Account.Chapters.Single().DifficultList.Single().BoxState[0]);
+            }
+        }
+
+        /// <summary>
+        /// Only a started fight of an open level whose end the replay reproduces is paid.
+        /// </summary>
+        [Fact]
+        public void AFightNotStartedOnALockedLevelOrNotReproducedIsNotPaid()
+        {
+            using (var c = new Client(a => a.Level = 5))
+            {
+                ClientPveInstanceDifficultInfo easy = c.Pc.GetInstanceInfoById(1).DifficultEasyInfo;
+                ClientPveLevelInfo level = easy.LevelList[0];
+                PveBattle battle = Fight(c, level, 7);
+                int exp = c.Pc.bjExp, strength = c.Pc.strength;
+
+                Assert.Equal(GameServer.InstanceRefused, Commit(c, easy, level, battle.SimCtx, false).Result);
+                Assert.Equal(GameServer.InstanceRefused, Commit(c, easy, easy.LevelList[1], battle.SimCtx).Result);
+                battle.SimCtx.WinTeam = TeamId.BANDIT;
+                Assert.Equal(GameServer.PveFightNotReproduced, Commit(c, easy, level, battle.SimCtx).Result);
+
+                Assert.Equal(exp, c.Pc.bjExp);
+                Assert.Equal(strength, c.Pc.strength);
+                Assert.False(level.IsCompleted);
+                Assert.Null(c.Server.Account.InstanceLevel(1, 1, level.LevelId));
             }
         }
     }

@@ -1,44 +1,14 @@
+using Quaterex.ProjectM.Protocol;
+
 namespace Quaterex.ProjectM.LibClient
 {
 	/// <summary>
-	/// 不连接服务器的客户端：登录在本地立即成功，消息不发出。
+	/// 测试登录用的客户端（StartFakeGameAuthLogin）：像Client一样连接服务器，应答在Tick中到达；假的只是登录令牌。
 	/// </summary>
-	public class FakeLibClient : IClient
+	public class FakeLibClient : Client
 	{
-		IClientEventHandler _handler;
-
-		public FakeLibClient(IClientEventHandler handler)
+		public FakeLibClient(IClientEventHandler handler) : base(handler, new ProtoProvider())
 		{
-			_handler = handler;
 		}
-
-		public bool LoginByAuthToken(string serverAddress, int serverPort, string authToken, string clientVersion, string clientDeviceId)
-		{
-			_handler.OnConnected();
-			_handler.OnLoginByAuthTokenAck(0, false, authToken);
-			return true;
-		}
-
-		public bool LoginBySessionToken(string sessionToken, string clientVersion)
-		{
-			_handler.OnConnected();
-			_handler.OnLoginBySessionTokenAck(0);
-			return true;
-		}
-
-		public bool Disconnect()
-		{
-			_handler.OnDisconnected();
-			return true;
-		}
-
-		public bool SendMessage(object msg)
-		{
-			return true;
-		}
-
-		public void Tick() { }
-
-		public void Close() { }
 	}
 }

@@ -4,6 +4,8 @@ using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.CommonUtility;
 using Quaterex.ProjectM;
+using Quaterex.ProjectM.ClientLogicData;
+using System.Collections.Generic;
 
 
 namespace Quaterex.ProjectM.Tasks
@@ -22,9 +24,10 @@ namespace Quaterex.ProjectM.Tasks
         protected override bool OnStart()
         {
             Debug.Log("StartGameAuthLogin in EldaVoTestTask.");
+            GameClient.instance.InitlizeForGameStart();
             // Handlers are attached after the login call; this relies on the acks arriving
             // asynchronously, later than this method returns.
-            GameClient.instance.playerContext.StartFakeGameAuthLogin("192.168.10.1", 1234, "haha");
+            GameClient.instance.playerContext.StartFakeGameAuthLogin(GameClient.instance.preferences.ServerIP, GameClient.instance.preferences.ServerPort, "haha");
 
             GameClient.instance.playerContext.EventOnPlayerInitEndNtf += OnPlayerInitEnd;
             GameClient.instance.playerContext.EventOnLoginByAuthTokenAck += OnLoginByAuthToenAck;
@@ -35,7 +38,30 @@ namespace Quaterex.ProjectM.Tasks
         {
             Debug.Log("OnPlayerInitEnd");
             PveBattleTask pveBattleTask = new PveBattleTask();
+            SetupBattleLevel(pveBattleTask);
             pveBattleTask.Start();
+        }
+
+        /// <summary>
+        /// The level of the settings' TestPveLevelId, else the last open easy level of the first chapter.
+        /// </summary>
+        private void SetupBattleLevel(PveBattleTask pveBattleTask)
+        {
+            List<ClientPveInstanceInfo> instances = new List<ClientPveInstanceInfo>();
+            GameClient.instance.playerContext.GetSortedClientInstanceList(instances);
+            int levelId = GameClient.instance.preferences.TestPveLevelId;
+            foreach (ClientPveInstanceInfo instance in instances)
+            {
+                foreach (ClientPveInstanceDifficultInfo difficult in instance.DifficultList)
+                {
+                    ClientPveLevelInfo level = difficult.GetLevelById(levelId != 0 ? levelId : difficult.GetLastUnlockedLevel());
+                    if (level != null)
+                    {
+                        pveBattleTask.SetupForStart(instance, difficult, level);
+                        return;
+                    }
+                }
+            }
         }
 
 

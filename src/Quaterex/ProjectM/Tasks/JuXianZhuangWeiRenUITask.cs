@@ -260,6 +260,7 @@ namespace Quaterex.ProjectM.Tasks
 
             if (CheckLoadResComplete())
             {
+                PreOnLoadResComplete();
                 OnLoadResComplete();
             }
         }

@@ -273,6 +273,7 @@ namespace Quaterex.ProjectM.Tasks
 				_mainSceneUICtrl.EventOnFormationButtonClick         += OnFormationButtonClick;
 				_mainSceneUICtrl.EventOnSignInyButtonClick           += OnSignInButtonClick;
 				_mainSceneUICtrl.EventOnFirstRechargeButtonClick     += OnFirstRechargeButtonClick;
+				_mainSceneUICtrl.EventOnTreasureHuntButtonClick      += OnTreasureHuntButtonClick;
 				
 				
 				_dailyTaskUICtrl.EventOnButtonCloseClick             += OnDailyTaskUICloseButtonClick;
@@ -1242,6 +1243,44 @@ namespace Quaterex.ProjectM.Tasks
 				UITaskManager.Instance.StartUITask<GameActivityUITask>(typeof(GameActivityUITask).Name);
 			};
 			gameActivityReq.Start();
+		}
+
+		/// <summary>
+		/// Opens the treasure hunt on its whole board when its brief says a hunt is open and its
+		/// detail has come.
+		/// </summary>
+		private void OnTreasureHuntButtonClick()
+		{
+			if (_blockUIInput || state != TaskState.Running)
+				return;
+
+			PMCommonUtility.PlaySoundWithID("CommonButton");
+
+			OnUserGuideEnd();
+
+			_blockUIInput = true;
+			var briefReq = new OnTreasureHuntBriefInfoNetTask();
+			var detailReq = new OnTreasureHuntDetailInfoNetTask();
+			briefReq.onStop += task => {
+				if (briefReq.isSuccess && GameClient.instance.playerContext.treasureHuntContext.EndTime > GameClient.instance.playerContext.CurrentServerTime)
+				{
+					detailReq.Start();
+					return;
+				}
+				_blockUIInput = false;
+				TipsBoxTask.Show(LogicDataHelper.ConfigDataLoader.GetStringTableInfo(briefReq.isSuccess ? "GameActivityUI_AcitivityIsOver" : briefReq.isRelogin ? "NetTaskFailRelogin" : "NetTaskFail", string.Empty).Value);
+			};
+			detailReq.onStop += task => {
+				_blockUIInput = false;
+				if (!detailReq.isSuccess)
+				{
+					TipsBoxTask.Show(LogicDataHelper.ConfigDataLoader.GetStringTableInfo(detailReq.isRelogin ? "NetTaskFailRelogin" : "NetTaskFail", string.Empty).Value);
+					return;
+				}
+				Pause();
+				UITaskManager.Instance.StartUITask<TreasureHuntUITask>(typeof(TreasureHuntUITask).Name, t => t.SetupForStart(true));
+			};
+			briefReq.Start();
 		}
 
 		private void OnCardListButtonClick()

@@ -226,6 +226,11 @@ namespace Quaterex.ProjectM.Tasks
             }
         }
 
+        protected override bool CheckLoadResComplete()
+        {
+            return base.CheckLoadResComplete() && _levelUpDlgLayer.isLoaded;
+        }
+
         protected override void UpdateDynamicDataToViewImpl(string param = "")
         {
             switch (_mode)

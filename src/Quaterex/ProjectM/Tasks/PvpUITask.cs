@@ -299,6 +299,9 @@ namespace Quaterex.ProjectM.Tasks
         {
             //播放剧情结束，表现恢复1:1
             Time.timeScale = 1.0f;
+            // Starting the result screen stops this task, which clears the fight fields.
+            var fightInfo = _fightInfo;
+            var dropInfo = _dropInfo;
             // A replay goes to the lighter replay result screen, which gets no drop info, so no
             // rewards are shown twice.
             if(!_isReplay)
@@ -313,7 +316,7 @@ namespace Quaterex.ProjectM.Tasks
 
                 UITaskManager.Instance.StartUITask<KongfuRobBattleResultTask>(typeof(KongfuRobBattleResultTask).Name, (task) =>
                 {
-                    task.SetupForStart(_fightInfo, _dropInfo, _dropFragmentInfo, this._team0Name, this._team1Name, this._selfTeamIndex, result, _opponentIndex, _isReplay);
+                    task.SetupForStart(fightInfo, dropInfo, _dropFragmentInfo, this._team0Name, this._team1Name, this._selfTeamIndex, result, _opponentIndex, _isReplay);
                 });
             }
             else
@@ -321,7 +324,7 @@ namespace Quaterex.ProjectM.Tasks
                 UITaskManager.Instance.StartUITask<KongfuRobReplayResultUITask>(typeof(KongfuRobReplayResultUITask).Name, (task) =>
                 {
                     // Drop info is null here. Later paths from that screen pass this null on.
-                    task.SetupForStart(_fightInfo, null, _selfTeamIndex, this._team0Name, this._team1Name);
+                    task.SetupForStart(fightInfo, null, _selfTeamIndex, this._team0Name, this._team1Name);
                 });
             }
             Stop();

@@ -283,6 +283,7 @@ namespace Quaterex.ProjectM.Tasks
         {
             base.StartLoadUILayer();
             _guideUILayer = SceneManager.instance.FindOrCreateLayer("UserGuideBattle_UI", ScreenLayerType.UI, new string[] { ResourcePathHelper.GetResPath("UserGuideBattle_UI") });
+            _guideUILayer.events += OnGuideUILoadFinished;
         }
 
         private void OnGuideUILoadFinished(string layerName, string eventName, string param)
@@ -302,8 +303,7 @@ namespace Quaterex.ProjectM.Tasks
 
         protected override bool CheckLoadResComplete()
         {
-            // The guide UI layer is not part of this check.
-            bool bRet = fieldLayer.isLoaded && uiLayer.isLoaded && mIsDynamicResLoaded;
+            bool bRet = fieldLayer.isLoaded && uiLayer.isLoaded && _guideUILayer.isLoaded && mIsDynamicResLoaded;
             return bRet;
         }
        

@@ -28,11 +28,11 @@ public class CardEvolutionSuccessUIController : UIControllerBase
     /// </summary>
     public void StartUIEffect(CardPassiveSkillDataEntry skill, SpriteInfo skillIcon, SpriteInfo cardPicture)
     {
-        SetSprite(CardPicture, cardPicture);
+        SpriteInfo.SetSprite(CardPicture, cardPicture);
         UnlockSkill.SetActive(skill != null);
         if (skill != null)
         {
-            SetSprite(SkillIcon, skillIcon);
+            SpriteInfo.SetSprite(SkillIcon, skillIcon);
             SkillNameLabel.text = skill.skillName;
             SkillDescLabel.text = skill.skilldescription;
         }
@@ -40,15 +40,6 @@ public class CardEvolutionSuccessUIController : UIControllerBase
         {
             tween.ResetToBeginning();
             tween.PlayForward();
-        }
-    }
-
-    private static void SetSprite(UISprite target, SpriteInfo sprite)
-    {
-        target.atlas = sprite != null ? sprite.atlas : null;
-        if (sprite != null)
-        {
-            target.spriteName = sprite.spriteName;
         }
     }
 

@@ -5,12 +5,11 @@ using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Core;
 
 /// <summary>
-/// One shop row selling a card or card fragment: its picture and name, the price and the
-/// exchanges left today.
+/// Shared body of the shop rows (T the row): the goods' picture and name, the price, the
+/// exchanges left today and the exchange button.
 /// </summary>
-public class CardExchangeListItemUIController : AnyItemListItemUIControllerBase
+public abstract class ExchangeListItemUIControllerBase<T> : AnyItemListItemUIControllerBase where T : ExchangeListItemUIControllerBase<T>
 {
-    [AutoBind("PictureSprite")] public UISprite PictureSprite;
     [AutoBind("NameLabel")] public UILabel NameLabel;
     [AutoBind("CurrencyPriceLabel")] public UILabel CurrencyPriceLabel;
     [AutoBind("GoldMoneyPriceLabel")] public UILabel GoldMoneyPriceLabel;
@@ -23,15 +22,26 @@ public class CardExchangeListItemUIController : AnyItemListItemUIControllerBase
     /// </summary>
     public ClientShopItemInfo ShopItemInfo { get; private set; }
 
-    public event Action<CardExchangeListItemUIController> EventOnPictureSpriteClick;
-    public event Action<CardExchangeListItemUIController> EventOnExchangeButtonClick;
+    public event Action<T> EventOnExchangeButtonClick;
 
     private Dictionary<string, SpriteInfo> _spriteDict;
 
+    /// <summary>
+    /// The sprite that shows the goods; a click on it calls OnPictureClick.
+    /// </summary>
+    protected abstract UISprite Picture { get; }
+
+    protected abstract void OnPictureClick();
+
     private void Awake()
     {
-        UIEventListener.Get(PictureSprite.gameObject).onClick += go => { if (EventOnPictureSpriteClick != null) EventOnPictureSpriteClick(this); };
-        UIEventListener.Get(ExchangeButton.gameObject).onClick += go => { if (EventOnExchangeButtonClick != null) EventOnExchangeButtonClick(this); };
+        UIEventListener.Get(Picture.gameObject).onClick += go => OnPictureClick();
+        UIEventListener.Get(ExchangeButton.gameObject).onClick += go => Raise(EventOnExchangeButtonClick);
+    }
+
+    protected void Raise(Action<T> action)
+    {
+        if (action != null) action((T)this);
     }
 
     public void Init(Dictionary<string, SpriteInfo> spriteDict, string buttonName)
@@ -48,8 +58,8 @@ public class CardExchangeListItemUIController : AnyItemListItemUIControllerBase
         SpriteInfo sprite;
         if (icon != null && _spriteDict != null && _spriteDict.TryGetValue(icon, out sprite))
         {
-            PictureSprite.atlas = sprite.atlas;
-            PictureSprite.spriteName = sprite.spriteName;
+            Picture.atlas = sprite.atlas;
+            Picture.spriteName = sprite.spriteName;
         }
         NameLabel.text = name;
         CurrencyPriceLabel.text = item.CurrencyPrice.ToString();
@@ -63,7 +73,30 @@ public class CardExchangeListItemUIController : AnyItemListItemUIControllerBase
     public override void ClearContext()
     {
         base.ClearContext();
-        EventOnPictureSpriteClick = null;
         EventOnExchangeButtonClick = null;
+    }
+}
+
+/// <summary>
+/// One shop row selling a card or card fragment: its picture and name, the price and the
+/// exchanges left today.
+/// </summary>
+public class CardExchangeListItemUIController : ExchangeListItemUIControllerBase<CardExchangeListItemUIController>
+{
+    [AutoBind("PictureSprite")] public UISprite PictureSprite;
+
+    public event Action<CardExchangeListItemUIController> EventOnPictureSpriteClick;
+
+    protected override UISprite Picture { get { return PictureSprite; } }
+
+    protected override void OnPictureClick()
+    {
+        Raise(EventOnPictureSpriteClick);
+    }
+
+    public override void ClearContext()
+    {
+        base.ClearContext();
+        EventOnPictureSpriteClick = null;
     }
 }

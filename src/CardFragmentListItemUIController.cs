@@ -5,12 +5,11 @@ using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Core;
 
 /// <summary>
-/// One card fragment row: the count against the count needed; the combine button shows once
-/// there are enough, the look-for-drop button until then.
+/// Shared body of the fragment rows (T the row): the count against the count needed; the combine
+/// button shows once there are enough, the look-for-drop button until then.
 /// </summary>
-public class CardFragmentListItemUIController : AnyItemListItemUIControllerBase
+public abstract class FragmentListItemUIControllerBase<T> : AnyItemListItemUIControllerBase where T : FragmentListItemUIControllerBase<T>
 {
-    [AutoBind("PictureSprite")] public UISprite PictureSprite;
     [AutoBind("NameLabel")] public UILabel NameLabel;
     [AutoBind("StarLabel")] public UILabel StarLabel;
     [AutoBind("CountLabel")] public UILabel CountLabel;
@@ -18,27 +17,28 @@ public class CardFragmentListItemUIController : AnyItemListItemUIControllerBase
     [AutoBind("CombineButton")] public UIButton CombineButton;
     [AutoBind("LookForDropButton")] public UIButton LookForDropButton;
 
-    /// <summary>
-    /// The card id of the shown fragment.
-    /// </summary>
-    public int CardId { get; private set; }
-
-    public event Action<CardFragmentListItemUIController> EventOnPictureSpriteClick;
-    public event Action<CardFragmentListItemUIController> EventOnCombineButtonClick;
-    public event Action<CardFragmentListItemUIController> EventOnLookForDropButtonClick;
+    public event Action<T> EventOnCombineButtonClick;
+    public event Action<T> EventOnLookForDropButtonClick;
 
     private Dictionary<string, SpriteInfo> _spriteDict;
 
+    /// <summary>
+    /// The sprite that shows the fragment; a click on it calls OnPictureClick.
+    /// </summary>
+    protected abstract UISprite Picture { get; }
+
+    protected abstract void OnPictureClick();
+
     private void Awake()
     {
-        UIEventListener.Get(PictureSprite.gameObject).onClick += go => Raise(EventOnPictureSpriteClick);
+        UIEventListener.Get(Picture.gameObject).onClick += go => OnPictureClick();
         UIEventListener.Get(CombineButton.gameObject).onClick += go => Raise(EventOnCombineButtonClick);
         UIEventListener.Get(LookForDropButton.gameObject).onClick += go => Raise(EventOnLookForDropButtonClick);
     }
 
-    private void Raise(Action<CardFragmentListItemUIController> action)
+    protected void Raise(Action<T> action)
     {
-        if (action != null) action(this);
+        if (action != null) action((T)this);
     }
 
     public void Init(Dictionary<string, SpriteInfo> spriteDict, string buttonName)
@@ -46,20 +46,22 @@ public class CardFragmentListItemUIController : AnyItemListItemUIControllerBase
         _spriteDict = spriteDict;
     }
 
-    public void UpdateWithCardFragmentItem(ClientCardFragmentInfo fragment)
+    /// <summary>
+    /// Shows the fragment: its picture (by sprite key), name, star and counts.
+    /// </summary>
+    protected void Show(string spriteKey, string name, int star, uint currCount, int combineCount)
     {
-        CardId = fragment.CardId;
-        SpriteInfo sprite;
-        if (_spriteDict != null && _spriteDict.TryGetValue(fragment.confCardPictureInfo.LongPicRes, out sprite))
+        SpriteInfo info;
+        if (_spriteDict != null && _spriteDict.TryGetValue(spriteKey, out info))
         {
-            PictureSprite.atlas = sprite.atlas;
-            PictureSprite.spriteName = sprite.spriteName;
+            Picture.atlas = info.atlas;
+            Picture.spriteName = info.spriteName;
         }
-        NameLabel.text = fragment.CardName;
-        StarLabel.text = fragment.Star.ToString();
-        CountLabel.text = string.Format("{0}/{1}", fragment.CurrCount, fragment.CombineCount);
-        CountProgressBar.value = fragment.CombineCount > 0 ? Mathf.Clamp01((float)fragment.CurrCount / fragment.CombineCount) : 0f;
-        bool canCombine = fragment.CurrCount >= fragment.CombineCount;
+        NameLabel.text = name;
+        StarLabel.text = star.ToString();
+        CountLabel.text = string.Format("{0}/{1}", currCount, combineCount);
+        CountProgressBar.value = combineCount > 0 ? Mathf.Clamp01((float)currCount / combineCount) : 0f;
+        bool canCombine = currCount >= combineCount;
         CombineButton.gameObject.SetActive(canCombine);
         LookForDropButton.gameObject.SetActive(!canCombine);
     }
@@ -67,8 +69,41 @@ public class CardFragmentListItemUIController : AnyItemListItemUIControllerBase
     public override void ClearContext()
     {
         base.ClearContext();
-        EventOnPictureSpriteClick = null;
         EventOnCombineButtonClick = null;
         EventOnLookForDropButtonClick = null;
+    }
+}
+
+/// <summary>
+/// One card fragment row.
+/// </summary>
+public class CardFragmentListItemUIController : FragmentListItemUIControllerBase<CardFragmentListItemUIController>
+{
+    [AutoBind("PictureSprite")] public UISprite PictureSprite;
+
+    /// <summary>
+    /// The card id of the shown fragment.
+    /// </summary>
+    public int CardId { get; private set; }
+
+    public event Action<CardFragmentListItemUIController> EventOnPictureSpriteClick;
+
+    protected override UISprite Picture { get { return PictureSprite; } }
+
+    protected override void OnPictureClick()
+    {
+        Raise(EventOnPictureSpriteClick);
+    }
+
+    public void UpdateWithCardFragmentItem(ClientCardFragmentInfo fragment)
+    {
+        CardId = fragment.CardId;
+        Show(fragment.confCardPictureInfo.LongPicRes, fragment.CardName, fragment.Star, fragment.CurrCount, fragment.CombineCount);
+    }
+
+    public override void ClearContext()
+    {
+        base.ClearContext();
+        EventOnPictureSpriteClick = null;
     }
 }

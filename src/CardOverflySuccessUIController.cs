@@ -34,11 +34,7 @@ public class CardOverflySuccessUIController : UIControllerBase
     public void StartUIEffect(int overflyLevel, int overflyLevelMax, SpriteInfo cardPicture)
     {
         OverflyLevelLabel.text = string.Format("{0}/{1}", overflyLevel, overflyLevelMax);
-        CardPicture.atlas = cardPicture != null ? cardPicture.atlas : null;
-        if (cardPicture != null)
-        {
-            CardPicture.spriteName = cardPicture.spriteName;
-        }
+        SpriteInfo.SetSprite(CardPicture, cardPicture);
         foreach (var tween in GetComponentsInChildren<UITweener>(true))
         {
             tween.ResetToBeginning();

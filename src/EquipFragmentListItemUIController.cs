@@ -1,22 +1,12 @@
 using System;
-using System.Collections.Generic;
-using UnityEngine;
 using Quaterex.ProjectM.ClientLogicData;
-using Quaterex.ProjectM.Core;
 
 /// <summary>
-/// One equipment fragment row: the count against the count needed; the combine button shows
-/// once there are enough, the look-for-drop button until then.
+/// One equipment fragment row.
 /// </summary>
-public class EquipFragmentListItemUIController : AnyItemListItemUIControllerBase
+public class EquipFragmentListItemUIController : FragmentListItemUIControllerBase<EquipFragmentListItemUIController>
 {
     [AutoBind("IconSprite")] public UISprite IconSprite;
-    [AutoBind("NameLabel")] public UILabel NameLabel;
-    [AutoBind("StarLabel")] public UILabel StarLabel;
-    [AutoBind("CountLabel")] public UILabel CountLabel;
-    [AutoBind("CountProgressBar")] public UIProgressBar CountProgressBar;
-    [AutoBind("CombineButton")] public UIButton CombineButton;
-    [AutoBind("LookForDropButton")] public UIButton LookForDropButton;
 
     /// <summary>
     /// The equipment id of the shown fragment.
@@ -24,51 +14,23 @@ public class EquipFragmentListItemUIController : AnyItemListItemUIControllerBase
     public int EquipId { get; private set; }
 
     public event Action<EquipFragmentListItemUIController> EventOnIconSpriteClick;
-    public event Action<EquipFragmentListItemUIController> EventOnCombineButtonClick;
-    public event Action<EquipFragmentListItemUIController> EventOnLookForDropButtonClick;
 
-    private Dictionary<string, SpriteInfo> _spriteDict;
+    protected override UISprite Picture { get { return IconSprite; } }
 
-    private void Awake()
+    protected override void OnPictureClick()
     {
-        UIEventListener.Get(IconSprite.gameObject).onClick += go => Raise(EventOnIconSpriteClick);
-        UIEventListener.Get(CombineButton.gameObject).onClick += go => Raise(EventOnCombineButtonClick);
-        UIEventListener.Get(LookForDropButton.gameObject).onClick += go => Raise(EventOnLookForDropButtonClick);
-    }
-
-    private void Raise(Action<EquipFragmentListItemUIController> action)
-    {
-        if (action != null) action(this);
-    }
-
-    public void Init(Dictionary<string, SpriteInfo> spriteDict, string buttonName)
-    {
-        _spriteDict = spriteDict;
+        Raise(EventOnIconSpriteClick);
     }
 
     public void UpdateWithEquipFragmentItem(ClientEquipFragmentInfo fragment)
     {
         EquipId = fragment.EquipId;
-        SpriteInfo sprite;
-        if (_spriteDict != null && _spriteDict.TryGetValue(fragment.ConfEquipInfo.IconRes, out sprite))
-        {
-            IconSprite.atlas = sprite.atlas;
-            IconSprite.spriteName = sprite.spriteName;
-        }
-        NameLabel.text = fragment.ConfEquipInfo.Name;
-        StarLabel.text = fragment.Star.ToString();
-        CountLabel.text = string.Format("{0}/{1}", fragment.CurrCount, fragment.CombineCount);
-        CountProgressBar.value = fragment.CombineCount > 0 ? Mathf.Clamp01((float)fragment.CurrCount / fragment.CombineCount) : 0f;
-        bool canCombine = fragment.CurrCount >= fragment.CombineCount;
-        CombineButton.gameObject.SetActive(canCombine);
-        LookForDropButton.gameObject.SetActive(!canCombine);
+        Show(fragment.ConfEquipInfo.IconRes, fragment.ConfEquipInfo.Name, fragment.Star, fragment.CurrCount, fragment.CombineCount);
     }
 
     public override void ClearContext()
     {
         base.ClearContext();
         EventOnIconSpriteClick = null;
-        EventOnCombineButtonClick = null;
-        EventOnLookForDropButtonClick = null;
     }
 }

@@ -32,11 +32,7 @@ public class FlippingCardController : UIControllerBase
         IsFlipped = false;
         Back.SetActive(true);
         Front.SetActive(false);
-        IconSprite.atlas = icon != null ? icon.atlas : null;
-        if (icon != null)
-        {
-            IconSprite.spriteName = icon.spriteName;
-        }
+        SpriteInfo.SetSprite(IconSprite, icon);
         NameLabel.text = name;
         CountLabel.text = count.ToString();
     }

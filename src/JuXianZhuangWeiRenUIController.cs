@@ -115,11 +115,7 @@ public class JuXianZhuangWeiRenUIController : UIControllerBase
             {
                 spriteDict.TryGetValue(item.Info.ItemIconPath, out sprite);
             }
-            item.IconSprite.atlas = sprite != null ? sprite.atlas : null;
-            if (sprite != null)
-            {
-                item.IconSprite.spriteName = sprite.spriteName;
-            }
+            SpriteInfo.SetSprite(item.IconSprite, sprite);
         }
         InstanceGrid.Reposition();
     }

@@ -52,11 +52,7 @@ public class KongfuRobFragmentItemUIController : UIControllerBase
     /// </summary>
     public void SetKongfuSprite(SpriteInfo sprite)
     {
-        kongfuSprite.atlas = sprite != null ? sprite.atlas : null;
-        if (sprite != null)
-        {
-            kongfuSprite.spriteName = sprite.spriteName;
-        }
+        SpriteInfo.SetSprite(kongfuSprite, sprite);
     }
 
     public void SetSelectedState(bool selected)

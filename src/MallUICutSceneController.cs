@@ -91,7 +91,7 @@ public class MallUICutSceneController : UIControllerBase
         TenGet.SetActive(false);
         OneGet.SetActive(false);
         CutIn.SetActive(true);
-        SetSprite(CutInCardSprite, cardSpriteInfo);
+        SpriteInfo.SetSprite(CutInCardSprite, cardSpriteInfo);
         StartCoroutine(PlayCutIn(cardInfo, normalSpriteInfo));
     }
 
@@ -109,7 +109,7 @@ public class MallUICutSceneController : UIControllerBase
         StopAllCoroutines();
         CutIn.SetActive(false);
         OneGet.SetActive(true);
-        SetSprite(OneGetCardSprite, normalSpriteInfo);
+        SpriteInfo.SetSprite(OneGetCardSprite, normalSpriteInfo);
         OneGetNameLabel.text = cardInfo.CardName;
         OneGetStarLabel.text = cardInfo.Star.ToString();
         Raise(EventOnCutSceneEnd);
@@ -137,20 +137,11 @@ public class MallUICutSceneController : UIControllerBase
             SpriteInfo loaded;
             spriteInfoDic.TryGetValue(picture.atlasPath, out loaded);
             picture.atlas = loaded != null ? loaded.atlas : null;
-            SetSprite(go.GetComponent<UISprite>(), picture);
+            SpriteInfo.SetSprite(go.GetComponent<UISprite>(), picture);
             _tenGetCards.Add(go);
         }
         TenGetGrid.repositionNow = true;
         Raise(EventOnCutSceneEnd);
-    }
-
-    private static void SetSprite(UISprite target, SpriteInfo sprite)
-    {
-        target.atlas = sprite != null ? sprite.atlas : null;
-        if (sprite != null)
-        {
-            target.spriteName = sprite.spriteName;
-        }
     }
 
     public override void ClearContext()

@@ -3,10 +3,10 @@ using Quaterex.ProjectM.ClientLogicData;
 using UnityEngine;
 
 /// <summary>
-/// One arena fight record: the opponent's leader icon and name, the fight time and a replay
-/// button that reports the item.
+/// Shared body of the fight record rows (T the row): the opponent's leader icon and name, the
+/// fight time and a replay button that reports the row.
 /// </summary>
-public class PvpArenaRelplayListItemUIController : UIControllerBase
+public class ReplayListItemUIControllerBase<T> : UIControllerBase where T : ReplayListItemUIControllerBase<T>
 {
     [AutoBind("IconSprite")] public UISprite IconSprite;
     [AutoBind("EnemyNameLabel")] public UILabel EnemyNameLabel;
@@ -16,11 +16,11 @@ public class PvpArenaRelplayListItemUIController : UIControllerBase
     [HideInInspector]
     public ulong recordInstanceId;
 
-    public event Action<PvpArenaRelplayListItemUIController> eventOnReplayButtonClick;
+    public event Action<T> eventOnReplayButtonClick;
 
     private void Awake()
     {
-        UIEventListener.Get(ReplayButton.gameObject).onClick += go => { if (eventOnReplayButtonClick != null) eventOnReplayButtonClick(this); };
+        UIEventListener.Get(ReplayButton.gameObject).onClick += go => { if (eventOnReplayButtonClick != null) eventOnReplayButtonClick((T)this); };
     }
 
     public override void ClearContext()
@@ -36,10 +36,13 @@ public class PvpArenaRelplayListItemUIController : UIControllerBase
         recordInstanceId = record.GetPVPRecordInstanceId();
         EnemyNameLabel.text = record.GetPVPRecordEnemyName();
         FightTimeLabel.text = new DateTime(record.GetFightTime()).ToString("yyyy-MM-dd HH:mm");
-        IconSprite.atlas = icon != null ? icon.atlas : null;
-        if (icon != null)
-        {
-            IconSprite.spriteName = icon.spriteName;
-        }
+        SpriteInfo.SetSprite(IconSprite, icon);
     }
+}
+
+/// <summary>
+/// One arena fight record.
+/// </summary>
+public class PvpArenaRelplayListItemUIController : ReplayListItemUIControllerBase<PvpArenaRelplayListItemUIController>
+{
 }

@@ -4,9 +4,9 @@ using Quaterex.ProjectM.ClientLogicData;
 using UnityEngine;
 
 /// <summary>
-/// List of arena fight records, each with a replay button.
+/// Shared body of the fight record lists (TItem the row), each record with a replay button.
 /// </summary>
-public class PvpArenaRelplayListUIController : UIControllerBase
+public class ReplayListUIControllerBase<TItem> : UIControllerBase where TItem : ReplayListItemUIControllerBase<TItem>
 {
     [AutoBind("CloseButton")]
     public UIButton CloseButton;
@@ -18,7 +18,7 @@ public class PvpArenaRelplayListUIController : UIControllerBase
     public UIGrid Grid;
 
     [AutoBind("ScrollView/Grid/RecordItemSource")]
-    public PvpArenaRelplayListItemUIController RecordItemSource;
+    public TItem RecordItemSource;
 
     public event Action eventOnButtonCloseClick;
 
@@ -26,9 +26,9 @@ public class PvpArenaRelplayListUIController : UIControllerBase
     /// The rows shown, in record order.
     /// </summary>
     [HideInInspector]
-    public List<PvpArenaRelplayListItemUIController> itemList = new List<PvpArenaRelplayListItemUIController>();
+    public List<TItem> itemList = new List<TItem>();
 
-    private List<PvpArenaRelplayListItemUIController> _itemPool = new List<PvpArenaRelplayListItemUIController>();
+    private List<TItem> _itemPool = new List<TItem>();
 
     private void Awake()
     {
@@ -52,7 +52,7 @@ public class PvpArenaRelplayListUIController : UIControllerBase
         {
             if (i == _itemPool.Count)
             {
-                _itemPool.Add(NGUITools.AddChild(Grid.gameObject, RecordItemSource.gameObject).GetComponent<PvpArenaRelplayListItemUIController>());
+                _itemPool.Add(NGUITools.AddChild(Grid.gameObject, RecordItemSource.gameObject).GetComponent<TItem>());
             }
             var item = _itemPool[i];
             item.ClearContext();
@@ -68,4 +68,11 @@ public class PvpArenaRelplayListUIController : UIControllerBase
         Grid.Reposition();
         ScrollView.ResetPosition();
     }
+}
+
+/// <summary>
+/// List of arena fight records.
+/// </summary>
+public class PvpArenaRelplayListUIController : ReplayListUIControllerBase<PvpArenaRelplayListItemUIController>
+{
 }

@@ -38,11 +38,7 @@ public class PvpArenaUIBottomGroupItemController : UIControllerBase
         NameLabel.text = info.EnemyName;
         LevelLabel.text = "Lv." + info.EnemyLevel;
         RankLabel.text = info.EnemyRank.ToString();
-        IconSprite.atlas = icon != null ? icon.atlas : null;
-        if (icon != null)
-        {
-            IconSprite.spriteName = icon.spriteName;
-        }
+        SpriteInfo.SetSprite(IconSprite, icon);
     }
 
     public void SetSelected(bool selected)

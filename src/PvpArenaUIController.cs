@@ -198,7 +198,7 @@ public class PvpArenaUIController : UIControllerBase
 
     private static void SetLeader(UISprite sprite, TweenPosition tween, SpriteInfo picture, bool replay)
     {
-        SetSprite(sprite, picture);
+        SpriteInfo.SetSprite(sprite, picture);
         if (replay)
         {
             tween.ResetToBeginning();
@@ -214,17 +214,8 @@ public class PvpArenaUIController : UIControllerBase
             slots[i].gameObject.SetActive(i < icons.Count);
             if (i < icons.Count)
             {
-                SetSprite(slots[i], icons[i]);
+                SpriteInfo.SetSprite(slots[i], icons[i]);
             }
-        }
-    }
-
-    private static void SetSprite(UISprite sprite, SpriteInfo info)
-    {
-        sprite.atlas = info != null ? info.atlas : null;
-        if (info != null)
-        {
-            sprite.spriteName = info.spriteName;
         }
     }
 }

@@ -43,11 +43,7 @@ public class SignInItemInfoUIController : UIControllerBase
     public void UpdateItemInfo(int day, string description, SpriteInfo sprite, int num, ProDropItemInfo itemInfo, bool isFragment)
     {
         ItemInfo = itemInfo;
-        IconSprite.atlas = sprite != null ? sprite.atlas : null;
-        if (sprite != null)
-        {
-            IconSprite.spriteName = sprite.spriteName;
-        }
+        SpriteInfo.SetSprite(IconSprite, sprite);
         NameLabel.text = description;
         NumLabel.text = num.ToString();
         FragmentSprite.SetActive(isFragment);

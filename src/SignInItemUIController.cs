@@ -73,11 +73,7 @@ public class SignInItemUIController : UIControllerBase
     public void SetCardInfo(string cardName, SpriteInfo picture)
     {
         CardNameLabel.text = cardName;
-        CardSprite.atlas = picture != null ? picture.atlas : null;
-        if (picture != null)
-        {
-            CardSprite.spriteName = picture.spriteName;
-        }
+        SpriteInfo.SetSprite(CardSprite, picture);
     }
 
     /// <summary>

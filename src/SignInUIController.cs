@@ -90,22 +90,13 @@ public class SignInUIController : UIControllerBase
     {
         SuperGiftCardNameLabel.text = cardInfo.CardName;
         SuperGiftCardDescLabel.text = cardInfo.ConfCardInfo.CharacterDesc;
-        SetSprite(SuperGiftCardSprite, picture);
+        SpriteInfo.SetSprite(SuperGiftCardSprite, picture);
     }
 
     public void UpdateSupperGift(string itemName, string itemDesc, SpriteInfo icon)
     {
         SuperGiftItemNameLabel.text = itemName;
         SuperGiftItemDescLabel.text = itemDesc;
-        SetSprite(SuperGiftItemSprite, icon);
-    }
-
-    private static void SetSprite(UISprite sprite, SpriteInfo info)
-    {
-        sprite.atlas = info != null ? info.atlas : null;
-        if (info != null)
-        {
-            sprite.spriteName = info.spriteName;
-        }
+        SpriteInfo.SetSprite(SuperGiftItemSprite, icon);
     }
 }

@@ -78,6 +78,9 @@ namespace ProjectM.Server
 
         readonly Random _activityRandom = new Random();
 
+        /// <summary>
+        /// The static box's content as drops.
+        /// </summary>
         List<ProDropItemInfo> BoxContent(int boxId)
         {
             return Config.GetStaticBoxInfo(boxId).Content.Select(c => new ProDropItemInfo { Type = (int)c.Type, Id = c.Id, Num = c.Num }).ToList();
@@ -140,7 +143,7 @@ namespace ProjectM.Server
                 else
                 {
                     a.GoldMoney -= gold;
-                    s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                    s.Send(a.MoneyNtf());
                 }
                 List<ConfCardInfo> pool = conf.CardList.Select(id => Config.GetCardInfo(id)).ToList();
                 int top = pool.Max(c => c.Star), threshold = Math.Max(1, Config.Const(ConfigableConstId.SRGachaOutBurstThreshold));
@@ -373,7 +376,7 @@ namespace ProjectM.Server
                     }
                 }
                 if (gold > 0)
-                    s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                    s.Send(a.MoneyNtf());
                 GiveDrops(s, drops);
                 a.TreasureItems.AddRange(drops);
                 ack.CurrentStep = a.TreasureStep;

@@ -214,7 +214,7 @@ namespace ProjectM.Server
                 }
                 a.ArenaHighestRank = a.ArenaRank;
                 a.GoldMoney += ack.HighestRankAward;
-                s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                s.Send(a.MoneyNtf());
             }
             ack.NewRank = a.ArenaRank;
             ack.ChallengeNumLeft = (uint)a.ArenaChallengeNumLeft;
@@ -238,7 +238,7 @@ namespace ProjectM.Server
                 a.GoldMoney -= cost;
                 a.ArenaChallengeNumSupply++;
                 a.ArenaChallengeNumLeft = Config.Const(ConfigableConstId.ArenaChallengeNumMax);
-                s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                s.Send(a.MoneyNtf());
             }
             s.Send(new ArenaChallengeNumRefreshAck { Result = result, ChallengeNumSupply = a.ArenaChallengeNumSupply });
         }

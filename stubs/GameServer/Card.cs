@@ -182,22 +182,15 @@ namespace ProjectM.Server
                 used.AddRange(free);
             }
             var items = cost.ItemList.GroupBy(i => i.ItemId).Select(g => new ProItemInfo { ItemId = g.Key, ItemNum = (uint)g.Sum(i => i.Num) }).ToList();
-            int have = 0;
-            if (a.GameMoney < cost.GameMoney || items.Any(i => !a.Items.TryGetValue(i.ItemId, out have) || have < i.ItemNum))
+            if (a.GameMoney < cost.GameMoney || items.Any(i => Held(i.ItemId) < i.ItemNum))
             {
                 return false;
             }
             a.GameMoney -= cost.GameMoney;
-            s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
-            if (items.Count > 0)
+            s.Send(a.MoneyNtf());
+            foreach (ProItemInfo i in items)
             {
-                foreach (ProItemInfo i in items)
-                {
-                    if ((a.Items[i.ItemId] -= (int)i.ItemNum) == 0) a.Items.Remove(i.ItemId);
-                }
-                var ntf = new ItemUpdateNtf { Type = 2 };
-                ntf.ItemList.AddRange(items);
-                s.Send(ntf);
+                TakeItem(s, i.ItemId, (int)i.ItemNum);
             }
             if (used.Count > 0)
             {

@@ -266,7 +266,7 @@ namespace ProjectM.Server
                 return;
             }
             Account.TimeRewardCount--;
-            List<ProDropItemInfo> drops = box.Content.Select(c => new ProDropItemInfo { Type = (int)c.Type, Id = c.Id, Num = c.Num }).ToList();
+            List<ProDropItemInfo> drops = BoxContent(pick.ID);
             GiveDrops(s, drops);
             var ack = new TimeRewardAck { Result = 0 };
             ack.ItemList.AddRange(drops);

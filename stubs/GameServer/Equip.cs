@@ -16,6 +16,14 @@ namespace ProjectM.Server
         public ProEquipInfo PendingReformEquip;
         public ProEquipReformPropertyInfo PendingReform;
         public uint PendingReformCount;
+
+        /// <summary>
+        /// The notice of the money held, sent after the money changes.
+        /// </summary>
+        public PlayerMoneyInfoNtf MoneyNtf()
+        {
+            return new PlayerMoneyInfoNtf { CurrentGameMoney = GameMoney, CurrentGoldMoney = GoldMoney };
+        }
     }
 
     /// <summary>
@@ -26,26 +34,6 @@ namespace ProjectM.Server
         public static TeamSlot TeamSlot(Account a, uint index)
         {
             return a.Team.FirstOrDefault(t => t.Index == index);
-        }
-
-        /// <summary>
-        /// Takes num of the item away; false (and nothing taken) when there are fewer.
-        /// </summary>
-        public static bool TakeItem(Account a, int itemId, int num)
-        {
-            int have;
-            a.Items.TryGetValue(itemId, out have);
-            if (have < num)
-            {
-                return false;
-            }
-            if (have == num) a.Items.Remove(itemId); else a.Items[itemId] = have - num;
-            return true;
-        }
-
-        public static PlayerMoneyInfoNtf MoneyNtf(Account a)
-        {
-            return new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney };
         }
     }
 
@@ -102,7 +90,7 @@ namespace ProjectM.Server
             var removed = new EquipRemoveNtf();
             removed.EquipInstanceId.AddRange(sold.Select(e => e.InstanceId));
             s.Send(removed);
-            s.Send(EquipKongfuUtil.MoneyNtf(Account));
+            s.Send(Account.MoneyNtf());
             var ack = new EquipSellAck();
             ack.ItemGet.Add(new ProDropItemInfo { Type = (int)ItemType.GameMoney, Num = (uint)money });
             s.Send(ack);
@@ -148,7 +136,7 @@ namespace ProjectM.Server
             if (steps > 0)
             {
                 result = 0;
-                s.Send(EquipKongfuUtil.MoneyNtf(Account));
+                s.Send(Account.MoneyNtf());
             }
             s.Send(new EquipEnhanceAck { Result = result, EquipInstanceId = req.EquipInsId, EnhanceLevel = equip == null ? 0 : equip.EnhanceLevel, EnhanceGameMoney = equip == null ? 0 : equip.EnhanceGameMoney });
         }
@@ -184,8 +172,7 @@ namespace ProjectM.Server
             int itemId = Config.Const(ConfigableConstId.EquipReformNeedItemId);
             int items = count * Config.Const(advance ? ConfigableConstId.AdvancedEquipReformNeedItemNum : ConfigableConstId.NormalEquipReformNeedItemNum);
             int gold = advance ? count * Config.Const(ConfigableConstId.AdvancedEquipReformGoldMoney) : 0;
-            int have;
-            Account.Items.TryGetValue(itemId, out have);
+            int have = Held(itemId);
             var ids = new[] { EquipReformPropertyId.HP, EquipReformPropertyId.Attack, EquipReformPropertyId.DamageRecvAdd, EquipReformPropertyId.DamageAdd };
             ProEquipReformPropertyInfo now = equip == null ? null : equip.ReformInfo ?? new ProEquipReformPropertyInfo();
             int result = equip == null ? -1 : gold > Account.GoldMoney ? 1 : items > have ? 2
@@ -195,7 +182,7 @@ namespace ProjectM.Server
                 s.Send(new EquipReformAck { Result = result });
                 return;
             }
-            EquipKongfuUtil.TakeItem(Account, itemId, items);
+            TakeItem(s, itemId, items);
             Account.GoldMoney -= gold;
             ProEquipReformPropertyInfo best = null;
             for (int i = 0; i < count; i++)
@@ -213,10 +200,7 @@ namespace ProjectM.Server
             Account.PendingReformEquip = equip;
             Account.PendingReform = best;
             Account.PendingReformCount = (uint)count;
-            var used = new ItemUpdateNtf { Type = 2 };
-            used.ItemList.Add(new ProItemInfo { ItemId = itemId, ItemNum = (uint)items });
-            s.Send(used);
-            s.Send(EquipKongfuUtil.MoneyNtf(Account));
+            s.Send(Account.MoneyNtf());
             s.Send(new EquipReformAck { Result = 0, ReformProperty = best });
         }
 

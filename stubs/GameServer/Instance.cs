@@ -256,10 +256,7 @@ namespace ProjectM.Server
             if (result == 0)
             {
                 d.BoxState[(int)req.StarBonusIndex] = (int)BoxState.BoxState_Got;
-                foreach (StaticBoxContent c in box.Content)
-                {
-                    AddDrop(ack.ItemList, c.Type, c.Id, c.Num);
-                }
+                ack.ItemList.AddRange(BoxContent(list.Reward[(int)req.StarBonusIndex].ItemId));
                 GiveDrops(s, ack.ItemList);
             }
             Log("star chest " + req.InstanceId + "/" + req.InstanceDifficulty + "/" + req.StarBonusIndex + ": " + result);
@@ -288,7 +285,7 @@ namespace ProjectM.Server
                 level.RefreshCountToday++;
                 level.CompletedCountToday = 0;
                 ack.ChallengeNumSupply = level.RefreshCountToday;
-                s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                s.Send(a.MoneyNtf());
             }
             Log("challenge refresh level " + req.LevelId + ": " + result);
             s.Send(ack);

@@ -60,13 +60,10 @@ namespace ProjectM.Server
                     s.Send(new ItemUseAck { Result = ItemUseRefused });
                     return;
             }
-            var taken = new ItemUpdateNtf { Type = 2 };
             foreach (int id in item.NeedItemId != 0 ? new[] { item.ID, item.NeedItemId } : new[] { item.ID })
             {
-                EquipKongfuUtil.TakeItem(a, id, num);
-                taken.ItemList.Add(new ProItemInfo { ItemId = id, ItemNum = (uint)num });
+                TakeItem(s, id, num);
             }
-            s.Send(taken);
             if (item.UseFunId == ItemUseFunctionType.StrengthAdd || item.UseFunId == ItemUseFunctionType.EnergyAdd)
             {
                 s.Send(StrengthEnergyNtf(DateTime.Now));
@@ -82,6 +79,23 @@ namespace ProjectM.Server
             int n;
             Account.Items.TryGetValue(itemId, out n);
             return n;
+        }
+
+        /// <summary>
+        /// Takes num of the item and tells the client; false, and nothing taken, when fewer are held.
+        /// </summary>
+        bool TakeItem(Session s, int itemId, int num)
+        {
+            int have = Held(itemId);
+            if (have < num)
+            {
+                return false;
+            }
+            if (have == num) Account.Items.Remove(itemId); else Account.Items[itemId] = have - num;
+            var ntf = new ItemUpdateNtf { Type = 2 };
+            ntf.ItemList.Add(new ProItemInfo { ItemId = itemId, ItemNum = (uint)num });
+            s.Send(ntf);
+            return true;
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace ProjectM.Server
             }
             RemoveKongfus(s, food);
             Account.GameMoney -= cost;
-            s.Send(EquipKongfuUtil.MoneyNtf(Account));
+            s.Send(Account.MoneyNtf());
             target.TotalExp += exp;
             target.CurrentExp += exp;
             while (target.EnhanceLevel < conf.EnhanceLevelMax)
@@ -125,9 +125,7 @@ namespace ProjectM.Server
             {
                 foreach (KongfuReformCostItem item in cost.ItemList)
                 {
-                    int have;
-                    Account.Items.TryGetValue(item.ItemId, out have);
-                    enough &= have >= cost.ItemList.Where(i => i.ItemId == item.ItemId).Sum(i => (int)i.Num);
+                    enough &= Held(item.ItemId) >= cost.ItemList.Where(i => i.ItemId == item.ItemId).Sum(i => (int)i.Num);
                 }
                 foreach (KongfuReformCostKongfu need in cost.KongfuList)
                 {
@@ -142,22 +140,16 @@ namespace ProjectM.Server
                 s.Send(new KongfuReformAck { Result = result, ReformLevel = target == null ? 0 : target.ReformLevel });
                 return;
             }
-            var used = new ItemUpdateNtf { Type = 2 };
             foreach (KongfuReformCostItem item in cost.ItemList)
             {
-                EquipKongfuUtil.TakeItem(Account, item.ItemId, (int)item.Num);
-                used.ItemList.Add(new ProItemInfo { ItemId = item.ItemId, ItemNum = item.Num });
-            }
-            if (used.ItemList.Count > 0)
-            {
-                s.Send(used);
+                TakeItem(s, item.ItemId, (int)item.Num);
             }
             if (food.Count > 0)
             {
                 RemoveKongfus(s, food);
             }
             Account.GameMoney -= cost.GameMoney;
-            s.Send(EquipKongfuUtil.MoneyNtf(Account));
+            s.Send(Account.MoneyNtf());
             target.ReformLevel++;
             s.Send(new KongfuReformAck { Result = 0, ReformLevel = target.ReformLevel });
         }

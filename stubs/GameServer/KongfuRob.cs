@@ -120,24 +120,16 @@ namespace ProjectM.Server
         void Handle(Session s, KongfuRobAvoidingFightReq req)
         {
             Account a = Account;
-            int item = Config.Const(ConfigableConstId.KongfuRobAvoidFightItemCost), count, gold = Config.Const(ConfigableConstId.KongfuRobAvoidFightGoldCost);
-            a.Items.TryGetValue(item, out count);
-            if (count > 0)
+            int gold = Config.Const(ConfigableConstId.KongfuRobAvoidFightGoldCost);
+            if (!TakeItem(s, Config.Const(ConfigableConstId.KongfuRobAvoidFightItemCost), 1))
             {
-                a.Items[item] = count - 1;
-                var used = new ItemUpdateNtf { Type = 2 };
-                used.ItemList.Add(new ProItemInfo { ItemId = item, ItemNum = 1 });
-                s.Send(used);
-            }
-            else if (a.GoldMoney >= gold)
-            {
+                if (a.GoldMoney < gold)
+                {
+                    s.Send(new KongfuRobAvoidingFightAck { Result = -1, AvoidFightEndTime = a.AvoidFightEndTime });
+                    return;
+                }
                 a.GoldMoney -= gold;
-                s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
-            }
-            else
-            {
-                s.Send(new KongfuRobAvoidingFightAck { Result = -1, AvoidFightEndTime = a.AvoidFightEndTime });
-                return;
+                s.Send(a.MoneyNtf());
             }
             a.AvoidFightEndTime = Math.Max(a.AvoidFightEndTime, DateTime.Now.Ticks) + AvoidFightTime.Ticks;
             s.Send(new KongfuRobAvoidingFightAck { Result = 0, AvoidFightEndTime = a.AvoidFightEndTime });
@@ -155,8 +147,7 @@ namespace ProjectM.Server
             if (result == 0)
             {
                 a.RobBonusTaken |= 1u << (int)i;
-                ConfStaticBox box = Config.GetStaticBoxInfo(RobBonusBoxes[i, 0]);
-                ack.ItemList.AddRange(box.Content.Select(c => new ProDropItemInfo { Type = (int)c.Type, Id = c.Id, Num = c.Num }));
+                ack.ItemList.AddRange(BoxContent(RobBonusBoxes[i, 0]));
                 GiveDrops(s, ack.ItemList);
             }
             s.Send(ack);

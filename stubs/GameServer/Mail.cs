@@ -147,9 +147,7 @@ namespace ProjectM.Server
                         s.Send(currency);
                         break;
                     case ItemType.Item:
-                        int count;
-                        a.Items.TryGetValue(d.Id, out count);
-                        a.Items[d.Id] = count + n;
+                        a.Items[d.Id] = Held(d.Id) + n;
                         var items = new ItemUpdateNtf { Type = 3 };
                         items.ItemList.Add(new ProItemInfo { ItemId = d.Id, ItemNum = d.Num });
                         s.Send(items);
@@ -193,7 +191,7 @@ namespace ProjectM.Server
                 }
             }
             if (money)
-                s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                s.Send(a.MoneyNtf());
         }
     }
 }

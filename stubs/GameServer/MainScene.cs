@@ -23,8 +23,7 @@ namespace ProjectM.Server
         {
             Account a = Account;
             int itemId = Config.Const(ConfigableConstId.NameChangeItemId);
-            int held;
-            a.Items.TryGetValue(itemId, out held);
+            int held = Held(itemId);
             int result = !Config.NameCharacterValidCheck(req.Name) ? -1
                 : req.Name.Length > NameMaxLength ? -4
                 : req.Name == a.Name ? -2
@@ -39,18 +38,6 @@ namespace ProjectM.Server
             }
             Log("rename to " + req.Name + ": " + result);
             s.Send(new PlayerNameChangeAck { Result = result, NewName = a.Name });
-        }
-
-        void TakeItem(Session s, int itemId, int count)
-        {
-            Account.Items[itemId] -= count;
-            if (Account.Items[itemId] <= 0)
-            {
-                Account.Items.Remove(itemId);
-            }
-            var ntf = new ItemUpdateNtf { Type = 2 };
-            ntf.ItemList.Add(new ProItemInfo { ItemId = itemId, ItemNum = (uint)count });
-            s.Send(ntf);
         }
 
         /// <summary>
@@ -91,7 +78,7 @@ namespace ProjectM.Server
                     a.EnergySupplementCount++;
                 }
                 a.Recover(now, Config);
-                s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                s.Send(a.MoneyNtf());
                 s.Send(StrengthEnergyNtf(now));
             }
             Log("strength/energy purchase for " + cost + " gold: " + result);

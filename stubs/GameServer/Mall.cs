@@ -214,7 +214,7 @@ namespace ProjectM.Server
             a.GoldMoney -= g.Price * n;
             c.Today += n;
             c.Total += n;
-            s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+            s.Send(a.MoneyNtf());
             GiveDrops(s, new[] { new ProDropItemInfo { Type = (int)ItemType.Item, Id = g.ItemId, Num = (uint)(g.ItemNum * n) } });
             s.Send(new MallItemPurchaseAck { MallItemType = (int)g.Type, MallItemId = g.Id, TodayPurchaseNum = c.Today, TotalPurchaseNum = c.Total });
         }
@@ -246,13 +246,8 @@ namespace ProjectM.Server
             {
                 result = GachaNoFreeDraw;
             }
-            else if (type == GachaType.SuperRareGacha && !req.IsContinuousGacha && a.Items.ContainsKey(conf.NeedItemId))
+            else if (type == GachaType.SuperRareGacha && !req.IsContinuousGacha && TakeItem(s, conf.NeedItemId, 1))
             {
-                a.Items[conf.NeedItemId]--;
-                if (a.Items[conf.NeedItemId] == 0) a.Items.Remove(conf.NeedItemId);
-                var items = new ItemUpdateNtf { Type = 2 };
-                items.ItemList.Add(new ProItemInfo { ItemId = conf.NeedItemId, ItemNum = 1 });
-                s.Send(items);
                 result = 0;
             }
             else
@@ -262,7 +257,7 @@ namespace ProjectM.Server
                 if (result == 0)
                 {
                     a.GoldMoney -= gold;
-                    s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                    s.Send(a.MoneyNtf());
                 }
             }
             var ack = new MallGachaAck { Result = result };

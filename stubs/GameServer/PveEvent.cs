@@ -251,7 +251,7 @@ namespace ProjectM.Server
                 a.GoldMoney -= vip.JuxianzhuangChallengeRefreshCost[a.JuxianzhuangRefreshCount];
                 a.JuxianzhuangRefreshCount++;
                 a.JuxianzhuangChallengeNumLeft = JuxianzhuangChallengesADay;
-                s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                s.Send(a.MoneyNtf());
             }
             Log("juxianzhuang challenge refresh: " + result);
             s.Send(new JuxianzhuangChallengeNumRefreshAck { Result = result, ChallengeNumLeft = a.JuxianzhuangChallengeNumLeft, ChallengeNumSupply = a.JuxianzhuangRefreshCount });

@@ -131,20 +131,13 @@ namespace ProjectM.Server
                 {
                     gold.Today++;
                     a.GoldMoney -= cost;
-                    s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                    s.Send(a.MoneyNtf());
                     refresh = true;
                 }
             }
             else if (req.IsItemRefresh)
             {
-                if (a.Items.ContainsKey(token))
-                {
-                    if (--a.Items[token] == 0) a.Items.Remove(token);
-                    var items = new ItemUpdateNtf { Type = 2 };
-                    items.ItemList.Add(new ProItemInfo { ItemId = token, ItemNum = 1 });
-                    s.Send(items);
-                    refresh = true;
-                }
+                refresh = TakeItem(s, token, 1);
             }
             else if (a.MysteryFreeRefresh > 0)
             {
@@ -211,7 +204,7 @@ namespace ProjectM.Server
                 if (gold > 0)
                 {
                     a.GoldMoney -= gold * n;
-                    s.Send(new PlayerMoneyInfoNtf { CurrentGameMoney = a.GameMoney, CurrentGoldMoney = a.GoldMoney });
+                    s.Send(a.MoneyNtf());
                 }
                 GiveDrops(s, new[] { new ProDropItemInfo { Type = (int)itemType, Id = itemId, Num = (uint)n } });
                 ack.TodayExchangeNum = count.Today;

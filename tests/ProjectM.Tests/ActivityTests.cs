@@ -10,7 +10,7 @@ using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
 using UnityEngine;
 using Xunit;
-using Client = ProjectM.Tests.ItemTests.Client;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {
@@ -61,15 +61,6 @@ namespace ProjectM.Tests
             c.Ask<TreasureHuntDetailInfoAck>(h => c.Pc.EventOnTreasureHuntDetailInfoAck += h, () => c.Pc.OnTreasureHuntDetailInfoReq());
         }
 
-        static void RunFrames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                EngineHost.RunFrame(0.02f);
-                System.Threading.Thread.Sleep(5);
-            }
-        }
-
         [Fact]
         public void TheActivityScreenRefusesAMealBeforeItsHourTakesItInItsHourAndShowsTheLimitedGacha()
         {
@@ -90,16 +81,12 @@ namespace ProjectM.Tests
                 {
                     task = UITaskManager.Instance.StartUITask<GameActivityUITask>(typeof(GameActivityUITask).Name);
                     GameActivityUIController ui = null;
-                    for (int i = 0; i < 100 && (ui == null || !ui.gameObject.activeInHierarchy); i++)
-                    {
-                        RunFrames(1);
-                        ui = UnityEngine.Object.FindObjectOfType<GameActivityUIController>();
-                    }
+                    Client.RunUntil(() => (ui = UnityEngine.Object.FindObjectOfType<GameActivityUIController>()) != null && ui.gameObject.activeInHierarchy, 100);
 
                     // Before the hour the screen only tells so: the server, which would serve it, is not asked.
                     Assert.Equal(GameActivityUIController.MealState.NonArrival, ui.LunchState);
                     ui.OnHaveMealButtonClick(ui.eatDisableButton1.gameObject);
-                    RunFrames(20);
+                    Client.RunFrames(20);
                     Assert.Equal(default(DateTime), c.Server.Account.LunchDay);
 
                     MealHours(client, true, hour, hour + 1);
@@ -107,8 +94,7 @@ namespace ProjectM.Tests
                     Assert.Equal(GameActivityUIController.MealState.Arrive, ui.LunchState);
                     int strength = c.Pc.strength;
                     ui.OnHaveMealButtonClick(ui.eatButton1.gameObject);
-                    for (int i = 0; i < 100 && ui.LunchState != GameActivityUIController.MealState.Eated; i++)
-                        RunFrames(1);
+                    Client.RunUntil(() => ui.LunchState == GameActivityUIController.MealState.Eated, 100);
                     Assert.Equal(GameActivityUIController.MealState.Eated, ui.LunchState);
                     Assert.Equal(DateTime.Now.Date, c.Server.Account.LunchDay);
                     Assert.Equal(strength + GameServer.MealStrength, c.Pc.strength);

@@ -8,7 +8,7 @@ using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
 using Xunit;
-using Client = ProjectM.Tests.ItemTests.Client;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {

@@ -5,7 +5,7 @@ using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Protocol;
 using UnityEngine;
 using Xunit;
-using Client = ProjectM.Tests.ItemTests.Client;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {

@@ -4,7 +4,7 @@ using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
 using UnityEngine;
 using Xunit;
-using Client = ProjectM.Tests.ItemTests.Client;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {
@@ -30,11 +30,7 @@ namespace ProjectM.Tests
 
                 BookUITask task = UITaskManager.Instance.StartUITask<BookUITask>(typeof(BookUITask).Name, t => t.SetupForStartForOldUIState(gallery.Cards, gallery.Kongfu, gallery.Equips));
                 BookUIController book = null;
-                for (int i = 0; i < 100 && (book == null || book.ItemGrid.transform.childCount < 2); i++)
-                {
-                    EngineHost.RunFrame(0.02f);
-                    book = Object.FindObjectOfType<BookUIController>();
-                }
+                Client.RunUntil(() => (book = Object.FindObjectOfType<BookUIController>()) != null && book.ItemGrid.transform.childCount >= 2, 100);
                 try
                 {
                     BookItemUIController[] tiles = book.ItemGrid.GetComponentsInChildren<BookItemUIController>(false);

@@ -5,7 +5,7 @@ using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Protocol;
 using Xunit;
-using Client = ProjectM.Tests.ItemTests.Client;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {

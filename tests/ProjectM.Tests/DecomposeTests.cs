@@ -7,6 +7,7 @@ using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
 using UnityEngine;
 using Xunit;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {
@@ -24,7 +25,7 @@ namespace ProjectM.Tests
         /// <summary>
         /// The cards the decompose screen offers: out of the team, unlocked, three stars or more.
         /// </summary>
-        static List<ClientCardInfo> Offered(ItemTests.Client c)
+        static List<ClientCardInfo> Offered(Client c)
         {
             return c.Pc.clientCardInfoList.Where(x => !c.Server.Account.Team.Any(t => t.CardInstanceId == x.CardInstanceId) && !x.IsLock && x.Star >= 3).ToList();
         }
@@ -32,7 +33,7 @@ namespace ProjectM.Tests
         [Fact]
         public void DecomposingTwoCardsRemovesThemAndGivesSoulAndTheEvolutionCostBack()
         {
-            using (var c = new ItemTests.Client())
+            using (var c = new Client())
             {
                 List<ClientCardInfo> two = Offered(c).Take(2).ToList();
                 Assert.Equal(2, two.Count);
@@ -60,7 +61,7 @@ namespace ProjectM.Tests
         [Fact]
         public void CardsInTheTeamLockedUnknownOrRepeatedAreNotDecomposed()
         {
-            using (var c = new ItemTests.Client(a => a.Cards[a.Cards.Count - 1].IsLock = true))
+            using (var c = new Client(a => a.Cards[a.Cards.Count - 1].IsLock = true))
             {
                 ulong spare = Offered(c).First().CardInstanceId, locked = c.Server.Account.Cards.Last().InstanceId;
                 int cards = c.Server.Account.Cards.Count, soul = c.Pc.CardSoul;
@@ -77,7 +78,7 @@ namespace ProjectM.Tests
         [Fact]
         public void OnlyEquipmentAndKongfuThatNoCardWearsAreDecomposed()
         {
-            using (var c = new ItemTests.Client(a => a.Equips[1].EnhanceGameMoney = 300))
+            using (var c = new Client(a => a.Equips[1].EnhanceGameMoney = 300))
             {
                 Account a = c.Server.Account;
                 ulong worn = a.Team[0].Equip.First(id => id != 0), wornKongfu = a.Team[0].Kongfu.First(id => id != 0);
@@ -103,7 +104,7 @@ namespace ProjectM.Tests
         [Fact]
         public void RebornResetsAnEvolvedCardAndGivesTheCostBackButRefusesACardWithNothingToUndo()
         {
-            using (var c = new ItemTests.Client())
+            using (var c = new Client())
             {
                 ClientCardInfo evolved = Offered(c).Single(x => x.EvolutionLevel == 1);
                 ClientCardInfo plain = Offered(c).First(x => x.EvolutionLevel == 0);
@@ -125,24 +126,17 @@ namespace ProjectM.Tests
         [Fact]
         public void TheScreenOffersOnlyFreeUnlockedCardsOfThreeStarsAndSendsNothingWithNothingPicked()
         {
-            using (var c = new ItemTests.Client(a => a.Cards.Last(x => x.CardId == 1002).IsLock = true))
+            using (var c = new Client(a => a.Cards.Last(x => x.CardId == 1002).IsLock = true))
             {
                 DecomposeUITask task = UITaskManager.Instance.StartUITask<DecomposeUITask>(typeof(DecomposeUITask).Name, t => t.SetupForStart(true, "Decompose"));
                 DecomposeUIController ui = null;
-                for (int i = 0; i < 100 && ui == null; i++)
-                {
-                    EngineHost.RunFrame(0.02f);
-                    ui = Object.FindObjectOfType<DecomposeUIController>();
-                }
+                Client.RunUntil(() => (ui = Object.FindObjectOfType<DecomposeUIController>()) != null, 100);
                 try
                 {
                     int cards = c.Server.Account.Cards.Count;
                     Assert.True(UICamera.Click(ui.DecomposeConfirmButton.gameObject));
                     Assert.True(UICamera.Click(ui.AddCardButton.gameObject));
-                    for (int i = 0; i < 30; i++)
-                    {
-                        EngineHost.RunFrame(0.02f);
-                    }
+                    Client.RunFrames(30);
                     Assert.Equal(cards, c.Server.Account.Cards.Count);
                     List<ulong> shown = ui.DecomposeItemList.Where(x => x.cardInfo != null).Select(x => x.cardInfo.CardInstanceId).ToList();
                     Assert.Equal(Offered(c).Select(x => x.CardInstanceId).OrderBy(x => x), shown.OrderBy(x => x));

@@ -5,7 +5,7 @@ using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
 using Xunit;
-using Client = ProjectM.Tests.ItemTests.Client;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {
@@ -33,31 +33,19 @@ namespace ProjectM.Tests
         }
 
         [Fact]
-        public void EnhancingSpendsTheTableCostAndRaisesTheLevel()
-        {
-            using (var c = new Client())
-            {
-                ClientEquipInfo vest = Equip(c, Vest);
-                int cost = c.Server.Config.GetEquipEnhanceCost(0).GameMoney[vest.Star - 1];
-                Assert.Equal(cost, vest.GetEnhanceCost());
-                int money = c.Pc.gameMoney;
-
-                Assert.Equal(0, Enhance(c, vest, false).Result);
-
-                Assert.Equal(1u, vest.EnhanceLevel);
-                Assert.Equal((uint)cost, vest.EnhanceGameMoney);
-                Assert.Equal(money - cost, c.Pc.gameMoney);
-                Assert.Equal(money - cost, c.Server.Account.GameMoney);
-            }
-        }
-
-        [Fact]
-        public void EnhanceStopsAtTwiceThePlayerLevelAndWhenTheMoneyRunsShort()
+        public void EnhancingSpendsTheTableCostAndStopsAtTwiceThePlayerLevelAndWhenTheMoneyRunsShort()
         {
             using (var c = new Client(a => { a.Level = 2; a.GameMoney = 700; }))
             {
                 ClientEquipInfo vest = Equip(c, Vest);
-                // Auto enhance pays level 0 (200) and level 1 (400), then 600 is more than is left.
+                int cost = c.Server.Config.GetEquipEnhanceCost(0).GameMoney[vest.Star - 1];
+                Assert.Equal(cost, vest.GetEnhanceCost());
+                Assert.Equal(0, Enhance(c, vest, false).Result);
+                Assert.Equal(1u, vest.EnhanceLevel);
+                Assert.Equal((uint)cost, vest.EnhanceGameMoney);
+                Assert.Equal(700 - cost, c.Pc.gameMoney);
+                Assert.Equal(700 - cost, c.Server.Account.GameMoney);
+                // Level 0 cost 200; auto enhance pays level 1 (400), then 600 is more than is left.
                 Assert.Equal(0, Enhance(c, vest, true).Result);
                 Assert.Equal(2u, vest.EnhanceLevel);
                 Assert.Equal(100, c.Pc.gameMoney);

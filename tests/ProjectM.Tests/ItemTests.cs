@@ -1,15 +1,13 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using ProjectM.Server;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
-using UnityEngine;
 using Xunit;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {
@@ -19,68 +17,6 @@ namespace ProjectM.Tests
     [Collection("Engine")]
     public class ItemTests
     {
-        /// <summary>
-        /// A server stand-in and the game's PlayerContext signed in to it, with the initial data in.
-        /// </summary>
-        internal sealed class Client : IDisposable
-        {
-            public readonly GameServer Server = new GameServer();
-            public readonly PlayerContext Pc;
-
-            /// <summary>
-            /// seed changes the account before the login sends it.
-            /// </summary>
-            public Client(Action<Account> seed = null)
-            {
-                if (seed != null)
-                {
-                    seed(Server.Account);
-                }
-                int port = Server.Start(0, 0);
-                IEnumerator preProcess = ResourceManager.instance.DealWithStreamingAssetPreProcess();
-                while (preProcess.MoveNext())
-                {
-                }
-                GameClient.instance.ClearForReturnToLogin();
-                Assert.True(GameClient.instance.InitlizeForGameStart());
-                Pc = GameClient.instance.playerContext;
-                bool initEnd = false;
-                Pc.EventOnLoginByAuthTokenAck += result => GameClient.instance.serverConnection.SendMessage(new PlayerInfoReq());
-                Pc.EventOnPlayerInitEndNtf += () => initEnd = true;
-                Pc.StartGameAuthLogin("127.0.0.1", port, "tester");
-                RunUntil(() => initEnd);
-                Assert.True(initEnd);
-            }
-
-            /// <summary>
-            /// Sends a request and runs frames until the ack that subscribe hooks arrives.
-            /// </summary>
-            public T Ask<T>(Action<Action<T>> subscribe, Action send) where T : class
-            {
-                T got = null;
-                subscribe(ack => got = ack);
-                send();
-                RunUntil(() => got != null);
-                Assert.NotNull(got);
-                return got;
-            }
-
-            static void RunUntil(Func<bool> done)
-            {
-                for (int i = 0; i < 500 && !done(); i++)
-                {
-                    EngineHost.RunFrame(0.02f);
-                    Thread.Sleep(5);
-                }
-            }
-
-            public void Dispose()
-            {
-                GameClient.instance.ClearForReturnToLogin();
-                Server.Stop();
-            }
-        }
-
         static ItemUseAck Use(Client c, int itemId, int num)
         {
             return c.Ask<ItemUseAck>(h => c.Pc.EventOnItemUseAck += h, () => c.Pc.OnItemUseReq(itemId, num));
@@ -200,15 +136,6 @@ namespace ProjectM.Tests
             }
         }
 
-        static void RunFrames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                EngineHost.RunFrame(0.02f);
-                Thread.Sleep(2);
-            }
-        }
-
         [Fact]
         public void TheItemListCapsTheUseAtTheCountHeldAndShowsWhatTheBoxesGave()
         {
@@ -217,7 +144,7 @@ namespace ProjectM.Tests
                 Task task = UITaskManager.Instance.StartUITask("ItemListUITask", t => { });
                 try
                 {
-                    RunFrames(60);
+                    Client.RunFrames(60);
                     ItemListItemUIController[] rows = UnityEngine.Object.FindObjectOfType<ItemListUIController>().GetComponentsInChildren<ItemListItemUIController>(false);
                     ItemListItemUIController row = rows.Single(x => x.ItemId == 4004);
                     // A material has no use.
@@ -229,7 +156,7 @@ namespace ProjectM.Tests
                     Assert.Equal("5", select.NumberValueLabel.text);
                     Assert.Equal("5/5", select.ReleaseTimesValueLabel.text);
                     Assert.True(UICamera.Click(select.ConfirmButton.gameObject));
-                    RunFrames(60);
+                    Client.RunFrames(60);
 
                     Assert.False(c.Server.Account.Items.ContainsKey(4004));
                     GetItemUIController got = UnityEngine.Object.FindObjectOfType<GetItemUIController>();

@@ -1,10 +1,7 @@
 using System;
-using System.Collections;
-using System.Threading;
 using ProjectM.Server;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.Protocol;
-using UnityEngine;
 using Xunit;
 using Task = Quaterex.ProjectM.Core.Task;
 
@@ -17,33 +14,6 @@ namespace ProjectM.Tests
     [Collection("Engine")]
     public class LoginTests
     {
-        static void RunUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 500 && !done(); i++)
-            {
-                EngineHost.RunFrame(0.02f);
-                Thread.Sleep(5);
-            }
-        }
-
-        static PlayerContext SignIn(string ip, int port)
-        {
-            IEnumerator preProcess = ResourceManager.instance.DealWithStreamingAssetPreProcess();
-            while (preProcess.MoveNext())
-            {
-            }
-            GameClient.instance.ClearForReturnToLogin();
-            Assert.True(GameClient.instance.InitlizeForGameStart());
-            PlayerContext pc = GameClient.instance.playerContext;
-            bool initEnd = false;
-            pc.EventOnLoginByAuthTokenAck += result => GameClient.instance.serverConnection.SendMessage(new PlayerInfoReq());
-            pc.EventOnPlayerInitEndNtf += () => initEnd = true;
-            pc.StartGameAuthLogin(ip, port, "tester");
-            RunUntil(() => initEnd);
-            Assert.True(initEnd);
-            return pc;
-        }
-
         /// <summary>
         /// Runs the game's ReloginTask (internal to the game) to its end and returns isLoginOK.
         /// </summary>
@@ -51,7 +21,7 @@ namespace ProjectM.Tests
         {
             var task = (Task)Activator.CreateInstance(typeof(PlayerContext).Assembly.GetType("Quaterex.ProjectM.Tasks.ReloginTask"), true);
             bool started = task.Start();
-            RunUntil(() => task.state == TaskState.Stopped);
+            GameSession.RunUntil(() => task.state == TaskState.Stopped);
             Assert.Equal(TaskState.Stopped, task.state);
             return started && (bool)task.GetType().GetProperty("isLoginOK").GetValue(task);
         }
@@ -66,15 +36,16 @@ namespace ProjectM.Tests
             {
                 GameClient.instance.preferences.ServerListUrl = "http://127.0.0.1:" + server.HttpPort + server.ServerListPath;
                 LavaDownloadManager.Instance.StartDownloadServerList();
-                RunUntil(() => { LavaDownloadManager.Instance.Tick(); return LavaDownloadManager.Instance.State != LavaDownloadManager.StateId.DownloadServerList; });
+                GameSession.RunUntil(() => { LavaDownloadManager.Instance.Tick(); return LavaDownloadManager.Instance.State != LavaDownloadManager.StateId.DownloadServerList; });
 
                 Assert.Equal(LavaDownloadManager.StateId.DownloadServerListOk, LavaDownloadManager.Instance.State);
                 ServerListItem item = Assert.Single(LavaDownloadManager.Instance.DownloadedServerListInfo.ServerItemList);
                 Assert.Equal(server.Port, item.Port);
                 Assert.Contains(server.Port.ToString(), item.ServerName);
-                PlayerContext pc = SignIn(item.IP, item.Port);
+                PlayerContext pc = GameSession.SignIn(item.IP, item.Port);
                 Assert.Equal(server.Account.Name, pc.bjName);
                 Assert.Equal(server.Account.Level, pc.bjLevel);
+                Assert.Equal(server.Account.Cards.Count, pc.clientCardInfoList.Count);
             }
             finally
             {
@@ -92,25 +63,25 @@ namespace ProjectM.Tests
             GameServer other = null;
             try
             {
-                PlayerContext pc = SignIn("127.0.0.1", port);
+                PlayerContext pc = GameSession.SignIn("127.0.0.1", port);
                 bool lost = false;
                 pc.EventOnDisconnected += () => lost = true;
                 server.Stop();
-                RunUntil(() => lost);
+                GameSession.RunUntil(() => lost);
                 server.Start(port, 0);
 
                 Assert.True(Relogin());
                 UserGuideAck ack = null;
                 pc.EventOnUserGuideAck += a => ack = a;
                 pc.OnUserGuideReq(2);
-                RunUntil(() => ack != null);
+                GameSession.RunUntil(() => ack != null);
                 Assert.Equal(0, ack.Result);
                 Assert.Equal(2, server.Account.UserGuideId);
 
                 // Another server knows no session: the relogin is refused.
                 lost = false;
                 server.Stop();
-                RunUntil(() => lost);
+                GameSession.RunUntil(() => lost);
                 other = new GameServer();
                 other.Start(port, 0);
                 Assert.False(Relogin());

@@ -3,7 +3,7 @@ using ProjectM.Server;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Protocol;
 using Xunit;
-using Client = ProjectM.Tests.ItemTests.Client;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {

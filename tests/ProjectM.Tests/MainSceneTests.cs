@@ -5,9 +5,8 @@ using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
-using UnityEngine;
 using Xunit;
-using Client = ProjectM.Tests.ItemTests.Client;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {
@@ -98,7 +97,6 @@ namespace ProjectM.Tests
         public void LoginBringsTheAnnouncementsAndANamedPlayerResumesTheGuideToTheGuidedBattle()
         {
             UserGuideUITask.ClearUserGuideCommonData();
-            var dataEye = new GameObject("DataEyeManger", typeof(DataEyeManger));
             try
             {
                 using (var c = new Client(a => a.UserGuideId = 1))
@@ -130,7 +128,6 @@ namespace ProjectM.Tests
             finally
             {
                 UserGuideUITask.ClearUserGuideCommonData();
-                Object.Destroy(dataEye);
             }
         }
     }

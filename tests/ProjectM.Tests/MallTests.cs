@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Linq;
-using System.Threading;
 using ProjectM.Server;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
@@ -13,111 +11,17 @@ using Xunit;
 
 namespace ProjectM.Tests
 {
-    /// <summary>
-    /// The server stand-in on a free port, and the program's PlayerContext logged in to it through
-    /// the network client.
-    /// </summary>
-    sealed class LoggedInGame : IDisposable
-    {
-        public readonly GameServer Server = new GameServer();
-        public readonly PlayerContext Pc;
-
-        public LoggedInGame(Action<Account> setup)
-        {
-            setup(Server.Account);
-            int port = Server.Start(0, 0);
-            new GameObject("DataEyeManger", typeof(DataEyeManger)); // a scene object, as example/Player makes it
-            IEnumerator preProcess = ResourceManager.instance.DealWithStreamingAssetPreProcess();
-            while (preProcess.MoveNext())
-            {
-            }
-            GameClient.instance.ClearForReturnToLogin();
-            Assert.True(GameClient.instance.InitlizeForGameStart());
-            Pc = GameClient.instance.playerContext;
-            bool initEnd = false;
-            Pc.EventOnLoginByAuthTokenAck += result => GameClient.instance.serverConnection.SendMessage(new PlayerInfoReq());
-            Pc.EventOnPlayerInitEndNtf += () => initEnd = true;
-            Pc.StartGameAuthLogin("127.0.0.1", port, "tester");
-            Until(() => initEnd);
-            Assert.True(initEnd);
-        }
-
-        /// <summary>
-        /// Runs frames until done, or gives up after about ten seconds.
-        /// </summary>
-        public static void Until(Func<bool> done)
-        {
-            for (int i = 0; i < 500 && !done(); i++)
-            {
-                EngineHost.RunFrame(0.02f);
-                Thread.Sleep(5);
-            }
-        }
-
-        public void Dispose()
-        {
-            GameClient.instance.ClearForReturnToLogin();
-            Server.Stop();
-        }
-    }
-
     [Collection("Engine")]
     public class MallTests
     {
-        static MallGachaReturnInfo Draw(PlayerContext pc, GachaType type, bool ten = false)
+        static MallGachaReturnInfo Draw(GameSession game, GachaType type, bool ten = false)
         {
-            MallGachaReturnInfo got = null;
-            Action<MallGachaReturnInfo> onAck = r => got = r;
-            pc.EventOnMallGachaReturnInfo += onAck;
-            pc.OnMallGachaReq(new MallGachaReq { GachaType = (int)type, IsContinuousGacha = ten });
-            LoggedInGame.Until(() => got != null);
-            pc.EventOnMallGachaReturnInfo -= onAck;
-            Assert.NotNull(got);
-            return got;
+            return game.Ask<MallGachaReturnInfo>(h => game.Pc.EventOnMallGachaReturnInfo += h, () => game.Pc.OnMallGachaReq(new MallGachaReq { GachaType = (int)type, IsContinuousGacha = ten }));
         }
 
-        static MallItemPurchaseAck Buy(PlayerContext pc, int mallItemId, int count)
+        static MallItemPurchaseAck Buy(GameSession game, int mallItemId, int count)
         {
-            MallItemPurchaseAck got = null;
-            Action<MallItemPurchaseAck> onAck = r => got = r;
-            pc.EventOnMallItemBuyAck += onAck;
-            pc.OnMallItemPurchaseReq(mallItemId, count);
-            LoggedInGame.Until(() => got != null);
-            pc.EventOnMallItemBuyAck -= onAck;
-            Assert.NotNull(got);
-            return got;
-        }
-
-        [Fact]
-        public void GachaDrawSpendsWhatConfGachaInfoAsksAndAddsTheDrawnCard()
-        {
-            using (var game = new LoggedInGame(a => a.GoldMoney = 3000))
-            {
-                PlayerContext pc = game.Pc;
-                ConfGachaInfo rare = LogicDataHelper.ConfigDataLoader.GetGachaInfo((int)GachaType.RareGacha);
-                Assert.Equal(rare.FreeDrawMax, pc.MallInfo.RareGachaCountLeft);
-                int cards = pc.clientCardInfoList.Count;
-
-                MallGachaReturnInfo free = Draw(pc, GachaType.RareGacha);
-                Assert.Equal(0, free.isSuccess);
-                Assert.Equal(3000, pc.goldMoney);
-
-                MallGachaReturnInfo paid = Draw(pc, GachaType.RareGacha);
-                Assert.Equal(0, paid.isSuccess);
-                Assert.Equal(3000 - rare.NeedGold, pc.goldMoney);
-                Assert.Equal(pc.goldMoney, game.Server.Account.GoldMoney);
-                Assert.Equal(cards + 2, pc.clientCardInfoList.Count);
-                ulong drawn = ulong.Parse(Assert.Single(paid.CardList));
-                Assert.NotNull(pc.GetClientCardInfoById(drawn));
-                Assert.Contains(game.Server.Account.Cards, c => c.InstanceId == drawn);
-
-                int gold = pc.goldMoney;
-                MallGachaReturnInfo ten = Draw(pc, GachaType.SuperRareGacha, true);
-                Assert.Equal(0, ten.isSuccess);
-                Assert.Equal(10, ten.CardList.Count);
-                Assert.Equal(gold - LogicDataHelper.ConfigDataLoader.GetConfigableConst(ConfigableConstId.SRGachaTenDrawGoldCost).Value, pc.goldMoney);
-                Assert.All(ten.CardList, id => Assert.NotNull(pc.GetClientCardInfoById(ulong.Parse(id))));
-            }
+            return game.Ask<MallItemPurchaseAck>(h => game.Pc.EventOnMallItemBuyAck += h, () => game.Pc.OnMallItemPurchaseReq(mallItemId, count));
         }
 
         /// <summary>
@@ -127,31 +31,36 @@ namespace ProjectM.Tests
         [Fact]
         public void GachaPaysFreeThenItemThenGoldAndRefusesWhatCannotBePaid()
         {
-            using (var game = new LoggedInGame(a => a.GoldMoney = 400))
+            using (var game = new GameSession(a => a.GoldMoney = 400))
             {
                 PlayerContext pc = game.Pc;
                 for (int i = 0; i < LogicDataHelper.ConfigDataLoader.GetGachaInfo((int)GachaType.Gacha).FreeDrawMax; i++)
                 {
-                    Assert.Equal(0, Draw(pc, GachaType.Gacha).isSuccess);
+                    Assert.Equal(0, Draw(game, GachaType.Gacha).isSuccess);
                 }
                 int cards = pc.clientCardInfoList.Count;
-                Assert.Equal(GameServer.GachaNoFreeDraw, Draw(pc, GachaType.Gacha).isSuccess);
+                Assert.Equal(GameServer.GachaNoFreeDraw, Draw(game, GachaType.Gacha).isSuccess);
                 Assert.Equal(cards, pc.clientCardInfoList.Count);
 
                 ConfGachaInfo super = LogicDataHelper.ConfigDataLoader.GetGachaInfo((int)GachaType.SuperRareGacha);
-                Assert.Equal(0, Draw(pc, GachaType.SuperRareGacha).isSuccess);
+                Assert.Equal(0, Draw(game, GachaType.SuperRareGacha).isSuccess);
                 uint tickets = pc.GetItemCountById(super.NeedItemId);
                 Assert.True(tickets > 0);
-                Assert.Equal(0, Draw(pc, GachaType.SuperRareGacha).isSuccess);
+                Assert.Equal(0, Draw(game, GachaType.SuperRareGacha).isSuccess);
                 Assert.Equal(tickets - 1, pc.GetItemCountById(super.NeedItemId));
                 Assert.Equal(400, pc.goldMoney);
 
                 game.Server.Account.Items.Remove(super.NeedItemId);
-                Assert.Equal(0, Draw(pc, GachaType.SuperRareGacha).isSuccess);
-                Assert.Equal(400 - super.NeedGold, pc.goldMoney);
                 cards = pc.clientCardInfoList.Count;
-                Assert.Equal(GameServer.GachaNoGold, Draw(pc, GachaType.SuperRareGacha).isSuccess);
-                Assert.Equal(GameServer.GachaNoGold, Draw(pc, GachaType.SuperRareGacha, true).isSuccess);
+                MallGachaReturnInfo paid = Draw(game, GachaType.SuperRareGacha);
+                Assert.Equal(0, paid.isSuccess);
+                Assert.Equal(400 - super.NeedGold, pc.goldMoney);
+                ulong drawn = ulong.Parse(Assert.Single(paid.CardList));
+                Assert.NotNull(pc.GetClientCardInfoById(drawn));
+                Assert.Contains(game.Server.Account.Cards, c => c.InstanceId == drawn);
+                Assert.Equal(++cards, pc.clientCardInfoList.Count);
+                Assert.Equal(GameServer.GachaNoGold, Draw(game, GachaType.SuperRareGacha).isSuccess);
+                Assert.Equal(GameServer.GachaNoGold, Draw(game, GachaType.SuperRareGacha, true).isSuccess);
                 Assert.Equal(400 - super.NeedGold, game.Server.Account.GoldMoney);
                 Assert.Equal(cards, pc.clientCardInfoList.Count);
             }
@@ -160,18 +69,24 @@ namespace ProjectM.Tests
         [Fact]
         public void FreeDrawsComeBackOnTheirTimerAndTheTenthSuperRareCardIsTopStar()
         {
-            using (var game = new LoggedInGame(a => a.GoldMoney = 3000))
+            using (var game = new GameSession(a => a.GoldMoney = 3000))
             {
                 PlayerContext pc = game.Pc;
-                Assert.Equal(0, Draw(pc, GachaType.RareGacha).isSuccess);
+                ConfGachaInfo rare = LogicDataHelper.ConfigDataLoader.GetGachaInfo((int)GachaType.RareGacha);
+                Assert.Equal(rare.FreeDrawMax, pc.MallInfo.RareGachaCountLeft);
+                Assert.Equal(0, Draw(game, GachaType.RareGacha).isSuccess);
                 Account a = game.Server.Account;
                 Assert.Equal(0, a.GachaFreeLeft[(int)GachaType.RareGacha]);
                 a.GachaFreeNext[(int)GachaType.RareGacha] = DateTime.Now.AddSeconds(-1);
                 int gold = pc.goldMoney;
-                Assert.Equal(0, Draw(pc, GachaType.RareGacha).isSuccess);
+                Assert.Equal(0, Draw(game, GachaType.RareGacha).isSuccess);
                 Assert.Equal(gold, pc.goldMoney);
 
-                MallGachaReturnInfo ten = Draw(pc, GachaType.SuperRareGacha, true);
+                MallGachaReturnInfo ten = Draw(game, GachaType.SuperRareGacha, true);
+                Assert.Equal(gold - LogicDataHelper.ConfigDataLoader.GetConfigableConst(ConfigableConstId.SRGachaTenDrawGoldCost).Value, pc.goldMoney);
+                Assert.Equal(pc.goldMoney, a.GoldMoney);
+                Assert.Equal(10, ten.CardList.Count);
+                Assert.All(ten.CardList, id => Assert.NotNull(pc.GetClientCardInfoById(ulong.Parse(id))));
                 Assert.Equal(10, pc.SuperRareGachaOutBurstCount);
                 int top = LogicDataHelper.ConfigDataLoader.GetCardInfoMap().Values.Max(c => c.Star);
                 Assert.Equal(top, pc.GetClientCardInfoById(ulong.Parse(ten.CardList[9])).Star);
@@ -185,26 +100,23 @@ namespace ProjectM.Tests
         [Fact]
         public void MallPurchaseSpendsGoldWithinTheLimits()
         {
-            using (var game = new LoggedInGame(a => a.GoldMoney = 500))
+            using (var game = new GameSession(a => a.GoldMoney = 500))
             {
                 PlayerContext pc = game.Pc;
-                MallItemListAck list = null;
-                pc.EventOnMallItemListAck += r => list = r;
-                pc.OnMallItemListReq(MallItemType.ITEM);
-                LoggedInGame.Until(() => list != null);
+                game.Ask<MallItemListAck>(h => pc.EventOnMallItemListAck += h, () => pc.OnMallItemListReq(MallItemType.ITEM));
                 var stone = pc.MallItemList.First(m => m.ItemID == 4001);
                 uint stones = pc.GetItemCountById(4001);
 
-                MallItemPurchaseAck ack = Buy(pc, stone.MallItemID, 2);
+                MallItemPurchaseAck ack = Buy(game, stone.MallItemID, 2);
                 Assert.Equal(0, ack.Result);
                 Assert.Equal(500 - 2 * stone.CurrentGoldPrice, pc.goldMoney);
                 Assert.Equal(stones + 2, pc.GetItemCountById(4001));
                 Assert.Equal(2, stone.TodayBuyCount);
 
-                Assert.Equal(GameServer.MallLimitReached, Buy(pc, stone.MallItemID, stone.TodayBuyCountMax - 1).Result);
-                Assert.Equal(GameServer.MallLowVIPLevel, Buy(pc, 21, 1).Result);
+                Assert.Equal(GameServer.MallLimitReached, Buy(game, stone.MallItemID, stone.TodayBuyCountMax - 1).Result);
+                Assert.Equal(GameServer.MallLowVIPLevel, Buy(game, 21, 1).Result);
                 var ticket = pc.MallItemList.First(m => m.ItemID == 4005);
-                Assert.Equal(GameServer.MallNoGold, Buy(pc, ticket.MallItemID, 2).Result);
+                Assert.Equal(GameServer.MallNoGold, Buy(game, ticket.MallItemID, 2).Result);
                 Assert.Equal(500 - 2 * stone.CurrentGoldPrice, game.Server.Account.GoldMoney);
                 Assert.Equal(stones + 2, pc.GetItemCountById(4001));
             }
@@ -217,7 +129,7 @@ namespace ProjectM.Tests
         [Fact]
         public void RechargeAnsweredUnpaidLeavesTheDiamondsAsTheyWere()
         {
-            using (var game = new LoggedInGame(a => a.GoldMoney = 500))
+            using (var game = new GameSession(a => a.GoldMoney = 500))
             {
                 PlayerContext pc = game.Pc;
                 ConfMallRecharge recharge = pc.MallRechargeInfoList.First();
@@ -239,7 +151,7 @@ namespace ProjectM.Tests
                 try
                 {
                     sdk.StartQueryGameServerRechargeOrderId();
-                    LoggedInGame.Until(() => paid != null);
+                    GameSession.RunUntil(() => paid != null);
                 }
                 finally
                 {
@@ -249,10 +161,7 @@ namespace ProjectM.Tests
                 Assert.False(string.IsNullOrEmpty(order));
                 Assert.NotEqual(SDKManager.SDKRechargeRet.Ok, paid);
 
-                MallRechargeAck ack = null;
-                pc.EventOnMallRechargeAck += r => ack = r;
-                pc.OnMallRechargeReq(recharge.ID);
-                LoggedInGame.Until(() => ack != null);
+                MallRechargeAck ack = game.Ask<MallRechargeAck>(h => pc.EventOnMallRechargeAck += h, () => pc.OnMallRechargeReq(recharge.ID));
                 Assert.Equal(GameServer.RechargeNotPaid, ack.Result);
                 EngineHost.RunFrames(5, 0.02f);
                 Assert.Equal(500, pc.goldMoney);
@@ -265,25 +174,14 @@ namespace ProjectM.Tests
         [Fact]
         public void MonthVIPBonusIsGivenOncePerDayWhileTheCardRuns()
         {
-            using (var game = new LoggedInGame(a => a.GoldMoney = 500))
+            using (var game = new GameSession(a => a.GoldMoney = 500))
             {
                 PlayerContext pc = game.Pc;
-                MonthVIPBounusAck ack = null;
-                pc.EventOnMonthVIPBonusAck += r => ack = r;
-                Func<int> claim = () =>
-                {
-                    ack = null;
-                    pc.OnMonthVIPBonusReq();
-                    LoggedInGame.Until(() => ack != null);
-                    return ack.Result;
-                };
+                Func<int> claim = () => game.Ask<MonthVIPBounusAck>(h => pc.EventOnMonthVIPBonusAck += h, pc.OnMonthVIPBonusReq).Result;
                 Assert.Equal(GameServer.MonthVIPNone, claim());
 
                 game.Server.Account.MonthVIPExpire = DateTime.Now.AddDays(3);
-                MonthVIPInfoAck info = null;
-                pc.EventOnMonthVIPInfoAck += r => info = r;
-                pc.OnMonthVIPInfoReq();
-                LoggedInGame.Until(() => info != null);
+                game.Ask<MonthVIPInfoAck>(h => pc.EventOnMonthVIPInfoAck += h, pc.OnMonthVIPInfoReq);
                 Assert.Equal(3, pc.MonthVIPExpireDayNum);
                 Assert.False(pc.IsTodayMonthVIPBonusTaken);
 

@@ -9,7 +9,7 @@ using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.Tasks;
 using UnityEngine;
 using Xunit;
-using Client = ProjectM.Tests.PveInstanceTests.Client;
+using Client = ProjectM.Tests.GameSession;
 
 namespace ProjectM.Tests
 {
@@ -164,11 +164,7 @@ namespace ProjectM.Tests
                 Client.RunUntil(() => UITaskManager.Instance.GetUITask("LoadingUITask").state == TaskState.Paused);
                 JuXianZhuangWeiRenUITask task = UITaskManager.Instance.StartUITask<JuXianZhuangWeiRenUITask>(typeof(JuXianZhuangWeiRenUITask).Name, t => t.SetupForStart(info, true));
                 JuXianZhuangWeiRenUIController ui = null;
-                for (int i = 0; i < 200 && (ui == null || ui.InstanceGrid.transform.childCount < 3); i++)
-                {
-                    EngineHost.RunFrame(0.02f);
-                    ui = UnityEngine.Object.FindObjectOfType<JuXianZhuangWeiRenUIController>();
-                }
+                Client.RunUntil(() => (ui = UnityEngine.Object.FindObjectOfType<JuXianZhuangWeiRenUIController>()) != null && ui.InstanceGrid.transform.childCount >= 3, 200);
                 try
                 {
                     Assert.NotEqual(TaskState.Running, UITaskManager.Instance.GetUITask("LoadingUITask").state);

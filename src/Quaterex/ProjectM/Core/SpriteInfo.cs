@@ -25,6 +25,18 @@ namespace Quaterex.ProjectM.Core
 
 		public UIAtlas atlas { get; set; }
 
+		/// <summary>
+		/// Shows info on sprite; a null info leaves the sprite without atlas.
+		/// </summary>
+		public static void SetSprite(UISprite sprite, SpriteInfo info)
+		{
+			sprite.atlas = info != null ? info.atlas : null;
+			if (info != null)
+			{
+				sprite.spriteName = info.spriteName;
+			}
+		}
+
 		public override string ToString()
 		{
 			return atlasPath + "/" + spriteName + (atlas != null ? "" : " (not loaded)");

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using Quaterex.ProjectM.BattleSimulater;
+using Quaterex.ProjectM.CommonUtility;
 using UnityEngine;
 
 /// <summary>
 /// Turns touches on the battle field into events: down and up on the touched object, moves and
-/// a held finger with their phase. Nothing is raised while TouchBlocked.
+/// a held finger with their phase. Nothing is raised while TouchBlocked. The army's half of the
+/// ground (ArmyArea) takes touches at its grid cells, one child "X,Y" each.
 /// </summary>
 public class PveBattleTouchController : UIControllerBase
 {
@@ -24,6 +27,22 @@ public class PveBattleTouchController : UIControllerBase
 
     private readonly HashSet<GameObject> mHooked = new HashSet<GameObject>();
 
+    private void Start()
+    {
+        GameObject armyArea = new GameObject(ClientDefine.ARMY_AREA_OBJECT_NAME);
+        armyArea.transform.parent = transform.parent;
+        armyArea.transform.localPosition = Vector3.zero;
+        for (int x = BattleFieldDefine.GridColumnCount / 2; x < BattleFieldDefine.GridColumnCount; x++)
+        {
+            for (int y = 0; y < BattleFieldDefine.GridRowCount; y++)
+            {
+                GameObject cell = new GameObject(x + "," + y);
+                cell.transform.parent = armyArea.transform;
+                cell.transform.localPosition = PMCommonUtility.TransferSimulatorPointToScene(BattleFieldDefine.GetGridLocation(new Vector2D(x, y)));
+            }
+        }
+    }
+
     /// <summary>
     /// Touches reach the characters on the field; each one that has entered is listened to.
     /// </summary>
@@ -40,7 +59,8 @@ public class PveBattleTouchController : UIControllerBase
     }
 
     /// <summary>
-    /// A finger down on a character, and up on it, as a touch that starts and ends there.
+    /// A finger down on a character, and up where it ends: a character, or a cell of the ground,
+    /// which the touch reports as the ground at that point.
     /// </summary>
     private void OnCharacterPress(GameObject go, bool pressed)
     {
@@ -57,7 +77,9 @@ public class PveBattleTouchController : UIControllerBase
         }
         else if (OnTouchUpEvent != null)
         {
-            OnTouchUpEvent(go, go.transform.position);
+            GameObject end = UICamera.hoveredObject != null ? UICamera.hoveredObject : go;
+            Transform ground = end.transform.parent;
+            OnTouchUpEvent(ground != null && PMCommonUtility.OnCheckArmyArea(ground.gameObject) ? ground.gameObject : end, end.transform.position);
         }
     }
 

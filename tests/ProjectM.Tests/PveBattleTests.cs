@@ -6,6 +6,8 @@ using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
+using Quaterex.ProjectM.Tasks;
+using UnityEngine;
 using Xunit;
 using Client = ProjectM.Tests.GameSession;
 
@@ -110,6 +112,68 @@ namespace ProjectM.Tests
                 Assert.Equal(strength, c.Pc.strength);
                 Assert.False(level.IsCompleted);
                 Assert.Null(c.Server.Account.InstanceLevel(1, 1, level.LevelId));
+            }
+        }
+
+        /// <summary>
+        /// The first level, opened while the guide stands at it, starts the guided battle; its
+        /// script holds the fight at the move prompt until a hero is dragged onto the scripted cell.
+        /// </summary>
+        [Fact]
+        public void TheGuidedFirstBattleWaitsForTheScriptedMove()
+        {
+            UserGuideUITask.ClearUserGuideCommonData();
+            GameObject uiRoot = new GameObject("UIRoot", typeof(UIRoot)); // the scene's, as example/Player makes it
+            try
+            {
+                using (var c = new Client(a => a.UserGuideId = 1))
+                {
+                    // The main scene's and the adventure map's guide steps, as their screens end them.
+                    UserGuideUITask.OnUserGuideComplete(2);
+                    UserGuideUITask.OnUserGuideComplete(3);
+                    UITaskManager.Instance.InitLoadingUI();
+                    PveInstanceLevelsTask levels = UITaskManager.Instance.StartUITask<PveInstanceLevelsTask>(typeof(PveInstanceLevelsTask).Name, t => t.SetupForStart(1));
+                    PveInstanceLevelsUIController levelsUI = null;
+                    Client.RunUntil(() => (levelsUI = UnityEngine.Object.FindObjectOfType<PveInstanceLevelsUIController>()) != null && levelsUI.transform.Find("Levels/ScrollView/Grid/LevelItemSource(Clone)") != null, 200);
+                    Assert.True(UICamera.Click(levelsUI.transform.Find("Levels/ScrollView/Grid/LevelItemSource(Clone)").gameObject));
+
+                    UserGuideBattleUIController guide = null;
+                    Client.RunUntil(() => (guide = UnityEngine.Object.FindObjectOfType<UserGuideBattleUIController>()) != null && guide.touchCollider.activeInHierarchy, 1500);
+                    try
+                    {
+                        Assert.Equal(UserGuideBattleUIController.GuideType.Xiaoman, guide.currentGuideType);
+                        for (int i = 0; i < 10 && guide.touchCollider.activeInHierarchy; i++)
+                        {
+                            UICamera.Click(guide.touchCollider);
+                            Client.RunFrames(1);
+                        }
+                        Client.RunUntil(() => guide.userGuide02.activeInHierarchy, 300);
+                        Assert.Equal(UserGuideBattleUIController.GuideType.TouchGuide, guide.currentGuideType);
+
+                        BattleSceneController field = UnityEngine.Object.FindObjectOfType<BattleSceneController>();
+                        GameObject hero = field.GetComponentsInChildren<PMCharacterController>().First(x => x.IsArmy()).gameObject;
+                        Assert.True(UICamera.Drag(hero, field.transform.Find("ArmyArea/4,0").gameObject));
+                        Client.RunFrames(2);
+                        Assert.True(guide.userGuide02.activeInHierarchy);
+                        Assert.Equal(0f, Time.timeScale);
+
+                        Assert.True(UICamera.Drag(hero, field.transform.Find("ArmyArea/3,0").gameObject));
+                        Client.RunFrames(2);
+                        Assert.False(guide.userGuide02.activeInHierarchy);
+                        Assert.Equal(1.5f, Time.timeScale);
+                    }
+                    finally
+                    {
+                        Time.timeScale = 1f;
+                        UITaskManager.Instance.GetUITask("UserGuidePveBattleTask")?.Stop();
+                        levels.Stop();
+                    }
+                }
+            }
+            finally
+            {
+                UnityEngine.Object.Destroy(uiRoot);
+                UserGuideUITask.ClearUserGuideCommonData();
             }
         }
     }

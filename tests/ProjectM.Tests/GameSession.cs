@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Threading;
 using ProjectM.Server;
 using Quaterex.ProjectM.Core;
@@ -9,6 +10,27 @@ using Xunit;
 
 namespace ProjectM.Tests
 {
+    /// <summary>
+    /// The engine stand-in keeps one scene and one clock, and GameClient and the task manager are process-wide, so the tests that use them run
+    /// one at a time, with the engine pointed at the game's assets (src/Assets) as the start does.
+    /// </summary>
+    [CollectionDefinition("Engine", DisableParallelization = true)]
+    public class EngineCollection : ICollectionFixture<GameAssets> { }
+
+    public class GameAssets
+    {
+        /// <summary>
+        /// The server stand-in's build records where src/Assets is.
+        /// </summary>
+        public static readonly string Path = typeof(ProjectM.Server.GameServer).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
+            .Cast<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "AssetsPath").Value;
+
+        public GameAssets()
+        {
+            EngineHost.Initialize(Path);
+        }
+    }
+
     /// <summary>
     /// A server stand-in on a free port and the game's PlayerContext signed in to it through the
     /// network client, with the initial data in and the scene object example/Player makes.

@@ -232,7 +232,10 @@ namespace ProjectM.Tests
                 File.Delete(LavaDownloadManager.Instance.MD5FilePath);
                 string served = Path.Combine(server.PatchRoot, "ConfigData", "ConfPveLevelInfo.json");
                 string local = LavaDownloadManager.Instance.DataRootPath + "ConfigData/ConfPveLevelInfo.json";
-                File.Delete(local);
+                if (File.Exists(local))
+                {
+                    File.Delete(local); // a fresh machine has no data root yet
+                }
 
                 go = new GameObject("PelletroTest", typeof(PelletroTest));
                 var states = new List<LavaDownloadManager.StateId>();

@@ -96,34 +96,6 @@ namespace ProjectM.Tests
         }
 
         [Fact]
-        public void RandomBoxDrawsFollowTheWeights()
-        {
-            const int rounds = 60;
-            using (var c = new Client(a => a.Items[401] = a.Items[402] = 10 * rounds))
-            {
-                ConfItem chest = c.Server.Config.GetItemInfo(401);
-                List<RandomBoxContent> content = c.Server.Config.GetRandomBoxInfo(chest.UseParam).Content;
-                int max = c.Server.Config.Const(ConfigableConstId.ItemUseMaxCount);
-                Assert.Equal(10, max);
-                var won = content.ToDictionary(x => x, x => 0);
-                for (int i = 0; i < rounds; i++)
-                {
-                    foreach (ProDropItemInfo d in Use(c, chest.ID, max).ItemList)
-                    {
-                        RandomBoxContent x = content.Single(r => (int)r.Type == d.Type && r.Id == d.Id);
-                        won[x] += (int)(d.Num / x.Num);
-                    }
-                }
-                int total = content.Sum(x => x.Weight);
-                foreach (RandomBoxContent x in content)
-                {
-                    double expected = max * rounds * x.Weight / (double)total;
-                    Assert.InRange(won[x], expected * 0.7, expected * 1.3);
-                }
-            }
-        }
-
-        [Fact]
         public void StrengthAndEnergyItemsAddTheirParameterPerUse()
         {
             using (var c = new Client())

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Core;
+using Quaterex.ProjectM.LogicData;
 
 /// <summary>
 /// Shared body of the shop rows (T the row): the goods' picture and name, the price, the
@@ -61,7 +62,7 @@ public abstract class ExchangeListItemUIControllerBase<T> : AnyItemListItemUICon
             Picture.atlas = sprite.atlas;
             Picture.spriteName = sprite.spriteName;
         }
-        NameLabel.text = name;
+        NameLabel.text = isFragment ? name + LogicDataHelper.ConfigDataLoader.GetStringTableInfo("Fragment", string.Empty).Value : name;
         CurrencyPriceLabel.text = item.CurrencyPrice.ToString();
         GoldMoneyPriceLabel.gameObject.SetActive(item.GoldMoneyPrice > 0);
         GoldMoneyPriceLabel.text = item.GoldMoneyPrice.ToString();

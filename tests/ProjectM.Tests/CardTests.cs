@@ -77,6 +77,9 @@ namespace ProjectM.Tests
             {
                 ClientCardInfo wuTie = Free(c, WuTie)[0], lanXi = Free(c, LanXi)[0], teamCard = c.Pc.GetCardInfoByBattleTeamIndex(0);
                 ClientCardInfo threeStar = c.Pc.clientCardInfoList.First(x => x.Star == 3 && !c.Pc.battleTeamCardList.Contains(x));
+                var byStar = new List<ClientCardInfo>(c.Pc.clientCardInfoList);
+                c.Pc.SortCard(byStar, SortType.Star);
+                Assert.Equal(byStar.Select(x => x.Star).OrderByDescending(x => x), byStar.Select(x => x.Star));
                 int money = c.Pc.gameMoney, cards = c.Server.Account.Cards.Count;
                 CardSetLockAck locked = Lock(c, wuTie, true);
                 Assert.True(locked.IsLock);

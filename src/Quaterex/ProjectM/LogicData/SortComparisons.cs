@@ -37,7 +37,8 @@ namespace Quaterex.ProjectM.LogicData
 
         public static int CardSortBySubStar(ClientCardInfo a, ClientCardInfo b)
         {
-            return CardSortByDefalut(a, b);
+            int r = Desc(a.Star, b.Star);
+            return r != 0 ? r : CardSortByDefalut(a, b);
         }
 
         public static int CardSortByLevel(ClientCardInfo a, ClientCardInfo b)

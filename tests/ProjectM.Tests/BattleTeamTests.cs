@@ -69,6 +69,10 @@ namespace ProjectM.Tests
                 Assert.Same(lanXi, c.Pc.GetCardInfoByBattleTeamIndex(1));
                 Assert.DoesNotContain(second, c.Pc.battleTeamCardList);
                 Assert.Equal(int.MaxValue, second.BattleTeamSlotIndex);
+
+                // The client check finds the copy in slot 4 when slot 3 is empty.
+                Assert.Equal(0, Change(c, 4, 0, wuTie.CardInstanceId));
+                Assert.Equal(1, c.Pc.CheckBattleTeamCardChange(3, 0, Free(c, WuTie).CardInstanceId));
             }
         }
 

@@ -47,7 +47,7 @@ namespace Quaterex.ProjectM.Core
                 // Any other occupied slot that holds a character with the same CharacterNameSpell
                 // blocks the change. The same character cannot appear twice in one team, even as
                 // different card ids.
-                if (i != srcCardIndex)//与其他队伍位置有冲突，那么则不可以进行
+                if (cardInBattleTeam.BattleTeamSlotIndex != srcCardIndex)//与其他队伍位置有冲突，那么则不可以进行
                 {
                     if (cardInBattleTeam.ConfCardInfo.CharacterNameSpell == cardInfo.ConfCardInfo.CharacterNameSpell)
                     {

@@ -149,6 +149,7 @@ namespace ProjectM.Tests
                 Assert.Equal(vip.ArenaChallengeRefreshCount - 1, c.Pc.GetReleaseArenaRefreshCount());
                 Assert.Equal(0, Fight(c, above).Result);
                 Assert.Equal(-1, Refresh(c).Result);
+                Assert.Equal(vip.ArenaChallengeRefreshCost[1], c.Pc.GetArenaRefreshCost());
             }
         }
     }

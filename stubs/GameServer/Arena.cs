@@ -150,19 +150,22 @@ namespace ProjectM.Server
         }
 
         /// <summary>
-        /// Keeps the fight as the account's record (the account on team 0) and tells the client.
+        /// Keeps the fight as the account's record (the account on team selfTeamIndex) and tells the
+        /// client, if one is signed in (s).
         /// </summary>
-        void AddPvpRecord(Session s, PVPFightType type, string enemyName, ProPVPFightInfo fight)
+        void AddPvpRecord(Session s, PVPFightType type, string enemyName, ProPVPFightInfo fight, int selfTeamIndex = 0)
         {
+            List<ProBattleSlotInfo> enemy = selfTeamIndex == 0 ? fight.Team1 : fight.Team0;
             var brief = new ProPVPRecordListBriefInfo
             {
                 InstanceId = Account.NewInstanceId(),
                 FightTime = DateTime.Now.Ticks,
                 EnemyName = enemyName,
-                EnemyTeamLeaderCardId = fight.Team1.Count > 0 ? fight.Team1[0].Card.Card.CardId : 0,
+                EnemyTeamLeaderCardId = enemy.Count > 0 ? enemy[0].Card.Card.CardId : 0,
+                SelfTeamIndex = selfTeamIndex,
             };
             Account.PvpRecords.Add(new PvpRecord { Type = type, Brief = brief, Fight = fight });
-            s.Send(new PVPFightNewRecordNtf { PVPFightType = (uint)type });
+            s?.Send(new PVPFightNewRecordNtf { PVPFightType = (uint)type });
         }
 
         /// <summary>

@@ -52,6 +52,7 @@ namespace ProjectM.Server
             Config = new ServerConfigDataLoader();
             Config.Load(ConfigDataPath);
             Account = Account.Create(Config);
+            SeedRobDefenceRecords();
             ReadClientPref();
             foreach (MethodInfo m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {

@@ -1,5 +1,6 @@
 // Stands in for the game's server: kongfu rob (NPC opponents from the config for a kongfu fragment piece,
-// fights run on the project's battle simulator, avoid-fight time, winning-streak boxes).
+// fights run on the project's battle simulator, avoid-fight time, winning-streak boxes, the NPCs' robs
+// of the account as its defence records).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,6 +56,19 @@ namespace ProjectM.Server
             var ack = new KongfuRobPlayerListAck { BonusTaken = a.RobBonusTaken, WinningStreakCount = a.RobWinCount };
             ack.PlayerList.AddRange(a.RobOpponents.Select(o => o.Key));
             return ack;
+        }
+
+        /// <summary>
+        /// Each ConfKongfuRobNPCInfo NPC has once tried to rob the new account: the fight run on the
+        /// simulator with the NPC on team 0, kept as the account's defence record.
+        /// </summary>
+        void SeedRobDefenceRecords()
+        {
+            foreach (ConfKongfuRobNPCInfo row in Config.GetKongfuRobNpcInfoMap().Values)
+            {
+                ConfNPCTemplate npc = Config.GetNpcTemplate(row.NPCTemplateId);
+                AddPvpRecord(null, PVPFightType.KongfuRob, npc.Name, RunPvpFight(NpcTeam(npc), BattleTeamInfo().Cards), 1);
+            }
         }
 
         void Handle(Session s, KongfuRobPlayerListReq req)

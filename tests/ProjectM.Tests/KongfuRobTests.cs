@@ -90,6 +90,8 @@ namespace ProjectM.Tests
                 Assert.Equal(1, c.Server.Account.KongfuFragments[Kongfu][2]);
                 Assert.NotEmpty(ack.DropInfo.RandomDrop);
                 Assert.Equal(1, List(c, 2).WinningStreakCount);
+                var records = c.Ask<PVPRecordListAck>(h => c.Pc.EventOnPVPRecordListAck += h, () => c.Pc.OnPVPRecordListReq(PVPFightType.KongfuRob)).RecordList;
+                Assert.True(records.Count(r => r.SelfTeamIndex == 1) >= 2);
             }
         }
 
@@ -138,7 +140,7 @@ namespace ProjectM.Tests
                 KognfuRobPVPFightAck refused = Fight(c, list.PlayerList[0].Index);
                 Assert.Equal(-3, refused.Result);
                 Assert.Equal(energy, c.Pc.energy);
-                Assert.Empty(c.Server.Account.PvpRecords);
+                Assert.DoesNotContain(c.Server.Account.PvpRecords, r => r.Brief.SelfTeamIndex == 0);
 
                 c.Server.Account.Items[item] = 0;
                 KongfuRobAvoidingFightAck paid = Avoid(c);

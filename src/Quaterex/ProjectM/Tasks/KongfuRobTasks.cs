@@ -112,7 +112,7 @@ namespace Quaterex.ProjectM.Tasks
             _dropItemIconPath.Clear();
             if (_dropInfo != null)
             {
-                foreach (var dropItemInfo in _dropInfo.RandomDrop)
+                foreach (var dropItemInfo in new List<ProDropItemInfo>(_dropInfo.RandomDrop) { _fragmentInfo })
                 {
                     string iconStr, nameStr;
                     DeBool isFragment = false;

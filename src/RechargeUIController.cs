@@ -36,7 +36,7 @@ public class RechargeUIController : UIControllerBase
                 GiftIconSprite.spriteName = icon.spriteName;
             }
             ClientMallItemInfo mallItem = GameClient.instance.playerContext.GetVIPGiftBoxMallItem(privilege.VIPLevel);
-            BuyButton.gameObject.SetActive(mallItem != null);
+            BuyButton.gameObject.SetActive(mallItem != null && (mallItem.TotalBuyCountMax == 0 || mallItem.TotalBuyCount < mallItem.TotalBuyCountMax));
             PriceLabel.text = mallItem != null ? mallItem.CurrentGoldPrice.ToString() : string.Empty;
         }
     }

@@ -58,6 +58,8 @@ namespace ProjectM.Server
         /// One time reward comes back per period, up to the maximum; a new account has the first at once.
         /// </summary>
         public const int TimeRewardPeriod = 1800, TimeRewardMax = 3;
+        public const int LevelProfitTaken = -1;
+        public const int LevelProfitLowLevel = -2;
 
         /// <summary>
         /// A successful ack of these counts once for its daily task.
@@ -223,9 +225,12 @@ namespace ProjectM.Server
         {
             Account a = Account;
             ConfPlayerLevelProfit conf = Config.GetPlayerLevelProfitInfoByIndex(req.Index);
-            if (conf == null || a.Level < conf.NeedLevel || (a.LevelProfitTaken & (1 << req.Index)) != 0)
+            int result = conf == null ? RewardRefused
+                : (a.LevelProfitTaken & (1 << req.Index)) != 0 ? LevelProfitTaken
+                : a.Level < conf.NeedLevel ? LevelProfitLowLevel : 0;
+            if (result != 0)
             {
-                s.Send(new PlayerLevelProfitGetAck { Result = RewardRefused, ProfitTaken = a.LevelProfitTaken });
+                s.Send(new PlayerLevelProfitGetAck { Result = result, ProfitTaken = a.LevelProfitTaken });
                 return;
             }
             a.LevelProfitTaken |= 1 << req.Index;

@@ -154,8 +154,8 @@ namespace ProjectM.Tests
                 int gold = c.Pc.goldMoney;
                 Assert.Equal(0, Profit(c, 1).Result);
                 Assert.Equal(gold + (int)c.Server.Config.GetPlayerLevelProfitInfoByIndex(1).GoldMoneyNum, c.Pc.goldMoney);
-                Assert.NotEqual(0, Profit(c, 1).Result);
-                Assert.NotEqual(0, Profit(c, 2).Result);
+                Assert.Equal(GameServer.LevelProfitTaken, Profit(c, 1).Result);
+                Assert.Equal(GameServer.LevelProfitLowLevel, Profit(c, 2).Result);
                 PlayerLevelProfitGetAck ack = Profit(c, 0);
                 Assert.Equal(3, ack.ProfitTaken);
             }

@@ -29,8 +29,8 @@ namespace ProjectM.Server
         public readonly List<Mail> Mails = new List<Mail>();
 
         /// <summary>
-        /// One mail per ConfMailInfo row, a day apart, the newest first; a Reward mail carries
-        /// money, diamonds and two of the first item, an ActiveTips mail leads to the gacha (3).
+        /// One mail per ConfMailInfo row, a day apart, the newest first; a Reward or Operating mail
+        /// carries money, diamonds and two of the first item, an ActiveTips mail leads to the gacha (3).
         /// </summary>
         public void SeedMails(ServerConfigDataLoader conf, DateTime now)
         {
@@ -39,7 +39,7 @@ namespace ProjectM.Server
                 var m = new Mail { InstanceId = NewInstanceId(), ConfigId = row.ID, Title = row.Title, Content = row.Content, SendTime = now.AddDays(-Mails.Count) };
                 if (row.Type == MailType.ActiveTips)
                     m.GotoFunction = 3;
-                if (row.Type == MailType.Reward)
+                if (row.Type == MailType.Reward || row.Type == MailType.Operating)
                 {
                     m.Attachment.Add(new ProDropItemInfo { Type = (int)ItemType.GameMoney, Num = 1000 });
                     m.Attachment.Add(new ProDropItemInfo { Type = (int)ItemType.GoldMoney, Num = 20 });

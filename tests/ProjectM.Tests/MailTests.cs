@@ -41,6 +41,7 @@ namespace ProjectM.Tests
                 Assert.True(c.Pc.HasNewTag_Mail());
                 List(c);
                 Assert.Equal(c.Server.Config.All<ConfMailInfo>().Count, c.Pc.MailBriefInfoDic.Count);
+                Assert.Equal(2, c.Pc.MailBriefInfoDic.Values.Count(m => m.IsAttach));
                 Mail reward = MailOf(c, MailType.Reward);
                 Assert.True(c.Pc.MailBriefInfoDic[reward.InstanceId].IsAttach);
                 MailDetailInfoAck detail = Read(c, reward.InstanceId);

@@ -282,6 +282,7 @@ namespace Quaterex.ProjectM.Tasks
                     {
                         StoryBoardTask storyTask = task as StoryBoardTask;
                         storyTask.SetupForStart(data.StoryBoardId);
+                        storyTask.OnStoryEndEvent += () => OnUserGuideComplete(data.UserGuideId);
                         if (actionAfterGuide != null)
                             storyTask.OnStoryEndEvent += actionAfterGuide;
                     });

@@ -45,6 +45,9 @@ namespace ProjectM.Tests
                 Assert.Equal((uint)cost, vest.EnhanceGameMoney);
                 Assert.Equal(700 - cost, c.Pc.gameMoney);
                 Assert.Equal(700 - cost, c.Server.Account.GameMoney);
+                var byStar = c.Pc.clientEquipDict.Values.ToList();
+                byStar.Sort(SortComparisons.EquipSortBySubStar);
+                Assert.Equal(byStar.Select(x => x.Star).OrderByDescending(x => x), byStar.Select(x => x.Star));
                 // Level 0 cost 200; auto enhance pays level 1 (400), then 600 is more than is left.
                 Assert.Equal(0, Enhance(c, vest, true).Result);
                 Assert.Equal(2u, vest.EnhanceLevel);

@@ -84,7 +84,8 @@ namespace Quaterex.ProjectM.LogicData
 
         public static int EquipSortBySubStar(ClientEquipInfo a, ClientEquipInfo b)
         {
-            return EquipSortByDefault(a, b);
+            int r = Desc(a.Star, b.Star);
+            return r != 0 ? r : EquipSortByDefault(a, b);
         }
 
         public static int EquipSortLevel(ClientEquipInfo a, ClientEquipInfo b)

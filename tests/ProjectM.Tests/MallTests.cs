@@ -1,11 +1,13 @@
 using System;
 using System.Linq;
 using ProjectM.Server;
+using Quaterex.ProjectM.ClientLogicData;
 using Quaterex.ProjectM.Config;
 using Quaterex.ProjectM.Core;
 using Quaterex.ProjectM.LogicData;
 using Quaterex.ProjectM.Protocol;
 using Quaterex.ProjectM.SDK;
+using Quaterex.ProjectM.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -119,6 +121,35 @@ namespace ProjectM.Tests
                 Assert.Equal(GameServer.MallNoGold, Buy(game, ticket.MallItemID, 2).Result);
                 Assert.Equal(500 - 2 * stone.CurrentGoldPrice, game.Server.Account.GoldMoney);
                 Assert.Equal(stones + 2, pc.GetItemCountById(4001));
+            }
+        }
+
+        /// <summary>
+        /// The VIP list, opened without the mall's gift tab, asks for the gift list itself: the rows
+        /// get their prices and Buy, and the VIP 0 gift is bought there.
+        /// </summary>
+        [Fact]
+        public void TheVIPListShowsTheGiftPricesAndBuysTheGift()
+        {
+            using (var game = new GameSession(a => a.GoldMoney = 500))
+            {
+                TipsBoxTask.InitTipBoxTaskInstance();
+                Task task = UITaskManager.Instance.StartUITask<RechargeUITask>(typeof(RechargeUITask).Name, t => t.SetupForStart("VIPPrivilege"));
+                try
+                {
+                    GameSession.RunFrames(60);
+                    var rows = UnityEngine.Object.FindObjectOfType<RechargeUIController>().GetComponentsInChildren<RechargeUIController.VIPPrivilegeItemController>(false);
+                    ClientMallItemInfo gift = game.Pc.GetVIPGiftBoxMallItem(0);
+                    Assert.Equal(gift.CurrentGoldPrice.ToString(), rows[0].PriceLabel.text);
+                    Assert.True(UICamera.Click(rows[0].BuyButton.gameObject));
+                    GameSession.RunFrames(60);
+                    Assert.Equal(500 - gift.CurrentGoldPrice, game.Server.Account.GoldMoney);
+                    Assert.False(rows[0].BuyButton.gameObject.activeSelf);
+                }
+                finally
+                {
+                    task.Stop();
+                }
             }
         }
 

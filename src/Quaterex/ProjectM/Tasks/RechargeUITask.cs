@@ -229,6 +229,17 @@ namespace Quaterex.ProjectM.Tasks
                     if (!_rechargeUIController.IsVIPPrivilegeListInited)
                     {
                         _rechargeUIController.InitVIPPrivilegeList(GameClient.instance.playerContext.VIPPrivilageList,_spriteDict);
+                        // The rows' prices and Buy buttons come from the mall's gift list, so it
+                        // is asked for here and the rows are redrawn when it arrives.
+                        MallItemListReqNetTask giftListTask = new MallItemListReqNetTask(MallItemType.GIFT);
+                        giftListTask.onStop += (task) =>
+                        {
+                            if (giftListTask.isSuccess && state == TaskState.Running)
+                            {
+                                UpdateDynamicDataToView(string.Empty);
+                            }
+                        };
+                        giftListTask.Start();
                     }
                     else
                     {

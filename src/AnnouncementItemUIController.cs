@@ -72,8 +72,9 @@ public class AnnouncementItemUIController : UIControllerBase
         proLoginAnnouncementInfo = data;
     }
 
-    public void ClearContext()
+    public override void ClearContext()
     {
+        base.ClearContext();
         // Removes all subscribers so a reused item does not send clicks to old handlers.
         EventOnSelectButtonClik = null;
     }

@@ -119,6 +119,10 @@ public class BJBattleSkillSlot : MonoBehaviour
         if (mCounter > shiftTime)
         {
             mCounter -= shiftTime;
+            if (mCurrentIndex >= mIconList.Count)
+            {
+                mCurrentIndex = 0;
+            }
             SlotSprite.spriteName = mIconList[mCurrentIndex++];
             if (mCurrentIndex == mIconList.Count)
             {

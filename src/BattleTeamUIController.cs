@@ -231,7 +231,7 @@ public class BattleTeamUIController : UIControllerBase
 
     /// <summary>
     /// Clears the icons and drops all subscribers so a reused screen does not call the previous
-    /// owner's handlers. EventOnEnhanceButtonClick is not in this list and keeps its subscribers.
+    /// owner's handlers. EventOnEnhanceButtonClick is cleared along with the others.
     /// </summary>
     public override void ClearContext()
     {
@@ -241,6 +241,7 @@ public class BattleTeamUIController : UIControllerBase
         this.EventOnEquipBackGroundClick = null;
         this.EventOnEquipmentSpriteClick = null;
         this.EventOnEquipNowButtonClick = null;
+        this.EventOnEnhanceButtonClick = null;
         this.EventOnFormationButtonClick = null;
         this.EventOnGonfuSpriteClick = null;
         this.EventOnGongfuBackGroundClick = null;

@@ -141,6 +141,12 @@ using UnityEngine;
          else
          {
              Debug.Log("SDK Login Fail");
+             int code;
+             if (!int.TryParse(msg.Split(':')[0], out code) || code == 0)
+             {
+                 code = -1;
+             }
+             SDKManager.instance.OnSDKLoginEnd(code, string.Empty, string.Empty);
          }
      }
 

@@ -737,7 +737,7 @@ public class GameActivityUIController : UIControllerBase
 
     public void OnCardListSpringFinished()
     {
-        if (cardSpriteList.Count == 0)
+        if (cardSpriteList.Count < 2)
         {
             return;
         }
@@ -805,7 +805,7 @@ public class GameActivityUIController : UIControllerBase
     #region 初始化
     /// <summary>
     /// This destroys the generated cards and rank rows and drops every external subscriber.
-    /// Level-profit items are only removed from the list, not destroyed.
+    /// Level-profit items are destroyed as well, but the template item itself is kept.
     /// </summary>
     public override void ClearContext()
     {
@@ -855,6 +855,11 @@ public class GameActivityUIController : UIControllerBase
         boxCtrl02.ClearContext();
         boxCtrl03.ClearContext();
         BiaoJuProfitItem.ClearContext();
+        foreach (var item in BiaoJuProfitItemList)
+        {
+            item.gameObject.transform.parent = null;
+            GameObject.Destroy(item.gameObject);
+        }
         BiaoJuProfitItemList.Clear();
 
 
@@ -1565,6 +1570,7 @@ public class GameActivityUIController : UIControllerBase
 
     private float SecondCheckTimer = 0f;
     private float MinuteCheckTimer = 60f;
+    private DateTime mLastFreeCountAwardTime = DateTime.MinValue;
     protected override void Update()
     {
         SecondCheckTimer += Time.deltaTime;
@@ -1603,11 +1609,15 @@ public class GameActivityUIController : UIControllerBase
                         var nextFreeTimeAwardTime = new DateTime(playerContext.TimeLimitedGachaNextFreeCountAddTime);
                         // This adds a free draw to the shared player context on the client side
                         // once the scheduled time passes. It does not move
-                        // TimeLimitedGachaNextFreeCountAddTime forward, so each later minute check
-                        // that still sees a passed time increments again.
+                        // TimeLimitedGachaNextFreeCountAddTime forward; the scheduled time already
+                        // counted is remembered so it adds only one draw.
                         if (playerContext.CurrentServerTime >= nextFreeTimeAwardTime)
                         {
-                            ++playerContext.TimeLimitedGachaCountLeft;
+                            if (nextFreeTimeAwardTime != mLastFreeCountAwardTime)
+                            {
+                                mLastFreeCountAwardTime = nextFreeTimeAwardTime;
+                                ++playerContext.TimeLimitedGachaCountLeft;
+                            }
 
                             UpdateSRGachaButtonState();
                         }

@@ -197,8 +197,8 @@ public class MallUIController : UIControllerBase
 
     /// <summary>
     /// Drops the subscribers of the outward events so a reused controller does not call into an old
-    /// context. The gacha button events and the top-tier single and ten draw events are not cleared
-    /// here.
+    /// context. The gacha button events and the top-tier single and ten draw events are cleared
+    /// here as well.
     /// </summary>
     public override void ClearContext()
     {
@@ -207,6 +207,11 @@ public class MallUIController : UIControllerBase
         EventOnGachaButtonClick = null;
         EventOnGiftButtonClick = null;
         EventOnItemButtonClick = null;
+        EventOnCommonGachaButtonClick = null;
+        EventOnRareGachaButtonClick = null;
+        EventOnSuperRareGachaButtonClick = null;
+        EventOnSuperRareGachaOneGetButtonClick = null;
+        EventOnSuperRareGachaTenGetButtonClick = null;
         EventOnOneGetAgainButtonClick = null;
         EventOnOneGetConfirmButtonClick = null;
         EventOnTenGetConfirmButtonClick = null;

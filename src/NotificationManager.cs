@@ -87,6 +87,10 @@ public class NotificationManager : MonoBehaviour
         int month = DateTime.Now.Month;
         int day = DateTime.Now.Day;
         DateTime newDate = new DateTime(year, month, day, hour, minute, 0);
+        if (isRepeatDay && newDate <= DateTime.Now)
+        {
+            newDate = newDate.AddDays(1);
+        }
         NotificationMessage(message, newDate, isRepeatDay);
     }
 

@@ -167,7 +167,10 @@ public class OpeningUIController : UIControllerBase
 
         foreach (var temp in oneOpen.OpenList)
         {
-            temp.PlayTweenEffect.Resume();
+            if (temp.PlayTweenEffect != null)
+            {
+                temp.PlayTweenEffect.Resume();
+            }
         }
     }
 
@@ -181,6 +184,10 @@ public class OpeningUIController : UIControllerBase
     /// </summary>
     IEnumerator DelayPlayTween(float time, PlayTweenEffect playTweenEffect)
     {
+        if (playTweenEffect == null)
+        {
+            yield break;
+        }
         playTweenEffect.Reset();
         yield return new WaitForSeconds(time);
         playTweenEffect.Resume();
@@ -234,6 +241,7 @@ public class OpeningUIController : UIControllerBase
     {
         if (TotalOpenList.Count <= currentIndex)
         {
+            StopAllCoroutines();
             if (EventOnEndButtonClick != null)
             {
                 EventOnEndButtonClick();

@@ -373,9 +373,9 @@ public class PveBattleUIController : UIControllerBase
 
 	public void AddSkillPoint(int _skillType)
 	{
-		// The check is "greater than", so a ninth point can still be added when eight are held.
+		// No point is added once MAX_SKILLPOINTS are held.
 		// UpdateSkillPoints only draws the first MAX_SKILLPOINTS entries.
-		if (mSkillPointList.Count > MAX_SKILLPOINTS)
+		if (mSkillPointList.Count >= MAX_SKILLPOINTS)
 		{
 			return;
 		}
@@ -385,7 +385,7 @@ public class PveBattleUIController : UIControllerBase
 
 	public void AddSkillPoints(System.Collections.Generic.List<int> _skillTypes)
 	{
-		if (mSkillPointList.Count > MAX_SKILLPOINTS)
+		if (mSkillPointList.Count >= MAX_SKILLPOINTS)
 		{
 			return;
 		}
@@ -393,9 +393,9 @@ public class PveBattleUIController : UIControllerBase
 		foreach (int t in _skillTypes)
 		{
 			mSkillPointList.Add(t);
-			// The point that passes the limit is added before the loop breaks, so the list can end
-			// at MAX_SKILLPOINTS + 1 entries.
-			if (mSkillPointList.Count > MAX_SKILLPOINTS)
+			// The loop breaks on the point that reaches the limit, so the list ends at
+			// MAX_SKILLPOINTS entries at most.
+			if (mSkillPointList.Count >= MAX_SKILLPOINTS)
 			{
                 break;
             }
@@ -717,10 +717,9 @@ public class PveBattleUIController : UIControllerBase
             return;
         }
 		Debug.Log("Consume skill button touched");
-		if (EventOnCastActiveSkill != null)
+		if (EventOnCastActiveSkill != null && mSelectedFightActor != null)
 		{
-			// Assumes a hero is selected. A handler that is attached while mSelectedFightActor is
-			// null would fail here.
+			// The event is only dispatched while a hero is selected.
 			EventOnCastActiveSkill(mSelectedFightActor.ActorId);
 		}
 	}
@@ -736,7 +735,7 @@ public class PveBattleUIController : UIControllerBase
         {
             return;
         }
-		if (EventOnSkillRangeButtonPressed != null)
+		if (EventOnSkillRangeButtonPressed != null && mSelectedFightActor != null)
 		{
 			EventOnSkillRangeButtonPressed(mSelectedFightActor.ActorId, _state);
 		}

@@ -140,8 +140,8 @@ public class PveInstanceLevelItemUIController : UIControllerBase
     /// <param name="count">Count.[0-3]</param>
     public void SetStarCount(int count)
     {
-        // Only 1 to 3 change the stars. A count of 0 or anything outside that range leaves the
-        // previous stars showing, so a reused item can keep stale stars.
+        // Only 0 to 3 change the stars. A count outside that range leaves the previous stars
+        // showing, so a reused item can keep stale stars.
         switch (count)
         {
             case 3:
@@ -158,6 +158,11 @@ public class PveInstanceLevelItemUIController : UIControllerBase
                 Star2.SetActive(false);
                 Star1.SetActive(false);
                 Star0.SetActive(true);
+                break;
+            case 0:
+                Star2.SetActive(false);
+                Star1.SetActive(false);
+                Star0.SetActive(false);
                 break;
         }
     }

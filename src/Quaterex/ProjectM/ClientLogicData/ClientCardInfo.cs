@@ -337,10 +337,12 @@ namespace Quaterex.ProjectM.ClientLogicData
             }
             else
             {
-                // Unlike the level and over-fly versions, EvolutionLevel is not bumped here, so
-                // this returns the current values.
+                // Same temporary bump and restore as GetNextLevelProperties, applied to
+                // EvolutionLevel.
+                EvolutionLevel++;
                 hpMax = HPMax;
                 attack = Attack;
+                EvolutionLevel--;
                 return false;
             }
         }

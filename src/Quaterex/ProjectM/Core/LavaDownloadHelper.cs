@@ -288,7 +288,7 @@ namespace Quaterex.ProjectM.Core
                 IEnumerator downloader = StartDownloadFile(uri,
                     (WWW www) =>
                     {
-                        if (!www.isDone)
+                        if (!www.isDone || !string.IsNullOrEmpty(www.error))
                         {
                             ErrCode = ErrorCode.DownloadDataFilesFail;
                             CancelAllCorutine();

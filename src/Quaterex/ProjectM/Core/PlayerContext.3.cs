@@ -39,10 +39,11 @@ namespace Quaterex.ProjectM.Core
             {
                 ClientCardInfo card = null;
                 ulong cardInstanceId = battleSlotCard.Card.Card.InstanceId;
-                card = clientCardInfoDict[cardInstanceId];
+                clientCardInfoDict.TryGetValue(cardInstanceId, out card);
                 if (card == null)
                 {
-                    Debug.LogError(string.Format("OnCardBattleTeamInfoAck can not find card in clientCardInfoDict cardname={0} CardInstanceId={1}", card.ConfCardInfo.CharacterName, card.CardInstanceId));
+                    Debug.LogError(string.Format("OnCardBattleTeamInfoAck can not find card in clientCardInfoDict CardInstanceId={0}", cardInstanceId));
+                    continue;
                 }
 
                 card.BattleTeamSlotIndex = (int)battleSlotCard.Index;

@@ -413,11 +413,19 @@ namespace Quaterex.ProjectM.Core
                     ret = GetItemCountById(itemId);
                     break;
                 case ItemType.Equip:
+                    foreach (var it in clientEquipDict)
+                    {
+                        if (it.Value != null && it.Value.EquipId == itemId)
+                        {
+                            ++ret;
+                        }
+                    }
+                    break;
                 case ItemType.EquipFragment:
-                case ItemType.Kongfu:
                 case ItemType.KongfuFragment:
-                    // Every non-item type here, including equip and fragment types, is counted
-                    // with the kongfu counter.
+                    ret = (uint)GetFragmentCount(type, itemId);
+                    break;
+                case ItemType.Kongfu:
                     ret = (uint)GetUnEquipedKongfuCountById(itemId);
                     break;
             }

@@ -157,7 +157,9 @@ namespace Quaterex.ProjectM.Tasks {
             mActorIdToCharCtrlMap.Clear();
             mSceneObjectToFlyObjectMap.Clear();
 
-            mBattleSceneCtrl.ClearContext();
+            if (mBattleSceneCtrl != null) {
+                mBattleSceneCtrl.ClearContext();
+            }
             mBattleSceneCtrl = null;
         }
 

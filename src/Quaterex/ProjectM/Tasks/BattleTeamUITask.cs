@@ -181,7 +181,9 @@ namespace Quaterex.ProjectM.Tasks
             // Card item handlers are added on every load, outside the first-load check above.
             foreach (var item in _battleTeamUICtrl.CardItemList)
             {
+                item.EventOnCardSpriteClick -= this.OnCardIconClick;
                 item.EventOnCardSpriteClick += this.OnCardIconClick;
+                item.EventOnEmptyCardSpriteClick -= this.OnCardEmptyIconClick;
                 item.EventOnEmptyCardSpriteClick += this.OnCardEmptyIconClick;
             }
 

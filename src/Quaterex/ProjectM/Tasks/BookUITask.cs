@@ -301,10 +301,10 @@ namespace Quaterex.ProjectM.Tasks
                             info.ItemId = card.CardId;
                             info.ItemName = card.CharacterName;
                             info.ItemType = ItemType.Card;
-                            // GetCardPictureInfo's result is dereferenced directly here, whereas
-                            // the sprite collection step skips cards whose picture config is
-                            // missing.
-                            info.BookIconPath = LogicDataHelper.ConfigDataLoader.GetCardPictureInfo(card.CardPictureId).BookIconRes;
+                            // As in the sprite collection step, a card whose picture config is
+                            // missing gets no icon path.
+                            ConfCardPictureInfo pictureConfig = LogicDataHelper.ConfigDataLoader.GetCardPictureInfo(card.CardPictureId);
+                            info.BookIconPath = pictureConfig != null ? pictureConfig.BookIconRes : string.Empty;
                             // An entry is shown as locked when its id is absent from the owned
                             // card id list. The lookup is a linear scan, so each page costs up to
                             // 18 scans of that list.

@@ -63,8 +63,8 @@ namespace Quaterex.ProjectM.Tasks
         {
             ConfDailyTaskBonusBox confDailyTaskBonusBox = LogicData.LogicDataHelper.ConfigDataLoader.GetDailyTaskBonusBox(_boxIndex);
 
-            // Entries are appended and never cleared, so the list only starts out empty when this
-            // runs once per task instance.
+            // The list is cleared first, so each run rebuilds the entries from the config.
+            _rewardItemList.Clear();
             foreach (DailyTaskBonusBoxReward reward in confDailyTaskBonusBox.Reward)
             {
                 string icon = null;

@@ -21,6 +21,7 @@ namespace Quaterex.ProjectM.Tasks
         protected List<ClientCardInfo> _cardItemList = new List<ClientCardInfo>();
         protected List<ClientEquipInfo> _equipItemList = new List<ClientEquipInfo>();
         protected List<ClientKongfuInfo> _kongfuItemList = new List<ClientKongfuInfo>();
+        private List<ProDropItemInfo> _pendingGetItemList;
         private event System.Action eventOnUserGuideEnd; //引导结束事件
 
         public DecomposeUITask() : base(typeof(DecomposeUITask).Name)
@@ -67,7 +68,12 @@ namespace Quaterex.ProjectM.Tasks
         protected override bool OnResume()
         {
             Debug.Log("DecomposeUITask::OnResume");
-            return base.OnResume();
+            bool ret = base.OnResume();
+            if (_pendingGetItemList != null && _decomposeUICtrl != null)
+            {
+                _decomposeUICtrl.StartCoroutine(DelayShowGetItem(3f, _pendingGetItemList));
+            }
+            return ret;
         }
 
         protected override void OnPause()
@@ -77,6 +83,10 @@ namespace Quaterex.ProjectM.Tasks
             // cannot open while this screen is paused. The guide-end action is dropped for the
             // same reason.
             _uiLayer.StopAllCoroutines();
+            if (_decomposeUICtrl != null)
+            {
+                _decomposeUICtrl.StopAllCoroutines();
+            }
             eventOnUserGuideEnd = null; //设置引导结束事件为空
             base.OnPause();
         }
@@ -833,9 +843,11 @@ namespace Quaterex.ProjectM.Tasks
         /// </summary>
         private System.Collections.IEnumerator DelayShowGetItem(float time,List<ProDropItemInfo> ItemList)
         {
+            _pendingGetItemList = ItemList;
             _decomposeUICtrl.playTweenEffect();
             yield return new UnityEngine.WaitForSeconds(time);
             _decomposeUICtrl.ResetTweenEffect();
+            _pendingGetItemList = null;
             UITaskManager.Instance.StartUITask<GetItemUITask>
                 (
                 typeof(GetItemUITask).Name,

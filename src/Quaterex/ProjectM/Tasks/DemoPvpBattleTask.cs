@@ -280,9 +280,12 @@ namespace Quaterex.ProjectM.Tasks
 			Debug.WriteLine("DemoPvp stop");
 			AudioManager.Instance.StopBackGroundMusic();
 			
-			// Assumes the UI finished loading. If the task stops before OnLoadResComplete,
+			// If the task stops before OnLoadResComplete, or the lookup failed,
 			// _demoBattleUICtrl is still null here.
-			_demoBattleUICtrl.ClearContext();
+			if (_demoBattleUICtrl != null)
+			{
+				_demoBattleUICtrl.ClearContext();
+			}
 			_demoBattleUICtrl = null;
 			ClearBattleSimContext();
 			

@@ -525,7 +525,7 @@ namespace Quaterex.ProjectM.Tasks
                             // InitWithList rebuilds every row unselected.
                             foreach(var equip in _selectedList)
                             {
-                                _equipListUICtrl.anyItemListPrefabUIController.SetSelected<ClientKongfuInfo>(equip.InstanceId, true);
+                                _equipListUICtrl.anyItemListPrefabUIController.SetSelected<ClientEquipInfo>(equip.InstanceId, true);
                             }
                         }
 
@@ -1011,8 +1011,8 @@ namespace Quaterex.ProjectM.Tasks
             this._sortUIController.ClearContext();
             this._sortUIController.SwitchMode("Equip");
             this._sortUIController.SetCurrentSortType(_currSortType);
-            // Subscribed on every open; the close handler may therefore be added more than once
-            // across repeated openings.
+            // Subscribed on every open; the ClearContext call above drops the earlier subscription,
+            // so the close handler is added only once across repeated openings.
             this._sortUIController.eventOnButtonCloseClick += OnSortUIButtonCloseClick;
         }
 

@@ -237,7 +237,7 @@ namespace Quaterex.ProjectM.Tasks
                 else
                 {
                     // Input stays blocked until the effect callback runs on a reply; on network
-                    // failure or relogin this handler does not unblock it.
+                    // failure or relogin this handler unblocks it directly.
                     this.BlockUIInput();
                     KongfuEnhanceReqNetTask task = new KongfuEnhanceReqNetTask(this._kongfuInfo.InstanceId, list);
                     task.onStop += delegate (Task stopTask) {
@@ -264,10 +264,12 @@ namespace Quaterex.ProjectM.Tasks
                         }
                         else if (task.isRelogin)
                         {
+                            this.UnblockUIInput();
                             TipsBoxTask.Show(LogicDataHelper.ConfigDataLoader.GetStringTableInfo("NetTaskFailRelogin", string.Empty).Value, 2);
                         }
                         else
                         {
+                            this.UnblockUIInput();
                             TipsBoxTask.Show(LogicDataHelper.ConfigDataLoader.GetStringTableInfo("NetTaskFail", string.Empty).Value, 2);
                         }
                     };

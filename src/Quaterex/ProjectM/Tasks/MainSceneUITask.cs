@@ -312,7 +312,8 @@ namespace Quaterex.ProjectM.Tasks
 				&& _characterShowLayer.isLoaded
 				&& _cardSpriteLoadFinished
 				&& _playerInfoUILayer.isLoaded
-				&& _dailyTaskUILayer.isLoaded;
+				&& _dailyTaskUILayer.isLoaded
+				&& _renameUILayer.isLoaded;
 			return complete;
 		}
 

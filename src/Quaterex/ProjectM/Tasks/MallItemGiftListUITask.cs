@@ -102,7 +102,7 @@ namespace Quaterex.ProjectM.Tasks
 
             // The factory is looked up once here. The concrete quantity controller is picked from
             // it each time a buy starts.
-            if (_selectBuyUICtrl == null)
+            if (_selectUIFactoryCtrl == null)
             {
                 var ctrlList = _selectMultiItemUILayer.GetComponentsInChildren<SelectMultiItemFactoryController>(true);
                 if (ctrlList.Length == 0)
@@ -207,7 +207,7 @@ namespace Quaterex.ProjectM.Tasks
                         GameClient.instance.playerContext.MallItemList.Sort(SortComparisons.MallItemComparisons);
                         _mallItemGiftUIController.anyItemListPrefabUIController.InitWithList<ClientMallItemInfo>(
                             GameClient.instance.playerContext.MallItemList, _spriteDict, string.Empty, false,
-                            itemInfo => itemInfo.TotalBuyCountMax == 0 || !(itemInfo.TotalBuyCount < itemInfo.TotalBuyCountMax));
+                            itemInfo => itemInfo.TotalBuyCountMax == 0 || itemInfo.TotalBuyCount < itemInfo.TotalBuyCountMax);
                         break;
 
                         //gift

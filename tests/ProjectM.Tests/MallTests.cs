@@ -96,6 +96,35 @@ namespace ProjectM.Tests
         }
 
         /// <summary>
+        /// The mall screen's ten draw is paid in gold, so the free super rare draw stays.
+        /// </summary>
+        [Fact]
+        public void TheMallScreensTenDrawLeavesTheFreeSuperRareDraw()
+        {
+            using (var game = new GameSession(a => a.GoldMoney = 3000))
+            {
+                TipsBoxTask.InitTipBoxTaskInstance();
+                int free = game.Pc.MallInfo.SuperRareGachaCountLeft;
+                Assert.True(free > 0);
+                Task task = UITaskManager.Instance.StartUITask<MallUITask>(typeof(MallUITask).Name, t => t.SetupForStart("Gacha"));
+                try
+                {
+                    MallUIController ui = null;
+                    GameSession.RunUntil(() => (ui = UnityEngine.Object.FindObjectOfType<MallUIController>()) != null && UICamera.Click(ui.SuperRareGachaRootCtrl.GachaButton.gameObject), 200);
+                    GameSession.RunFrames(10);
+                    Assert.True(UICamera.Click(ui.btnSuperRareGachaTenGet.gameObject));
+                    GameSession.RunUntil(() => game.Server.Account.GoldMoney < 3000);
+                    GameSession.RunFrames(60);
+                    Assert.Equal(free, game.Pc.MallInfo.SuperRareGachaCountLeft);
+                }
+                finally
+                {
+                    task.Stop();
+                }
+            }
+        }
+
+        /// <summary>
         /// A purchase pays its price times the count and gives the goods; over the daily limit, below
         /// the VIP level or without the gold it is refused.
         /// </summary>

@@ -564,7 +564,7 @@ namespace Quaterex.ProjectM.Tasks
                         }
                         Debug.LogError("GameClient.instance.playerContext.MallInfo.RareGachaCountLeft:  " + GameClient.instance.playerContext.MallInfo.RareGachaCountLeft);
                     }
-                    else
+                    else if (!isContinuousGacha)
                     {
                         GameClient.instance.playerContext.MallInfo.SuperRareGachaCountLeft--;
                         if (GameClient.instance.playerContext.MallInfo.SuperRareGachaCountLeft < 0)

@@ -185,5 +185,37 @@ namespace ProjectM.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// Entering the invasion event, which opens no screen, leaves the event list answering clicks.
+        /// </summary>
+        [Fact]
+        public void EnteringTheInvasionEventLeavesTheEventListAnsweringClicks()
+        {
+            using (var c = new Client(a => a.Level = 10))
+            {
+                TipsBoxTask.InitTipBoxTaskInstance();
+                Task main = UITaskManager.Instance.StartUITask(typeof(MainSceneUITask).Name, null);
+                AnnouncementUIController announcement = null;
+                Client.RunUntil(() => (announcement = UnityEngine.Object.FindObjectOfType<AnnouncementUIController>()) != null && UICamera.Click(announcement.ConfirmButton.gameObject), 300);
+                Client.RunFrames(10);
+                Assert.True(UICamera.Click(UnityEngine.Object.FindObjectOfType<MainSceneUIController>().PVEExButton.gameObject));
+                PVEEventUIController ui = null;
+                Client.RunUntil(() => (ui = UnityEngine.Object.FindObjectOfType<PVEEventUIController>()) != null && ui.currentSelectedItem != null, 300);
+                try
+                {
+                    Assert.True(UICamera.Click(ui.moJiaoRuQinController.unlockObj));
+                    Assert.True(UICamera.Click(ui.moJiaoRuQinController.unlockObj));
+                    Client.RunFrames(60);
+                    Assert.True(UICamera.Click(ui.jieBiaoController.unlockObj));
+                    Assert.Same(ui.jieBiaoController, ui.currentSelectedItem);
+                }
+                finally
+                {
+                    UITaskManager.Instance.GetUITask("PVEEventUITask").Stop();
+                    main.Stop();
+                }
+            }
+        }
     }
 }

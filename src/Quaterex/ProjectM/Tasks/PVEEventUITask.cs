@@ -469,10 +469,12 @@ namespace Quaterex.ProjectM.Tasks
                 }
                 case UIFunctionType.MoJiaoRuQinTask:
                 {
+                    UnblockUIInput();
                     break;
                 }
                 default:
                 {
+                    UnblockUIInput();
                     break;
                 }
             }

@@ -1975,6 +1975,7 @@ namespace Quaterex.ProjectM.Tasks
 			{
 				UnityEngine.Object.Destroy(pair.Value.gameObject);
 			}
+			mFonts.Clear();
 			mFontResPaths.Clear();
 
 			UnityEngine.Object.Destroy(mCharacterShadowPrefab);

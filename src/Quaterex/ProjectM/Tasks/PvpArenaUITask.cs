@@ -898,9 +898,9 @@ namespace Quaterex.ProjectM.Tasks
                 return;
             }
 
-            // Closing the popup also requires a selected challenger, the same guard the fight
-            // button uses.
-            if (_baseController.currentSelectedItem == null)
+            // Closing the popup does not depend on a selected challenger, only on the screen
+            // controller being present.
+            if (_baseController == null)
             {
                 return;
             }

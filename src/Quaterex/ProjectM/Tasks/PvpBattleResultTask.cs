@@ -318,7 +318,6 @@ namespace Quaterex.ProjectM.Tasks {
             switch(_closeBtnType) {
             case PvpBattleResultUIController.EButtonType.eConfirm: {
                 //to arena
-                Stop();
 
                 // Input stays blocked while the arena info request is in flight. It is released
                 // when the request ends, whether it succeeded or failed.

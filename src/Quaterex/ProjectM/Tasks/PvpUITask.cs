@@ -113,7 +113,10 @@ namespace Quaterex.ProjectM.Tasks
                 {
                     //只加载布阵武将的icon图，其他武将空着（用以节省icon图加载资源）
                     if (_protoInfo.BattleTeam[slot].Index < ConstDefine.BattleTeamFightingCount)
-                         enemyTeamIcons.Add(GetCardPictureInfo(slot).IconRes);
+                    {
+                         ConfCardPictureInfo pictureInfo = GetCardPictureInfo(slot);
+                         enemyTeamIcons.Add(pictureInfo != null ? pictureInfo.IconRes : null);
+                    }
                 }
         
                 return enemyTeamIcons; 

@@ -56,11 +56,12 @@ namespace Quaterex.ProjectM.Tasks
         }
 
         /// <summary>
-        /// Builds one (atlas, count) pair for each item in the box's config. The list is never
-        /// cleared, so each refresh of the cache appends another copy of the items.
+        /// Builds one (atlas, count) pair for each item in the box's config. The list is
+        /// cleared first, so each refresh of the cache rebuilds the items.
         /// </summary>
         protected override void UpdateDynamicDataCacheImpl()
         {
+            _rewardItemList.Clear();
             TimeLimitedGachaInfoAck.ScoreReward scoreReward = GameClient.instance.playerContext.TimeLimitedGachaScoreRewardList[_boxIndex];
             Config.ConfStaticBox boxConfig = LogicDataHelper.ConfigDataLoader.GetStaticBoxInfo(scoreReward.BoxId);
             foreach (Config.StaticBoxContent currConfig in boxConfig.Content)

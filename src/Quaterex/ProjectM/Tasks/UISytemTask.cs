@@ -274,7 +274,7 @@ namespace Quaterex.ProjectM.Tasks
 
                 // A single icon missing from the loaded sprites forces a reload of every dynamic
                 // resource. The reload is not limited to the missing icon.
-                if (!_spriteDict.ContainsKey(itemIconName))
+                if (itemIconName != null && !_spriteDict.ContainsKey(itemIconName))
                 {
                     return true;
                 }
@@ -584,6 +584,7 @@ namespace Quaterex.ProjectM.Tasks
             else
             {
                 // 发起推进网络请求 
+                this.BlockUIInput();
                 var task = new OnTreasureHuntStepMoveNetTask(num);
                 task.onStop += (Task task1) =>
                 {

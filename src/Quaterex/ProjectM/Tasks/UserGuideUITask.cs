@@ -53,7 +53,7 @@ namespace Quaterex.ProjectM.Tasks
             // Stopping also completes the step. OnPause and OnStop both complete it, so a pause
             // followed by a stop reports the same id twice.
             OnUserGuideComplete(_userGuildData.UserGuideId);
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void StartLoadLayerRes(ScreenLayerDelegate OnLayerLoadFinished)

@@ -253,12 +253,18 @@ public class SweepMsgTimesBoxUIController : UIControllerBase
         sweepFinishedTweenScale.enabled = true;
     }
     /// <summary>
-    /// Stops the reveal early. This also leaves input blocked, since the callback that re-enables
-    /// it never runs.
+    /// Stops the reveal early. Input on the UI camera is switched back on, since the callback that
+    /// re-enables it never runs.
     /// </summary>
     public void StopScrollViewMoveProcess()
     {
         this.StopAllCoroutines();
+        UICamera camera = this.gameObject.transform.parent.parent.gameObject.GetComponent<UICamera>();
+        if (camera != null)
+        {
+            camera.useMouse = true;
+            camera.useTouch = true;
+        }
     }
 	
 	

@@ -37,7 +37,15 @@ public class TaskLauncher : MonoBehaviour
             // that cannot be created and non-Task types are skipped with a warning.
             string className = "Quaterex.ProjectM.Tasks." + taskName;
             // The null assembly name means the type is looked up in the calling assembly.
-            System.Runtime.Remoting.ObjectHandle ctrl = Activator.CreateInstance(null, className);
+            System.Runtime.Remoting.ObjectHandle ctrl = null;
+            try
+            {
+                ctrl = Activator.CreateInstance(null, className);
+            }
+            catch (Exception)
+            {
+                ctrl = null;
+            }
             if (ctrl == null)
             {
                 Debug.LogWarning(string.Format("Can't create {0} class instance from string.", className), gameObject);

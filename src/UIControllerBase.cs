@@ -24,7 +24,7 @@ public class UIControllerBase : MonoBehaviour
         currFrameCount++;
         if (execNextUpdateList.Count != 0)
         {
-            foreach (var p in execNextUpdateList)
+            foreach (var p in new List<KeyValuePair<ulong, List<Action>>>(execNextUpdateList))
             {
                 // Actions for a frame run only when the counter matches that frame's key exactly;
                 // with execFrameCount = 0 the key is already past and the actions never run.

@@ -343,9 +343,9 @@ public class MallUIController : UIControllerBase
                 NGUITools.SetActive(labelSuperRareGachaFreeGacha.gameObject, false);
                 NGUITools.SetActive(labelSuperRareGachaOneGetCost.gameObject, true);
 
-                // Gacha id 3 is the top-tier draw, the same value OnSuperRareGachaButtonClick
+                // The super rare gacha is the top-tier draw, the same value OnSuperRareGachaButtonClick
                 // stores in gachaType.
-                ConfGachaInfo gachaInfo = GameClient.instance.configLoader.GetGachaInfo(3);
+                ConfGachaInfo gachaInfo = GameClient.instance.configLoader.GetGachaInfo((int)GachaType.SuperRareGacha);
                 uint tmpItemCount = GameClient.instance.playerContext.GetItemCountById(gachaInfo.NeedItemId);
                 // Owning at least one of the required item means the single draw is shown as
                 // costing one item instead of gold.
@@ -359,7 +359,7 @@ public class MallUIController : UIControllerBase
                 {
                     NGUITools.SetActive(iconSuperRareGachaCostIconGold.gameObject, true);
                     NGUITools.SetActive(iconSuperRareGachaCostIconNeedItem.gameObject, false);
-                    ConfGachaInfo actual_gachaInfo = LogicDataHelper.ConfigDataLoader.GetGachaInfo(3);
+                    ConfGachaInfo actual_gachaInfo = LogicDataHelper.ConfigDataLoader.GetGachaInfo((int)GachaType.SuperRareGacha);
                     labelSuperRareGachaOneGetCost.text = actual_gachaInfo.NeedGold.ToString();
                 }
             }

@@ -766,7 +766,7 @@ namespace Quaterex.ProjectM.Tasks
 			// After a draw the repeat button switches between free and gold mode based on the free
 			// draws left, with the single-draw price of gacha config 3.
 			_gameActivityUiCtrl.CutSceneCtrl.OneGachaGetCtrl.SwitchMode(CheckOneGetMode());
-			_gameActivityUiCtrl.CutSceneCtrl.OneGachaGetCtrl.SetNeedGold(GameClient.instance.configLoader.GetGachaInfo(3).NeedGold);
+			_gameActivityUiCtrl.CutSceneCtrl.OneGachaGetCtrl.SetNeedGold(GameClient.instance.configLoader.GetGachaInfo((int)GachaType.SuperRareGacha).NeedGold);
 		}
 
 		private void OnGetTenFinished(Task task)
@@ -815,7 +815,7 @@ namespace Quaterex.ProjectM.Tasks
 		private bool CheckGachaGold(bool isContinuousGacha)
 		{
 			var ctx = GameClient.instance.playerContext;
-			var gachaInfo = GameClient.instance.configLoader.GetGachaInfo(3);
+			var gachaInfo = GameClient.instance.configLoader.GetGachaInfo((int)GachaType.SuperRareGacha);
 			// Gacha config 3 is the single-draw price here. The ten-card price comes from a
 			// separate constant.
 			var needGold = isContinuousGacha? LogicDataHelper.ConfigDataLoader.GetConfigableConst(ConfigableConstId.SRGachaTenDrawGoldCost).Value: gachaInfo.NeedGold;

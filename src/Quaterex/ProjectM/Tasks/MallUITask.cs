@@ -188,9 +188,9 @@ namespace Quaterex.ProjectM.Tasks
         {
             // Tiers are looked up by config id: 1 common, 2 rare, 3 super rare, matching the
             // GachaType order used elsewhere.
-            ConfGachaInfo normalGacha = GameClient.instance.configLoader.GetGachaInfo(1);
-            ConfGachaInfo rareGacha = GameClient.instance.configLoader.GetGachaInfo(2);
-            ConfGachaInfo superRareGacha = GameClient.instance.configLoader.GetGachaInfo(3);
+            ConfGachaInfo normalGacha = GameClient.instance.configLoader.GetGachaInfo((int)GachaType.Gacha);
+            ConfGachaInfo rareGacha = GameClient.instance.configLoader.GetGachaInfo((int)GachaType.RareGacha);
+            ConfGachaInfo superRareGacha = GameClient.instance.configLoader.GetGachaInfo((int)GachaType.SuperRareGacha);
             _mallUIController.SetGoldMoney(GameClient.instance.playerContext.goldMoney);
             _mallUIController.CommonGachaRootCtrl.SetCommonGachaUI(_MallInfo.GachaCountLeft, _MallInfo.GachaCountAddNextTime, normalGacha);
             _mallUIController.RareGachaRootCtrl.SetRareGachaUI(_MallInfo.RareGachaCountLeft, _MallInfo.RareGachaCountAddNextTime, rareGacha);
@@ -403,7 +403,7 @@ namespace Quaterex.ProjectM.Tasks
 
             OnUserGuideEnd();
 
-            ConfGachaInfo gacha = GameClient.instance.configLoader.GetGachaInfo(3);
+            ConfGachaInfo gacha = GameClient.instance.configLoader.GetGachaInfo((int)GachaType.SuperRareGacha);
             OnGachaClick(GachaType.SuperRareGacha, false);
 		}
 
@@ -414,7 +414,7 @@ namespace Quaterex.ProjectM.Tasks
                 return;
 
             OnUserGuideEnd();
-            ConfGachaInfo gacha = GameClient.instance.configLoader.GetGachaInfo(3);
+            ConfGachaInfo gacha = GameClient.instance.configLoader.GetGachaInfo((int)GachaType.SuperRareGacha);
             OnGachaClick(GachaType.SuperRareGacha, true);
         }
 
@@ -446,7 +446,7 @@ namespace Quaterex.ProjectM.Tasks
             }
             else
             {
-                ConfGachaInfo gacha = GameClient.instance.configLoader.GetGachaInfo(3);
+                ConfGachaInfo gacha = GameClient.instance.configLoader.GetGachaInfo((int)GachaType.SuperRareGacha);
                 uint item = GameClient.instance.playerContext.GetItemCountById(gacha.NeedItemId);
                 // The ten-draw price is a separate constant, not ten times NeedGold, so changing
                 // NeedGold does not change it.
@@ -815,7 +815,7 @@ namespace Quaterex.ProjectM.Tasks
         /// </summary>
         public string CheckOneGetMode()
         {
-            ConfGachaInfo superRareGacha = GameClient.instance.configLoader.GetGachaInfo(3);
+            ConfGachaInfo superRareGacha = GameClient.instance.configLoader.GetGachaInfo((int)GachaType.SuperRareGacha);
             switch (LastGachType)
             {
                 case GachaType.Gacha:

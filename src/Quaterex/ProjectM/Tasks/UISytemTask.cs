@@ -265,12 +265,12 @@ namespace Quaterex.ProjectM.Tasks
             foreach (var currentstepConfInfo in treasureHuntContext.StepList)
             {
                 string itemIconName = null;
-                string iconbg = null;
-                string stepbg = null;
+                string itemName = null;
+                string description = null;
 
                 bool useless = false;
 
-                PlayerContext.GetDetailFromConfTreasureHuntCheckerboardInfo(currentstepConfInfo, treasureHuntContext.RewardItemType, treasureHuntContext.RewardItemId, out itemIconName, out iconbg, out stepbg,ref useless);
+                PlayerContext.GetDetailFromConfTreasureHuntCheckerboardInfo(currentstepConfInfo, treasureHuntContext.RewardItemType, treasureHuntContext.RewardItemId, out itemIconName, out itemName, out description,ref useless);
 
                 // A single icon missing from the loaded sprites forces a reload of every dynamic
                 // resource. The reload is not limited to the missing icon.
@@ -303,12 +303,12 @@ namespace Quaterex.ProjectM.Tasks
                 var currentstepConfInfo = treasureHuntContext.StepList[index];
 
                 string itemIconName = null;
-                string iconbg = null;
-                string stepbg = null;
+                string itemName = null;
+                string description = null;
 
                 bool useless = false;
 
-                PlayerContext.GetDetailFromConfTreasureHuntCheckerboardInfo(currentstepConfInfo, treasureHuntContext.RewardItemType, treasureHuntContext.RewardItemId, out itemIconName, out iconbg, out stepbg,ref useless);
+                PlayerContext.GetDetailFromConfTreasureHuntCheckerboardInfo(currentstepConfInfo, treasureHuntContext.RewardItemType, treasureHuntContext.RewardItemId, out itemIconName, out itemName, out description,ref useless);
 
                 // Squares whose icon name cannot be resolved are logged and skipped. The remaining
                 // squares still get sprites.

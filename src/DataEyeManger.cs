@@ -16,6 +16,7 @@ public class DataEyeManger : MonoBehaviour
             return;
 
         DCAgent.setReportMode(DCReportMode.DC_AFTER_LOGIN);
+        DCAgent.initWithAppIdAndChannelId(APPID, channelName);
 
         DCAgent.onResume();
     }

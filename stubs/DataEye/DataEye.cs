@@ -15,6 +15,7 @@ public enum DCTaskType
 public static class DCAgent
 {
     public static void setReportMode(DCReportMode mode) { }
+    public static void initWithAppIdAndChannelId(string appId, string channelId) { }
     public static void onResume() { }
     public static void onPause() { }
     public static void onKillProcessOrExit() { }

@@ -84,16 +84,23 @@ namespace Quaterex.ProjectM.Tasks
 				_uiCtrl = comps[0];
 				_uiCtrl.EventOnReturnToLoginButtonClick += OnReturnToLoginButtonClick;
                 _uiCtrl.HideAll();
-				StartNetWorking();
+				// A data-inconsistency notice that came before the layer loaded is shown now, and the
+				// request is not sent.
+				if (isReturnToLoginByDirtyData)
+					_uiCtrl.ShowReturnToLogin();
+				else
+					StartNetWorking();
 			}
 		}
 
 		protected override void OnStop()
 		{
-            // This assumes the layer has loaded. If Stop comes before LoadOk, _uiCtrl is still
-            // null here.
-            _uiCtrl.ClearContext();
-            _uiCtrl = null;
+            // If Stop comes before LoadOk, _uiCtrl is still null here.
+            if (_uiCtrl != null)
+            {
+                _uiCtrl.ClearContext();
+                _uiCtrl = null;
+            }
 			UnregisterNetworkEvent();
 			if (_toBlockUIInputTask != null)
 			{
@@ -110,7 +117,8 @@ namespace Quaterex.ProjectM.Tasks
             // From here on OnTick does nothing more, so no timeout or relogin follows. Only the
             // return-to-login button ends the task.
             isReturnToLoginByDirtyData = true;
-			_uiCtrl.ShowReturnToLogin();
+			if (_uiCtrl != null)
+				_uiCtrl.ShowReturnToLogin();
 			UnregisterNetworkEvent();
 		} 
 
